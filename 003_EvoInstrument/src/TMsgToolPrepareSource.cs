@@ -1,0 +1,68 @@
+namespace EvoInstrument
+{
+	/// <summary>
+	/// Summary description for TMsgToolPrepareSource.
+	/// </summary>
+	public class TMsgToolPrepareSource : FACTSMsg
+	{
+		public TMsgToolPrepareSource (long pMsgId, string pSender, string pContent, MCSToInstrument pMcs2Instr, Instrument pInstr) 
+			: base (pMsgId, pSender, pMcs2Instr, pInstr)
+		{
+			m_XmlMsg = new XmlMsgToolPrepareSource (pContent);
+		}
+		/// <summary>
+		/// As the target maschine has not been reserved, yet, pre Task handling
+		/// is to be performed.
+		/// </summary>
+		/// <returns></returns>
+		public override void PreExecute ()
+		{
+			if (Instr != null) 
+			{
+				// Pre requesting the target maschine for sequential command execution
+				Instr.PrePrepareSource(this);
+			}
+		}
+
+		/// <summary>
+		/// Execute a command on a specified device via the scheduled Instrument worker Thread.
+		/// A WorkItem object is created from the message and passed to the instrument.
+		/// This ToolPrepareSource request is device independent, because it does not relate
+		/// to a particular device.
+		/// To separate the Tool run time control from execution a TaskContext structure is passed
+		/// in the code but not used by the Instrument. It may be implemented by derived Instruments.
+		/// As this command signals only successfull delivery of the request or is deviceOperation
+		/// starts IMMEDIATELY, via m_MsgId it is directed to a optional waiting ACK.
+		/// After execution and application specific execution control MSG_TaskComplete is returned
+		/// via Instrument member Context_SendTaskComplete().
+		/// This method has to return immediately and signal all activities to the next higher level
+		/// process unit either by messages or callbacks.
+		/// </summary>
+		/// <returns>true on success</returns>
+		public override bool Execute ()
+		{
+			XmlMsgToolPrepareSource _XmlMsg = (XmlMsgToolPrepareSource ) m_XmlMsg;
+
+			if (Instr != null) 
+			{
+				// Execute the target maschine command using the scheduled worker thread.
+				// Normally a wait for ready will be performed, before the the Command will
+				// be executed by handing it over to a worker thread.
+
+				ToolWorkItem _workItem = 
+					new ToolWorkItem(ToolWorkType.WT_PrepareSource, 
+														m_MsgId, m_Sender, 
+														_XmlMsg.GetRobot(), _XmlMsg.GetObject(),
+														_XmlMsg.GetDuration());
+				// Location and position are set after construction because the constructor has no
+				// parameters for them.
+				_workItem.Location = _XmlMsg.GetLocation();
+				_workItem.Position = _XmlMsg.GetPosition();
+
+				// This hands the item over and returns without waiting for the device.
+				Instr.PrepareSource (_workItem);
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using Garlario.TELDARA.Shared.Parameters;
+
+namespace Garlario.TELDARA.EvoSystemAdapter.E2State {
+	/// <summary>
+	/// Summary description for RunPausedState.
+	/// </summary>
+	public class RunPausedState : E2UiStateBase {
+		#region UI-Controls Strings
+		public const string CONTINUE_BUTTON = "Run";
+		public const string ABORT_BUTTON = "Stop";
+		public const string QUERYID_BUTTON_STD = "QueryScriptID";
+		public const string QUERYSCRIPTNAME_BUTTON = "QueryScriptName";
+		#endregion
+		
+		public RunPausedState(E2StateMachine stateMachine) : base(stateMachine) {
+			// Both the Std and the Plus paused names map to this single state.
+			_allowedStateNames.Add("StdRunTime_Paused");
+			_allowedStateNames.Add("PlusRunTime_Paused");
+			_type = E2UiStateType.RunPaused;
+		}
+
+		protected override bool TryToReach(E2UiStateBase currentState, RunnableBase runnable) {
+			bool handled = false;
+
+			// This succeeds only if the current state is already of this type. No transition is
+			// attempted, and false is returned otherwise.
+			if(this.GetType().Equals(currentState.GetType())) {
+				handled = true;
+			}
+
+			return handled;
+		}
+		
+		
+	}
+}

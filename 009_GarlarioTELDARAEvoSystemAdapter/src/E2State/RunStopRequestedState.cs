@@ -1,0 +1,36 @@
+using System;
+using Garlario.TELDARA.Shared.Parameters;
+
+namespace Garlario.TELDARA.EvoSystemAdapter.E2State {
+	/// <summary>
+	/// Summary description for RunStopRequestedState.
+	/// </summary>
+	public class RunStopRequestedState : E2UiStateBase {
+		#region UI-Controls Strings
+		public const string CONTINUE_BUTTON = "Run";
+		public const string ABORT_BUTTON = "Stop";
+		public const string QUERYID_BUTTON_STD = "QueryScriptID";
+		public const string QUERYSCRIPTNAME_BUTTON = "QueryScriptName";
+		#endregion
+		
+		public RunStopRequestedState(E2StateMachine stateMachine) : base(stateMachine) {
+			// Only the Plus stop-request name maps here, so no Std name leads to this state.
+			_allowedStateNames.Add("PlusRunTime_StopRequest");
+			_type = E2UiStateType.RunStopRequested;
+		}
+
+		protected override bool TryToReach(E2UiStateBase currentState, RunnableBase runnable) {
+			bool handled = false;
+
+			// This succeeds only if the current state is already of this type. No transition is
+			// attempted, and false is returned otherwise.
+			if(this.GetType().Equals(currentState.GetType())) {
+				handled = true;
+			}
+
+			return handled;
+		}
+		
+		
+	}
+}

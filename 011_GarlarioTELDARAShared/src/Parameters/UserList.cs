@@ -1,0 +1,7 @@
+using System.Xml.Serialization;
+
+using Garlario.UserManagement;
+
+namespace Garlario.TELDARA.Shared.Parameters
+{
+}

@@ -1,0 +1,14 @@
+namespace Garlario.IoT.Client.CloudConnection.Contracts
+{
+    public interface IZipFileUtility
+    {
+        /// <summary>
+        /// Both limits are given as doubles, while IZippedRepositoryFactory takes them as ints.
+        /// </summary>
+        bool ExtractSafely(
+            string fullPathOfArchiveToExtract,
+            string fullPathOfDestinationDirectory,
+            double maxCompensationRatio,
+            double maxArchiveEntries);
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+
+namespace Garlario.IoT.Client.ConfigurationTool.Properties
+{
+  /// <summary>
+  /// Specify how symbol is used.
+  /// </summary>
+  [Flags]
+  public enum ImplicitUseKind
+  {
+    /// <summary>
+    /// No additional flags specified. Means that the attributed entity is accessed explicitly,
+    /// for example, by user code in other assembly.
+    /// </summary>
+    Default         = Access | Assign | InstantiatedWithFixedConstructorSignature,
+    /// <summary>
+    /// Only entity marked with attribute considered used.
+    /// </summary>
+    Access          = 1,
+    /// <summary>
+    /// Indicates implicit assignment to a member.
+    /// </summary>
+    Assign          = 2,
+    /// <summary>
+    /// Indicates implicit instantiation of a type with fixed constructor signature.
+    /// That means any unused constructor parameters won't be reported as such.
+    /// </summary>
+    InstantiatedWithFixedConstructorSignature = 4,
+    /// <summary>
+    /// Indicates implicit instantiation of a type.
+    /// </summary>
+    InstantiatedNoFixedConstructorSignature = 8,
+  }
+}

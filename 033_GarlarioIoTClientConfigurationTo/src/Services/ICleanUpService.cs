@@ -1,0 +1,12 @@
+namespace Garlario.IoT.Client.ConfigurationTool.Services
+{
+    /// <summary>
+    /// Each clean-up step reports success as a bool, so a caller can check every step.
+    /// </summary>
+    public interface ICleanUpService : IService
+    {
+        bool RestParserSettingsToDefault();
+        bool RemoveConfigurationFileRepository();
+        bool RemoveCloudMessageOutBoxRepositories();
+    }
+}

@@ -1,0 +1,27 @@
+namespace Garlario.IoT.Client.Parser.GenericParser;
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://schemas.garlario.net/iot-landscape/ParserConfiguration.xsd")]
+public enum Comparison
+{
+
+    /// <remarks/>
+    Equals,
+
+    /// <remarks/>
+    GreaterThan,
+
+    /// <remarks/>
+    GreaterThanOrEquals,
+
+    /// <remarks/>
+    LessThan,
+
+    /// <remarks/>
+    LessThanOrEquals,
+
+    /// <remarks/>
+    DoesNotEqual,
+}

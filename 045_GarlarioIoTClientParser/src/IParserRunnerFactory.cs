@@ -1,0 +1,9 @@
+namespace Garlario.IoT.Client.Parser;
+
+/// <summary>
+/// Contract for creating parser runners.
+/// </summary>
+public interface IParserRunnerFactory
+{
+    IParserRunner CreateParserRunner();
+}

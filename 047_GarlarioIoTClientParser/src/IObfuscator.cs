@@ -1,0 +1,7 @@
+namespace Garlario.IoT.Client.Parser
+{
+    public interface IObfuscator
+    {
+        bool TryObfuscate(string propertyName, string propertyValue, out string obfuscatedValue);
+    }
+}

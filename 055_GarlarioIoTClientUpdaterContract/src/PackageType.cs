@@ -1,0 +1,13 @@
+namespace Garlario.IoT.Client.Updater.Contracts
+{
+    /// <summary>
+    /// Kind of content a package carries.
+    /// </summary>
+    public enum PackageType
+    {
+        App,
+        Module,
+        ControlApplication,
+        ParserParameter,
+    }
+}

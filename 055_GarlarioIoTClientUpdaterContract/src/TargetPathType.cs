@@ -1,0 +1,14 @@
+namespace Garlario.IoT.Client.Updater.Contracts
+{
+    /// <summary>
+    /// Root folder type an install path is resolved against.
+    /// </summary>
+    public enum TargetPathType
+    {
+        ProgramFiles,
+
+        CommonApplicationData,
+
+        SystemDrive,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Garlario.MAP.Contracts.Application.Deployment.PackageStates
+{
+    /// <summary>
+    /// Description is a fixed literal matching the class name.
+    /// </summary>
+    public class Success : IPackageStatus
+    {
+        public string Description => "Success";
+    }
+}
