@@ -1,0 +1,31 @@
+using System.IO;
+using Garlario.Utils.CheckSums;
+using Xunit;
+
+namespace Garlario.Instrument.Tests
+{
+    public class CheckSumTests
+    {
+        [Fact]
+        public void FactsChecksumPatchedFilePassesUntilOneByteChanges()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(file, new[] { "[Section]", "Key=Value", "Other=42" });
+                var checksum = new CheckSumFacts(file);
+                Assert.False(checksum.CheckSumOk());
+
+                Assert.True(checksum.PatchFile());
+                Assert.True(checksum.CheckSumOk());
+
+                File.WriteAllText(file, File.ReadAllText(file).Replace("42", "43"));
+                Assert.False(checksum.CheckSumOk());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
