@@ -116,7 +116,7 @@ namespace IoT.Client.PreRequisitesInstaller
             {
                 using (var aspNetRegistryKey =
                        localMachine?.OpenSubKey(
-                           @"WOW6432Node\dotnet\Setup\InstalledVersions\x64\sharedfx\Microsoft.NETCore.App"))
+                           @"WOW6432Node\dotnet\Setup\InstalledVersions\x64\sharedfx\Microsoft.WindowsDesktop.App"))
                 {
                     if (aspNetRegistryKey != null)
                     {
