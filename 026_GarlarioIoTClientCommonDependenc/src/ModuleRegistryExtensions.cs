@@ -32,7 +32,7 @@ namespace Garlario.IoT.Client.Common.DependencyInjection
                 try
                 {
                     var candidateAssembly = AssemblyName.GetAssemblyName(file);
-                    var isPipeReaderPresent = candidateAssembly.FullName.Contains("Garlario.IoT.Client.LiveData.PipeReader", StringComparison.InvariantCulture);
+                    var isPipeReaderPresent = candidateAssembly.FullName.IndexOf("Garlario.IoT.Client.LiveData.PipeReader", StringComparison.InvariantCulture) >= 0;
 
                     knownAssemblies.TryGetValue(candidateAssembly.FullName, out var knownPath);
                     var knownAssembly = Assembly.LoadFrom(knownPath ?? Path.Combine(path, file));

@@ -15,7 +15,7 @@ internal class LocalMachineRegistryKeyWrapper : IRegistryKeyWrapper
     /// </summary>
     public IRegistryKeyWrapper OpenSubKey(string subKey)
     {
-        return new RegistryKeyWrapper(_localMachineRegistry.OpenSubKey(subKey)!);
+        return _localMachineRegistry.OpenSubKey(subKey) is RegistryKey key ? new RegistryKeyWrapper(key) : null;
     }
 
     public string[] GetSubKeyNames()

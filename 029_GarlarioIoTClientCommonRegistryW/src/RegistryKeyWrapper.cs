@@ -20,8 +20,8 @@ internal class RegistryKeyWrapper : IRegistryKeyWrapper
     public IRegistryKeyWrapper OpenSubKey(string subKey)
     {
         // Each call opens a new handle. The caller disposes the returned wrapper separately from
-        // this one.
-        return new RegistryKeyWrapper(_currentRealKey.OpenSubKey(subKey)!);
+        // this one. A missing subkey gives null, as RegistryKey.OpenSubKey does.
+        return _currentRealKey.OpenSubKey(subKey) is RegistryKey key ? new RegistryKeyWrapper(key) : null;
     }
 
     public string[] GetSubKeyNames()

@@ -5,12 +5,13 @@ using Garlario.IoT.Client.Common.Contracts;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.ConfigurationManagement
 {
     /// <summary>
     /// Collects the Windows edition and display version from the registry and queues them once per
-    /// call as a WindowsConfiguration message.
+    /// call as an OsData message.
     /// </summary>
     internal class OperatingSystemDataSender : IOperatingSystemDataSender
     {
@@ -44,7 +45,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
             // CurrentMajorVersionNumber, CompositionEditionID and DisplayVersion.
             var data = new { OsData = osData, BuildVersion = buildVersion };
 
-            _iotHub.EnqueueMessageToSend(data, MessageType.WindowsConfiguration);
+            _iotHub.EnqueueMessageToSend(data, MessageType.OsData);
             _loggingChannel.Log(()=> "Enqueue message successful", Severity.Debug);
         }
 

@@ -7,5 +7,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement.Contracts
     {
         UPDATE_SOFTWARE,
         UPDATE_CONFIGURATION,
+        UPDATE_FEEDBACK,
+        ResetProperty,
     }
 }

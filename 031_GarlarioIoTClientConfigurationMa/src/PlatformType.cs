@@ -24,5 +24,10 @@ namespace Garlario.IoT.Client.ConfigurationManagement.Contracts
         /// Defines the Universal.
         /// </summary>
         Universal,
+
+        /// <summary>
+        /// Defines the Freedom.
+        /// </summary>
+        Freedom,
     }
 }

@@ -17,6 +17,11 @@ namespace Garlario.IoT.Client.ConfigurationManagement.Contracts
         IntegrityCheckFailed,
         Extracted,
         PackagesValidationFailed,
-        UpdatingUpdaterAppFailed
+        UpdatingUpdaterAppFailed,
+        UPDATER_STOP_FAILED,
+        UPDATE_FAILED,
+        UPDATE_COMPLETED,
+        COULD_NOT_DOWNLOAD,
+        UNKNOWN_ERROR
     }
 }

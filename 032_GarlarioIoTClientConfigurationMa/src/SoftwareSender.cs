@@ -6,6 +6,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement.D300
     using Garlario.IoT.Client.ConfigurationManagement.Contracts;
     using Garlario.IoT.Client.ConfigurationManagement.Contracts.Models;
     using Garlario.MAP.Contracts.Services.Logging;
+    using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
     /// <summary>
     /// Provides mechanism to send software configurations to the cloud.
@@ -53,7 +54,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement.D300
                 SoftwarePackages = packages,
             };
 
-            _ioTHub.EnqueueMessageToSend(sendSoftwareVersion, MessageType.SoftwareInfo);
+            _ioTHub.EnqueueMessageToSend(sendSoftwareVersion, MessageType.Software);
             // The repository keeps the same package list and message that were queued, so the
             // stored state matches what was sent.
             _repository.Data = packages;

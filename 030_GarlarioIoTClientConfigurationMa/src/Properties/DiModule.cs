@@ -25,6 +25,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement.Properties
             registry.RegisterSingleton<INotificationMessageRepository, NotificationMessageRepository>();
             registry.RegisterSingleton<IIpService, IpService>();
             registry.RegisterSingleton<IDriverManager, DriverManager>();
+            registry.RegisterSingleton<ISoftwareFinder, SoftwareFinder>();
             registry.RegisterSingleton<IConfigurationManagementRepository, ConfigurationManagementRepository>();
             registry.RegisterSingleton< IClientModule, ConfigurationManagementModule>();
             // Built by an explicit factory because the constructor is internal.

@@ -4,6 +4,7 @@ using System.Linq;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.ConfigurationManagement.QcData
 {

@@ -1,0 +1,7 @@
+namespace Garlario.MAP.Contracts.Instrument
+{
+    public interface IInstrument
+    {
+        InstrumentId InstrumentId { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Garlario.MAP.Contracts.Services.Cryptography
+{
+    public class PublicKey
+    {
+    }
+}

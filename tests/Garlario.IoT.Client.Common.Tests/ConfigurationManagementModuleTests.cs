@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Win32;
+using Newtonsoft.Json.Linq;
+using Garlario.IoT.Client.CloudConnection.Contracts;
+using Garlario.IoT.Client.Common.Contracts;
+using Garlario.IoT.Client.ConfigurationManagement;
+using Garlario.IoT.Client.ConfigurationManagement.Contracts;
+using Xunit;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
+
+namespace Garlario.IoT.Client.Common.Tests
+{
+    /// <summary>
+    /// Points Mono's file-based registry (HKLM) at a temp folder for this process; it must be set
+    /// before the registry is first touched.
+    /// </summary>
+    public sealed class TempRegistryFixture : IDisposable
+    {
+        public TempRegistryFixture()
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "CommonTests-Registry-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path);
+        }
+
+        public string Path { get; }
+
+        public void Dispose()
+        {
+            try
+            {
+                Directory.Delete(Path, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// The tests that read the registry; they run one after the other.
+    /// </summary>
+    public class ConfigurationManagementModuleTests : IClassFixture<TempRegistryFixture>
+    {
+        private const string CURRENT_VERSION = @"Software\Microsoft\Windows NT\CurrentVersion";
+        private const string UNINSTALL = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\";
+
+        [Fact]
+        public void Module_started_by_the_container_sends_software_qc_and_os_data_through_the_hub()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(CURRENT_VERSION))
+            {
+                key.SetValue("CurrentMajorVersionNumber", 10, RegistryValueKind.DWord);
+                key.SetValue("CompositionEditionID", "Enterprise");
+                key.SetValue("DisplayVersion", "22H2");
+            }
+            using (var key = Registry.LocalMachine.CreateSubKey(UNINSTALL + "{6A1F0C2E-5B7D-4C3A-9E8F-0123456789AB}"))
+            {
+                key.SetValue("DisplayName", "Freedom EVOware");
+                key.SetValue("DisplayVersion", "2.8.1");
+                key.SetValue("InstallDate", "20240131");
+            }
+            using (var key = Registry.LocalMachine.CreateSubKey(UNINSTALL + "OtherTool"))
+            {
+                key.SetValue("DisplayName", "Other Tool");
+            }
+
+            using (var host = new TestHost())
+            {
+                var source = Directory.CreateDirectory(Path.Combine(host.Root, "QC")).FullName;
+                var archive = Path.Combine(host.Root, "Archive");
+                File.WriteAllText(Path.Combine(source, "StatisticInfo_1.xml"), "<Statistic>1</Statistic>");
+                host.WriteEntry("QcDataRepository", typeof(IConfigurationManagementRepository),
+                    new JObject { ["sourcePaths"] = new JArray(source), ["archivePath"] = archive }.ToString());
+
+                var container = host.CreateContainer(
+                    "Garlario.IoT.Client.Common.RegistryWrapper",
+                    "Garlario.IoT.Client.ConfigurationManagement",
+                    "Garlario.IoT.Client.ConfigurationManagement.D300");
+
+                var module = Assert.Single(container.ResolveAll<IClientModule>());
+                Assert.IsType<ConfigurationManagementModule>(module);
+
+                Assert.Equal(new[] { MessageType.Software, MessageType.QcData, MessageType.OsData }.ToList(), host.Hub.Messages.Select(m => m.Key).ToList());
+
+                var softwareInfo = Assert.IsAssignableFrom<ISoftwareInfo>(host.Hub.Messages[0].Value);
+                var package = Assert.Single(softwareInfo.SoftwarePackages);
+                Assert.Equal("Freedom EVOware", package.Name);
+                Assert.Equal("2.8.1", package.Version);
+                // Mono's file-based registry gives key names back in lower case.
+                Assert.Equal("{6A1F0C2E-5B7D-4C3A-9E8F-0123456789AB}", package.ProductCode, ignoreCase: true);
+                Assert.True(host.DataStore.DoesNameExist("SoftwareInfo", typeof(IConfigurationManagementRepository)));
+
+                Assert.Equal("<Statistic>1</Statistic>", host.Hub.Messages[1].Value);
+                Assert.True(File.Exists(Path.Combine(archive, "StatisticInfo_1.xml")));
+
+                var osData = JObject.FromObject(host.Hub.Messages[2].Value);
+                Assert.Equal("Windows 10 Enterprise", (string)osData["OsData"]);
+                Assert.Equal("22H2", (string)osData["BuildVersion"]);
+            }
+        }
+
+        [Fact]
+        public void Os_data_sender_enqueues_nothing_when_the_registry_key_is_missing()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(CURRENT_VERSION, false);
+
+            using (var host = new TestHost())
+            {
+                var container = host.CreateContainer("Garlario.IoT.Client.Common.RegistryWrapper", "Garlario.IoT.Client.ConfigurationManagement");
+
+                container.Resolve<IOperatingSystemDataSender>().SendOsDataToIoTHub();
+
+                Assert.Empty(host.Hub.Messages);
+            }
+        }
+    }
+}
