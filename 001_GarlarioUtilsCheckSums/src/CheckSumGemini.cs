@@ -236,8 +236,11 @@ namespace Garlario.Utils.CheckSums
 				}
 				else
 				{
-					// Without a header, the checksum was taken from byte 10 of the unpatched file,
-					// so it will not match after the header is prepended.
+					// Without a header, the whole file becomes the checksummed part once the header
+					// is prepended.
+					uint dwCrc32;
+					StringChecksum(sFile, out dwCrc32, 0);
+					szChecksum = String.Format("{0:X8}", dwCrc32);
 					sWFile = szChecksum + "\r\n" + sFile; 
 				}
 

@@ -106,7 +106,37 @@ namespace EVOApiErrorMsg
         /// <summary>
         /// PMPPressureError (25) is the highest value, so the next new kind starts at 26.
         /// </summary>
-        MST_PMPPressureError = 25
+        MST_PMPPressureError = 25,
+
+        /// <summary>
+        /// Message names of the Garlario.MCS EVOware error messages (the MCS message type is the
+        /// name). Only the name goes on the wire; each takes its own number so that ToString
+        /// stays unambiguous.
+        /// </summary>
+        InstrumentError = 26,
+        DiTiLostError = 27,
+        VacuumWasteError = 28,
+        Barcode = 29,
+        Clot = 30,
+        detectError = 31,
+        diluterError = 32,
+        DiluterCheck = 33,
+        DiTiFetch = 34,
+        DiTiMounted = 35,
+        DiTiNoExists = 36,
+        DiTiTEMO = 37,
+        Doorlock = 38,
+        Driver = 39,
+        Grip = 40,
+        hwInitError = 41,
+        lacError = 42,
+        messageBox = 43,
+        PMPPressure = 44,
+        SetVariablePrompt = 45,
+        stackerError = 46,
+        UserPrompt = 47,
+        WRC = 48,
+        response = 49
     };
 
     /// <summary>

@@ -6,7 +6,10 @@ namespace EVOApiErrorMsg
 	public enum ErrorControlModes
 	{
 		RemotelyControled = 0,
-		EvowareControled = 1
+		EvowareControled = 1,
+
+		/// <summary> Name used by Garlario.MCS responses: a remote client answers. </summary>
+		normal = RemotelyControled
 	}
 	
 	/// <summary>
@@ -46,6 +49,45 @@ namespace EVOApiErrorMsg
 		DLG_TRY_NEXT = 27,
 		DLG_CONT_WITH_LOSTDITI_PIPETNONE = 28,
 		DLG_DISP_BACK_ABORT = 29,
-		DLG_MOVE_ZTRAVEL = 30
+		DLG_MOVE_ZTRAVEL = 30,
+
+		/// <summary> Names used by Garlario.MCS (same numbers as the DLG_ values they stand for) </summary>
+		other = NONE,
+		ok = DLG_OK,
+		OK = DLG_OK,
+		Ok = DLG_OK,
+		cancel = DLG_CANCEL,
+		Cancel = DLG_CANCEL,
+		abort = DLG_ABORT,
+		Abort = DLG_ABORT,
+		yes = DLG_YES,
+		no = DLG_NO,
+		retry = DLG_RETRY,
+		Retry = DLG_RETRY,
+		help = DLG_HELP,
+		Help = DLG_HELP,
+		ContinuePipette = DLG_IGNORE_CONTINUE,
+		Enter = DLG_ENTER,
+		Overwrite = DLG_OVERWRITE,
+		ignore = DLG_IGNORE,
+		Ignore = DLG_IGNORE,
+		ContinuePipetteNone = DLG_DITI_CONT_PIPETNONE,
+		SwitchLock = DLG_SWITCHLOCK,
+		detectRetry = DLG_RETRYDETECT,
+		ZMaxPosition = DLG_MOVE_ZMAX,
+		pipetNothing = DLG_PIPET_NONE,
+		aspirateAIR = DLG_ASP_AIR,
+		DisposeRetry = DLG_DISP_BACK_RETRY,
+		DisposePipetteNone = DLG_DISP_BACK_PIPETNONE,
+		GoWithClot = DLG_CONT_WITHCLOT,
+		ContinueIgnore = DLG_CONT_IGNORECLOT,
+		initialize = DLG_INITIALIZE,
+		deactivate = DLG_DEACTIVATE,
+		RetrySameSpot = DLG_RETRY_SAMESPOT,
+		EjectAndContinuePipette = DLG_EJECT_MOUNT_NEWDITI,
+		TryNext = DLG_TRY_NEXT,
+		ContLostDiTiPipetNone = DLG_CONT_WITH_LOSTDITI_PIPETNONE,
+		DisposeBackAbort = DLG_DISP_BACK_ABORT,
+		travelHeight = DLG_MOVE_ZTRAVEL
 	}
 }

@@ -1074,7 +1074,7 @@ namespace Garlario.ErrorHandling
             // Use current implementation resource manager to get the right string constant
             ResourceManager rm = new ResourceManager(this.GetType());
             string message = rm.GetString("DiscardChanges", Thread.CurrentThread.CurrentUICulture);
-            return MessageBox.Show(message, string.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            return MessageBox.Show(message, string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         }
 
         /// <summary>

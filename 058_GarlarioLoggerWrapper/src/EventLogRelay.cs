@@ -1,4 +1,3 @@
-using Garlario.Core.LoggingWrapper;
 using System;
 using System.Diagnostics;
 

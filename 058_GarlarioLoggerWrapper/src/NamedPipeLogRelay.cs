@@ -1,6 +1,5 @@
 using System;
 using System.Security.Principal;
-using Garlario.Core.LoggingWrapper;
 using System.Diagnostics;
 
 namespace Garlario.LoggerWrapper

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Garlario.MCS;
-using Garlario.MCS.Communication;
-using Garlario.MCS.Utilities;
 
 using EVOApiErrorMsg;
 

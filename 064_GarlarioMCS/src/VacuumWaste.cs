@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 
 using Garlario.MCS;
-using Garlario.MCS.Communication;
-using Garlario.MCS.Utilities;
 
 using EVOApiErrorMsg;
 

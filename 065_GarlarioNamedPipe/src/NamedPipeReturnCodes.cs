@@ -86,6 +86,12 @@ namespace Garlario.NamedPipe
 		ClearanceNotGranted,
 
 		/// <summary> Button not available</summary>
-		ButtonNotAvailable
+		ButtonNotAvailable,
+
+		/// <summary> Names used by the EVOware system adapter</summary>
+		OK = NoError,
+		ERROR = UnexpectedError,
+		OUT_OF_RANGE = InvalidOperand,
+		A_THREAD_IS_BLOCKING_THE_NAMED_PIPE = ButtonNotAvailable + 1
 	}
 }

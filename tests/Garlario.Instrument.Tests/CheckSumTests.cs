@@ -27,5 +27,29 @@ namespace Garlario.Instrument.Tests
                 File.Delete(file);
             }
         }
+            [Fact]
+        public void GeminiChecksumFirstPatchVerifiesAndRepatchKeepsOneHeader()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "line one\r\nline two\r\n");
+                var checksum = new CheckSumGemini(file);
+                Assert.False(checksum.CheckSumOk());
+
+                Assert.True(checksum.PatchFile());
+                Assert.True(checksum.CheckSumOk());
+                Assert.True(checksum.PatchFile());
+                Assert.True(checksum.CheckSumOk());
+                Assert.Equal(3, File.ReadAllLines(file).Length);
+
+                File.AppendAllText(file, "line three\r\n");
+                Assert.False(checksum.CheckSumOk());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -187,7 +187,6 @@ namespace Garlario.Utilities.Xml
                 settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
                 settings.ValidationFlags |= XmlSchemaValidationFlags.ReportValidationWarnings;
 
-                xr = XmlReader.Create(ms, settings);
 
 
                 using (FileStream xsdFileStream = new FileStream(localschemafilename, FileMode.Open, FileAccess.Read))
@@ -218,6 +217,7 @@ namespace Garlario.Utilities.Xml
                     settings.Schemas.Add(xss);
                     settings.ValidationEventHandler += new ValidationEventHandler(SchemaValidationHandler);
 
+                    xr = XmlReader.Create(ms, settings);
                     Load(xr);
                 }
 

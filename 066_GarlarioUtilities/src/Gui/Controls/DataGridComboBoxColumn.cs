@@ -6,8 +6,6 @@ namespace Garlario.Utilities.Gui.Controls
 {
 	#region delegates
 
-	public delegate void ComboClickEventHandler();
-	public delegate void ComboValueChangedEventHandler(int pRow, string pValue);
 
 	#endregion
 

@@ -346,6 +346,31 @@ namespace Garlario.Utilities.Gui.Controls
 		}
 
 
+		// Flat names used by NotifyIcon and NotifyIconMessageHandler.
+		internal const int WM_CLOSE = (int)WM.CLOSE;
+		internal const int WM_USER = (int)WM.USER;
+		internal const int WM_MOUSEMOVE = (int)WM.MOUSEMOVE;
+		internal const int WM_LBUTTONDOWN = (int)WM.LBUTTONDOWN;
+		internal const int WM_LBUTTONUP = (int)WM.LBUTTONUP;
+		internal const int WM_LBUTTONDBLCLK = (int)WM.LBUTTONDBLCLK;
+		internal const int WM_RBUTTONDOWN = (int)WM.RBUTTONDOWN;
+		internal const int WM_RBUTTONUP = (int)WM.RBUTTONUP;
+		internal const int WM_RBUTTONDBLCLK = (int)WM.RBUTTONDBLCLK;
+		internal const int WM_MBUTTONDOWN = (int)WM.MBUTTONDOWN;
+		internal const int WM_MBUTTONUP = (int)WM.MBUTTONUP;
+		internal const int WM_MBUTTONDBLCLK = (int)WM.MBUTTONDBLCLK;
+		internal const int NIM_ADD = NIM.ADD;
+		internal const int NIM_MODIFY = NIM.MODIFY;
+		internal const int NIM_DELETE = NIM.DELETE;
+		internal const int NIF_MESSAGE = (int)NIF.MESSAGE;
+		internal const int NIF_ICON = (int)NIF.ICON;
+		internal const int NIF_TIP = (int)NIF.TIP;
+		internal const int NIF_INFO = (int)NIF.INFO;
+		internal const int NIN_BALLOONSHOW = NIN.BALLOONSHOW;
+		internal const int NIN_BALLOONTIMEOUT = NIN.BALLOONTIMEOUT;
+		internal const int NIN_BALLOONUSERCLICK = NIN.BALLOONUSERCLICK;
+
+
 		/// <summary>
 		/// Operation codes for the message argument of Shell_NotifyIcon.
 		/// </summary>

@@ -3,7 +3,7 @@
 using System;
 using System.Xml;
 using EVOApiErrorMsg;
-using Garlario.MCS.Utilities.Xml;
+using Garlario.Utilities.Xml;
 
 #endregion
 

@@ -1,4 +1,4 @@
-using Garlario.MCS.Utilities.Xml;
+using Garlario.Utilities.Xml;
 using EVOApiErrorMsg;
 
 namespace Garlario.MCS.Messages.Standard.EVOware.Error.Answer

@@ -1,5 +1,5 @@
 using EVOApiErrorMsg;
-using Garlario.MCS.Utilities.Xml;
+using Garlario.Utilities.Xml;
 
 namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 {

@@ -1,6 +1,6 @@
 using System;
 using EVOApiErrorMsg;
-using Garlario.MCS.Utilities.Xml;
+using Garlario.Utilities.Xml;
 
 namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 {
