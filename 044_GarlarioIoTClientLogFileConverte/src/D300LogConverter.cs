@@ -693,7 +693,8 @@ namespace Garlario.IoT.Client.LogFileConverter
                 }
             }
 
-            return 0;
+            // No file is newer: all are dropped.
+            return allFiles.Count;
         }
     }
 }

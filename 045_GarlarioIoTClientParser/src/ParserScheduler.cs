@@ -183,8 +183,7 @@ namespace Garlario.IoT.Client.Parser
 
             var sb = new StringBuilder();
             sb.Append(serviceScheme).Append("://").Append(hostname).Append("/")
-                .Append(urlPostGet.Replace("&lt;Instrument GUID&gt;", _connectionSettingsRepository.Data.Guid,
-                    StringComparison.InvariantCulture));
+                .Append(urlPostGet.Replace("&lt;Instrument GUID&gt;", _connectionSettingsRepository.Data.Guid));
 
             var uri = new Uri(sb.ToString());
 

@@ -11,6 +11,8 @@ namespace Garlario.IoT.Client.Parser.Contracts
 
         Long,
 
-        VeryLong
+        VeryLong,
+
+        None
     }
 }

@@ -29,7 +29,7 @@ namespace Garlario.IoT.Client.Parser.LogExtractors.Evo
             var currentLogfilePath = logFilePath;
             // Only the first space-separated token is compared, so "Current 2.log" matches but
             // "Current.log" does not; the match is case-sensitive.
-            var filename = GetFileName(currentLogfilePath)?.Split(' ', None)[0];
+            var filename = GetFileName(currentLogfilePath)?.Split(new[] { ' ' }, None)[0];
             if (filename != null && filename.Equals("Current"))
             {
                 try

@@ -22,12 +22,20 @@ namespace Garlario.IoT.Client.PipeService
       _loggingChannel = loggingChannelFactory.CreateChannel(typeof(NamedPipeService));
       // Max one server instance, so a second listener with this pipe name cannot be created while
       // this one exists.
-      _pipeServer = new NamedPipeServerStream("notificationPipe", PipeDirection.Out, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+      // Byte mode: the one-line answer needs no message framing, and Mono on Unix has no Message mode.
+      _pipeServer = new NamedPipeServerStream("notificationPipe", PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
       _pipeServer.BeginWaitForConnection(NotifyTrayAgent, "Pipe for state notification");
     }
 
     private void NotifyTrayAgent(IAsyncResult result)
     {
+      // The pending wait ends when the service is disposed; Mono on Unix then throws a
+      // NullReferenceException from EndWaitForConnection, which would take the process down.
+      if (_alreadyDisposed)
+      {
+        return;
+      }
+
       try
       {
         _pipeServer.EndWaitForConnection(result);
@@ -67,7 +75,8 @@ namespace Garlario.IoT.Client.PipeService
       try
       {
         // Blocks until the client has read the line, so disconnecting cannot discard unread data.
-        _pipeServer.WaitForPipeDrain();
+        // Windows only: Mono on Unix does not support it, and a closed socket keeps its sent data.
+        if (Environment.OSVersion.Platform == PlatformID.Win32NT) _pipeServer.WaitForPipeDrain();
 
         if (_pipeServer.IsConnected)
         {

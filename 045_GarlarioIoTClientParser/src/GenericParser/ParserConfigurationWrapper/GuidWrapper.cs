@@ -7,7 +7,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
         public override RuleVariable EvaluateExpression(IVariableHandlingRule ruleWrapper)
         {
             // A new value on every evaluation, so the same node never repeats a result.
-            return new RuleVariable(Type.String, Guid.NewGuid().ToString());
+            return new RuleVariable(Type.String, System.Guid.NewGuid().ToString());
         }
     }
 }

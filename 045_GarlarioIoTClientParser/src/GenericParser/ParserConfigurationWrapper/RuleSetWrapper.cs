@@ -224,7 +224,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
 
             // An unknown name, or an interval property without a matching key, gives Number "0"
             // rather than null.
-            return new RuleVariable(Contracts.LogFile.Type.Number, 0.ToString(CultureInfo.InvariantCulture));
+            return new RuleVariable(Type.Number, 0.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
                 {
                     return new RuleVariable
                     {
-                        Type = Contracts.LogFile.Type.Number,
+                        Type = Type.Number,
                         Value = found.Value.ToString(CultureInfo.InvariantCulture)
                     };
                 }
@@ -482,7 +482,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
                 FlushAggregatedPropertiesAtMethodEnd(timeStamp);
             }
 
-            if (flushMode == FlushMode.NormalWithReset)
+            if (flushMode == FlushMode.NormalReset)
             {
                 mode = PropertyMode.NormalWithReset;
             }
@@ -497,7 +497,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
                 SetCurrentParsingStatus = true;
             }
 
-            if (flushMode == FlushMode.NormalWithReset)
+            if (flushMode == FlushMode.NormalReset)
             {
                 ResetGivenProperties(nameOfPropertiesToReset);
             }
@@ -670,13 +670,13 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
         {
         }
 
-        public RuleVariable(Contracts.LogFile.Type type, string value)
+        public RuleVariable(Type type, string value)
         {
             Type = type;
             Value = value;
         }
 
-        public Contracts.LogFile.Type Type { get; set; }
+        public Type Type { get; set; }
 
         public string Value { get; set; }
     }
