@@ -31,7 +31,7 @@ namespace Garlario.IoT.Client.IC.Manager
             var startInfo = new ProcessStartInfo
             {
                 FileName = Path.Combine(_grpcServerPath.PathOfGrpcServerExe, "Garlario.IoT.Client.IC.Server.exe"),
-                ArgumentList = { "--urls", $"{serverAddress}" },
+                Arguments = $"--urls {serverAddress}",
                 WindowStyle = ProcessWindowStyle.Hidden,
                 UseShellExecute = false,
                 WorkingDirectory = _grpcServerPath.PathOfGrpcServerExe

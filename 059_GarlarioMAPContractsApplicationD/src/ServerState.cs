@@ -6,6 +6,8 @@ namespace Garlario.MAP.Contracts.Application.Deployment
     public enum ServerState
     {
         Running,
-        Offline
+        Offline,
+        Available,
+        NotAvailable
     }
 }

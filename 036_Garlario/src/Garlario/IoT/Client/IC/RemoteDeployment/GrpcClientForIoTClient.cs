@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
 using Garlario.MAP.Contracts.Application.Deployment;
+using RemoteDeploymentPackage = InterProcessCommunicator.Common.RemoteDeploymentPackage;
 using Garlario.MAP.Contracts.Services.Logging;
 using InterProcessCommunicator.Common;
 

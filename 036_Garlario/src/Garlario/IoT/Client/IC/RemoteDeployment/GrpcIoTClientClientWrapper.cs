@@ -2,11 +2,12 @@ using Grpc.Core;
 using Grpc.Net.Client;
 using Grpc.Net.Client.Web;
 using InterProcessCommunicator.Common;
-using InterProcessCommunicator.Common.IoTClient;
+using static InterProcessCommunicator.Common.IoTClient;
 using System;
 using System.Net.Http;
 using System.Threading;
 using Garlario.MAP.Contracts.Application.Deployment;
+using RemoteDeploymentPackage = InterProcessCommunicator.Common.RemoteDeploymentPackage;
 
 namespace Garlario.IoT.Client.IC.RemoteDeployment
 {

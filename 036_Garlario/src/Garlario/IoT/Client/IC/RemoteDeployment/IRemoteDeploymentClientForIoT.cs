@@ -1,6 +1,7 @@
 using InterProcessCommunicator.Common;
 using System;
 using Garlario.MAP.Contracts.Application.Deployment;
+using RemoteDeploymentPackage = InterProcessCommunicator.Common.RemoteDeploymentPackage;
 
 namespace Garlario.IoT.Client.IC.RemoteDeployment
 {
