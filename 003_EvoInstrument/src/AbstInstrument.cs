@@ -33,7 +33,7 @@ namespace EvoInstrument
 			senderPrefix = prefix;
 			WaitingMsgList = new ArrayList();
 			SynWaitingMsgList = ArrayList.Synchronized(WaitingMsgList);
-            responseTimeOut = Garlario.ErrorHandling.IniFile.IniReadIntValue("MCS", "ResponseTimeout", 0, Utility.GetTracIni());
+            responseTimeOut = IniFile.IniReadIntValue("MCS", "ResponseTimeout", 0, Utility.GetTracIni());
 		}
 
 

@@ -46,15 +46,15 @@ namespace EvoInstrument
 		/// </summary>
 		private void OnError(string errorID, string p_description, object[] descriptionParams, uint helpID)
 		{
-			this.OnError(errorID, p_description, descriptionParams, null, null, helpID, "", "", LinkType.NoLink, "", "", LinkType.NoLink, (BuiltInIcons.Exclamation).ToString(), MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
+			this.OnError(errorID, p_description, descriptionParams, null, null, helpID, "", "", LinkType.NOLINK, "", "", LinkType.NOLINK, (BuiltInIcons.WARNING).ToString(), MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
 		}
 		private void OnError(string errorID, string p_description, object[] descriptionParams, object[] reasonParams, object[] solutionParams, uint helpID)
 		{
-			this.OnError(errorID, p_description, descriptionParams, reasonParams, solutionParams, helpID, "", "", LinkType.NoLink, "", "", LinkType.NoLink, (BuiltInIcons.Exclamation).ToString(), MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
+			this.OnError(errorID, p_description, descriptionParams, reasonParams, solutionParams, helpID, "", "", LinkType.NOLINK, "", "", LinkType.NOLINK, (BuiltInIcons.WARNING).ToString(), MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
 		}
 		private void OnError(string errorID, string p_description, object[] descriptionParams, object[] reasonParams, object[] solutionParams, uint helpID, string pLinkLabel1, string pLinkDestination1, LinkType pLinktype1, string linkLabel2, string pLinkDestination2, LinkType pLinktype2)
 		{
-			this.OnError(errorID, p_description, descriptionParams, reasonParams, solutionParams, helpID, pLinkLabel1, pLinkDestination1, pLinktype1, linkLabel2, pLinkDestination2, pLinktype2, (BuiltInIcons.Exclamation).ToString(), MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
+			this.OnError(errorID, p_description, descriptionParams, reasonParams, solutionParams, helpID, pLinkLabel1, pLinkDestination1, pLinktype1, linkLabel2, pLinkDestination2, pLinktype2, (BuiltInIcons.WARNING).ToString(), MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
 		}
 		private void OnError(string errorID, 
 			string p_description, 

@@ -6,8 +6,6 @@ namespace EvoInstrument
     using System.Windows.Forms;
     using System.Xml.Schema;
     using MCSLib;
-    using FACTSDatabase;
-    using Garlario.Error;
 
     /// <summary>
     /// Class definition for a XML message to redirect message -> response

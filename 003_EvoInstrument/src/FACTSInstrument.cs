@@ -14,8 +14,6 @@ using Microsoft.Win32;
 using Garlario.ErrorHandling;
 using Garlario.Utilities;
 using MCSLib;
-using FACTSDatabaseLib;
-using EvoConfigLib;
 
 namespace EvoInstrument
 {
@@ -57,7 +55,8 @@ namespace EvoInstrument
 		ERROR_INITERROR = 15, 
 		ERROR_RESTARTREQUESTED = 16, 
 		ERROR_RECOVERYPROCESS = 17,
-		ERROR_INFORMATION = 18
+		ERROR_INFORMATION = 18,
+		EVA_INFO = ERROR_INFORMATION
 	}
 
 	/// <summary>
@@ -72,7 +71,11 @@ namespace EvoInstrument
 		FB_Timeout = -1,		// Response timeout.
 		FB_Fatal_Error = -2,	// Error in executed macro.
 		FB_Error = -3,			// Error message
-		FB_Not_Implemented = -4	// Not implemented.
+		FB_Not_Implemented = -4,	// Not implemented.
+		// Names of the newer EvoInstrument that 012 uses.
+		FB_OK_AND_COMPLETED = FB_No_Error,
+		FB_ERROR_AND_COMPLETED = FB_Error,
+		FB_OK_WITH_ERROR = 2
 	}
 
 	/// <summary>
@@ -144,7 +147,8 @@ namespace EvoInstrument
 		/// <summary>
 		/// This instrument is a movable object inside the FACTS worktable and can affects inside its worktable area.
 		/// </summary>
-		WorktableAffected = 0x0080
+		WorktableAffected = 0x0080,
+		IT_OTHER = 0x0100
 	}
 
 	/// <summary>

@@ -9,21 +9,9 @@ namespace EvoInstrument
 	/// for the case that the inivalue does not exist. This saves Instruments
 	/// to write to inifile, thus not changing the checksum
 	/// </summary>
-	public class IniFile
+	public partial class IniFile
 	{
-		[DllImport( "kernel32" )]
-		private static extern bool WritePrivateProfileString( string section, string key, string val, string filePath );
-	
-		[DllImport( "kernel32" )]
-		private static extern int GetPrivateProfileInt( string section, string key, int def, string filePath );
-
-		[DllImport( "kernel32" )]
-		private static extern int GetPrivateProfileString(  string section, string key, string def, 
-															System.Text.StringBuilder retVal, 
-															int size, string filePath );
-
-		[DllImport( "kernel32" )]
-		private static extern int GetPrivateProfileSection( string section, byte[] retVal, int size, string filePath );
+		// The profile functions (kernel32 on Windows) are in IniFileProfile.cs.
 
 		/// <summary>
 		/// Any write changes the file and so its checksum; reading with a default avoids writing

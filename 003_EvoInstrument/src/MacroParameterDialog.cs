@@ -307,7 +307,7 @@ namespace EvoInstrument
 		/// </summary>
 		private void InitializeComponent()
 		{
-			ResourceManager resources = new ResourceManager(typeof (MacroParameterDialog));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof (MacroParameterDialog));
 			// 
 			// $this
 			// 

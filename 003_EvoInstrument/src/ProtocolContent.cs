@@ -32,10 +32,10 @@ namespace EvoInstrument
 		/// Link types default to CONTENTID, so the two short constructors and the copy constructors
 		/// leave them at CONTENTID rather than the enum's zero value.
 		/// </summary>
-		public LinkType LinkType1 = LinkType.CONTENTID;
+		public LinkType LinkType1 = LinkType.NOLINK;
 		public string LinkDestination1;
 		public string LinkLabel2;
-		public LinkType LinkType2 = LinkType.CONTENTID;
+		public LinkType LinkType2 = LinkType.NOLINK;
 		public string LinkDestination2;
 
 

@@ -86,6 +86,13 @@ namespace SCHEDULERLib
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [global::System.Runtime.InteropServices.DispIdAttribute(14)]
         public virtual extern void PropagateUserLogin([global::System.Runtime.InteropServices.In][global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)] string Name, [global::System.Runtime.InteropServices.In][global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)] string Password);
+
+        public virtual extern event _ILoaderEvents_InstrumentStateChangedEventHandler InstrumentStateChanged;
+        public virtual extern event _ILoaderEvents_InstrumentStartupProgressEventHandler InstrumentStartupProgress;
+        public virtual extern event _ILoaderEvents_InstrumentsReadyEventHandler InstrumentsReady;
+        public virtual extern event _ILoaderEvents_InstrumentsRegisteredEventHandler InstrumentsRegistered;
+        public virtual extern event _ILoaderEvents_StatusChangedEventHandler StatusChanged;
+        public virtual extern event _ILoaderEvents_InitShutdownProgressEventHandler InitShutdownProgress;
     }
 
     /// <summary>
@@ -298,6 +305,20 @@ namespace SCHEDULERLib
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [global::System.Runtime.InteropServices.DispIdAttribute(42)]
         public virtual extern global::SCHEDULERLib.SProcessInfo[] GetProcesses([global::System.Runtime.InteropServices.In] int All);
+
+        public virtual extern event _IPlannerEvents_StatusChangedEventHandler StatusChanged;
+        public virtual extern event _IPlannerEvents_PlannerErrorChangedEventHandler PlannerErrorChanged;
+        public virtual extern event _IPlannerEvents_PlanChangedEventHandler PlanChanged;
+        public virtual extern event _IPlannerEvents_ProcessStatusChangedEventHandler ProcessStatusChanged;
+
+        [global::System.Runtime.InteropServices.DispIdAttribute(43)]
+        public virtual extern global::SCHEDULERLib.SC_PlannerStatus Status { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+
+        [global::System.Runtime.InteropServices.DispIdAttribute(44)]
+        public virtual extern global::SCHEDULERLib.SC_PlannerError PlannerError { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+
+        [global::System.Runtime.InteropServices.DispIdAttribute(45)]
+        public virtual extern int Simulation { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
     }
 
     /// <summary>
@@ -347,6 +368,15 @@ namespace SCHEDULERLib
         PE_EXECUTIONERROR = 3,
         PE_TIMEVIOLATION = 4,
         PE_STOPPED = 5,
+        // Names of the newer type library that 009/012 use; values inferred (bit flags).
+        ERROR_Z_INIT = 8,
+        ERROR_FINGER_INIT = 16,
+        ERROR_GRIP_FL = 32,
+        ERROR_LIQUID = 64,
+        ERROR_SITEOPEN = 128,
+        SCC_PlanErr_None = 256,
+        SCC_PlanErr_Halted = 512,
+        SCC_PlanErr_Canceled = 1024,
     }
 
     public enum SC_PlannerStatus
@@ -367,6 +397,12 @@ namespace SCHEDULERLib
         PS_RUNNING = 256,
         PS_PAUSEREQUESTED = 512,
         PS_PAUSED = 1024,
+        // Names of the newer type library that 009/012 use.
+        SCC_PlannerStatus_Running = PS_RUNNING,
+        SCC_PlannerStatus_Pausing = PS_PAUSEREQUESTED,
+        SCC_PlannerStatus_Paused = PS_PAUSED,
+        PLSTA_PlanComplete = 2048,
+        PLSTA_StopComplete = 4096,
     }
 
     /// <summary>
@@ -379,5 +415,11 @@ namespace SCHEDULERLib
         PROC_FINISHED = 2,
         PROC_ERROR = 3,
         PROC_STOPPED = 4,
+        // Names of the newer type library that 012 uses.
+        PRSTA_ES_Prepared = PROC_IDLE,
+        PRSTA_ES_Running = PROC_BUSY,
+        PRSTA_ES_Terminated = PROC_FINISHED,
+        PRSTA_ES_Suspended = PROC_STOPPED,
+        PRSTA_ES_Suspending = 5,
     }
 }

@@ -36,7 +36,13 @@ namespace Garlario.TELDARA.Global
             /// Evo is running but it is not available to be controlled by the touch screen.
             /// This will happen when you switch Evoware to user mode.
             /// </summary>
-            NotAvailableForRemoteOperation
+            NotAvailableForRemoteOperation,
+            // Names used by 009/011; GetCurrentState treats 0 as not running.
+            NOT_YET_DETECTED = Unknown,
+            DOWN = Unknown,
+            RUN = AvailableForRemoteOperation,
+            Busy = NotAvailableForRemoteOperation,
+            UnexpectedState
         }
 
         /// <summary>
@@ -57,7 +63,8 @@ namespace Garlario.TELDARA.Global
             /// <summary>
             /// Method execution has been finished
             /// </summary>
-            EndRun
+            EndRun,
+            Default = None
         }
 
         /// <summary>
@@ -215,7 +222,21 @@ namespace Garlario.TELDARA.Global
 			///<summary> error while logging on </summary>
 			STATUS_LOGON_ERROR = 0x00800000,
 			///<summary> unknown instrument state </summary>
-			STATUS_STATUS_ERROR = 0x01000000
+			STATUS_STATUS_ERROR = 0x01000000,
+			// Names used by 009 E2System (flags combined with the planner status).
+			SC_IDLE = STATUS_IDLE,
+			SC_RUNNING = STATUS_RUNNING,
+			SC_STOP = STATUS_STOPPED,
+			SC_ERROR = STATUS_ERROR,
+			SC_SIMULATION = STATUS_SIMULATION,
+			SC_MEASUREMENT_RUNNING = 0x00008000,
+			SC_OFFLINE = 0x02000000,
+			SC_SCHEDULER_INVALID_RETURN_VALUE = 0x04000000,
+			SELECT_ROBOT_ARM = 0x08000000,
+			INIT_ARM = 0x10000000,
+			GRIP_FLASK = 0x20000000,
+			ROBOTARM_ERROR = 0x40000000,
+			SC_WRONG_CONVEYOR_STATUS = unchecked((int)0x80000000)
 		}
 		
 		/// <summary>
@@ -242,7 +263,16 @@ namespace Garlario.TELDARA.Global
 			///<summary> script is in simulation mode </summary>
 			SS_SIMULATION,
 			///<summary> unknown instrument state </summary>
-			SS_STATUS_ERROR
+			SS_STATUS_ERROR,
+			// Names used by 009 E2System.
+			IDLE = SS_IDLE,
+			BUSY = SS_BUSY,
+			ABORTED = SS_ABORTED,
+			STOPPED = SS_STOPPED,
+			PIPETTING = SS_PIPETTING,
+			ERROR = SS_ERROR,
+			SIMULATION = SS_SIMULATION,
+			ERROR_IN_NAMED_PIPE_ACCESS
 		}
 
         /// <summary>
@@ -299,7 +329,8 @@ namespace Garlario.TELDARA.Global
 			/// <summary>
 			/// Red and flashing
 			/// </summary>
-			RED_FLASHING
+			RED_FLASHING,
+			NotDetected = UNKNOWN
 		}
 
 		/// <summary>
@@ -325,7 +356,13 @@ namespace Garlario.TELDARA.Global
             /// <summary>
             /// An error occured
             /// </summary>
-            exceptionOccured
+            exceptionOccured,
+            // Names used by 009/011/012.
+            NOT_SPECIFIED = unknown,
+            SUCCESS = successful,
+            ERROR = unsuccessful,
+            WARNING,
+            UnableToExecute
         }
 		
 

@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using Garlario.TELDARA.EvoSystemAdapter.Global;
 using Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2;
 using Garlario.TELDARA.EvoSystemAdapter.Systems;
 using Garlario.TELDARA.EvoSystemAdapter.E2State;
@@ -14,7 +13,6 @@ using Garlario.MCS;
 using Garlario.MCS.CommonMessages;
 using Garlario.MCS.Messages.Standard;
 using Garlario.MCS.Messages.Standard.EVOware;
-using Garlario.MCS.Wrapper;
 using Garlario.UserManagement.Security;
 
 #endregion
@@ -87,7 +85,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Adapters
             string loginName = string.Empty;
             string strResult = string.Empty;
             string additionalErrorInformation = string.Empty;
-            EvoConstants.TestResultType resultCode = EvoConstants.TestResultType.Success;
+            EvoConstants.TestResultType resultCode = EvoConstants.TestResultType.SUCCESS;
 
             // Only the Busy state blocks the user lookup; every other system state goes on to read
             // the login.

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Garlario.TELDARA.Global;
-using Garlario.TELDARA.Global.EvoConstants;
+using static Garlario.TELDARA.Global.EvoConstants;
 using Garlario.TELDARA.EvoSystemAdapter.Systems;
-using Garlario.TELDARA.EvoSystemAdapter.Automation.EvoSysStateAgents;
 using Garlario.LoggerWrapper;
 
 

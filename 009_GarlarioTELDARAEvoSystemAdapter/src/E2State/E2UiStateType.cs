@@ -45,6 +45,16 @@ namespace Garlario.TELDARA.EvoSystemAdapter.E2State
         RunStopped = 12,
 
         /// <summary>Catch all state indicates an invalid state! Should never occur!!!</summary>
-        CatchAllInvalid = 13
+        CatchAllInvalid = 13,
+        // Names used by 012 EVOAdapter.
+        SYSTEM_IDLE = FileSelection,
+        RUN_READY = RunIdle,
+        RUN_FINISHED = RunFinished,
+        RUN_PAUSED = RunPaused,
+        RUN_RUNNING = RunRunning,
+        RUN_ABORTED = RunAborted,
+        INITIALIZE = RunInitialization,
+        PAUSING = RunPausedRequested,
+        RESUMING = 14
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using Garlario.TELDARA.Global;
-using Garlario.TELDARA.Global.EvoConstants;
-using Garlario.TELDARA.PersistentObjects.PPObjects;
 using Garlario.TELDARA.Shared.Parameters;
 using Garlario.TELDARA.EvoSystemAdapter.Systems;
 using Garlario.LoggerWrapper;

@@ -1,7 +1,6 @@
 using System;
 using Garlario.TELDARA.EvoSystemAdapter.Utils;
 using Garlario.TELDARA.Global;
-using Garlario.TELDARA.Shared.States;
 using Garlario.TELDARA.Shared.Parameters;
 using Garlario.TELDARA.EvoSystemAdapter.E2State;
 

@@ -1,11 +1,8 @@
 using System;
 using Garlario.TELDARA.Global;
-using Garlario.TELDARA.Global.EvoConstants;
-using Garlario.TELDARA.PersistentObjects.PPObjects;
 using Garlario.TELDARA.Shared.Parameters;
 using Garlario.TELDARA.EvoSystemAdapter.Systems;
 using Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2;
-using Garlario.TELDARA.PersistentObjects.PPObjects.Repository;
 using Garlario.TELDARA.EvoSystemAdapter;
 using Garlario.LoggerWrapper;
 

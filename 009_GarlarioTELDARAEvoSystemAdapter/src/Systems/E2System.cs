@@ -5,7 +5,6 @@ using SCHEDULERLib;
 using Garlario.TELDARA.Global;
 using Garlario.TELDARA.Shared;
 using Garlario.TELDARA.Shared.Parameters;
-using Garlario.TELDARA.Shared.States;
 using Garlario.TELDARA.EvoSystemAdapter.E2State;
 using Garlario.LoggerWrapper;
 using Garlario.NamedPipe;
@@ -915,6 +914,21 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
                     // Startup counts as done once the window title is no longer classified as the
                     // login state.
                     _startupReady = !(_stateMachine.GetStateTypeResponsibleFor(stateBlock) == E2UiStateType.Login);
+                    if (_startupReady)
+                    {
+                        // Logged on once EVOware is past its login: attach to the scheduler.
+                        _loggedOn = true;
+                        try
+                        {
+                            Main main = new MainClass();
+                            _planner = main.GetPlanner();
+                            _loader = main.GetLoader();
+                        }
+                        catch (Exception e)
+                        {
+                            Log.LogError("IsLogonReady(): scheduler not available", e);
+                        }
+                    }
                 }
                 else
                 {
@@ -927,8 +941,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
             }
             else
             {
-                // The process being ready is not enough; Logoff clears _loggedOn, and nothing in
-                // this class sets it back to true.
+                // The process being ready is not enough; Logoff clears _loggedOn.
                 result = _loggedOn;
             }
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using Garlario.LoggerWrapper;
 using Garlario.MCS.Messages;
-using Garlario.MCS.Messages.Factory;
 using Garlario.MCS.Messages.Standard.EVOware;
 
 namespace Garlario.TELDARA.EvoSystemAdapter.Utils

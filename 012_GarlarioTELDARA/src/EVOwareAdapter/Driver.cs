@@ -9,6 +9,7 @@ using System.Configuration;
 using System.Windows.Forms;
 using System.Threading;
 using Garlario.MCS.Contract.Message;
+using Message = Garlario.TELDARA.SystemAdapter.Message;
 using Garlario.ErrorHandling;
 using Garlario.TELDARA.SystemAdapter;
 using Garlario.NamedPipe;
@@ -58,23 +59,23 @@ namespace Garlario.TELDARA.EVOwareAdapter
                     {
 
                         case "DEBUG":
-                            Log.LogLevel = Log.SeverityLevel.DEBUG;
+                            Log.LogLevel = Log.SeverityLevel.Debug;
                             break;
 
                         case "INFO":
-                            Log.LogLevel = Log.SeverityLevel.INFO;
+                            Log.LogLevel = Log.SeverityLevel.Info;
                             break;
 
                         case "WARNING":
-                            Log.LogLevel = Log.SeverityLevel.WARNING;
+                            Log.LogLevel = Log.SeverityLevel.Warning;
                             break;
 
                         case "ERROR":
-                            Log.LogLevel = Log.SeverityLevel.ERROR;
+                            Log.LogLevel = Log.SeverityLevel.Error;
                             break;
 
                         default:
-                            Log.LogLevel = Log.SeverityLevel.FATAL;
+                            Log.LogLevel = Log.SeverityLevel.Fatal;
                             break;
                     }
                     Log.LogInfo("Log level from config file:" + lvlStr);
@@ -82,7 +83,7 @@ namespace Garlario.TELDARA.EVOwareAdapter
                 catch (Exception e)
                 {
                     //Default when not configured in App.Config
-                    Log.LogLevel = Log.SeverityLevel.DEBUG;
+                    Log.LogLevel = Log.SeverityLevel.Debug;
                     Log.LogWarn("Failed to read log level from config file", e);
                 }
 

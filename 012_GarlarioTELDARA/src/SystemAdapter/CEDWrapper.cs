@@ -38,31 +38,31 @@ namespace Garlario.TELDARA.SystemAdapter
         public static void ShowError(string errorID, string descriptionText)
         {
             // Empty reason and solution strings are passed rather than null.
-            ShowCED(BuiltInIcons.icoError, errorID, descriptionText, string.Empty, string.Empty);
+            ShowCED(BuiltInIcons.ERROR, errorID, descriptionText, string.Empty, string.Empty);
         }
         //----------------------------------------------------------------------------------
         public static void ShowError(string errorID, string descriptionText, string reasonText, string solutionText)
         {
-            ShowCED(BuiltInIcons.icoError, errorID, descriptionText, reasonText, solutionText);
+            ShowCED(BuiltInIcons.ERROR, errorID, descriptionText, reasonText, solutionText);
         }
         //----------------------------------------------------------------------------------
         public static void ShowWarning(string errorID, string descriptionText)
         {
-            ShowCED(BuiltInIcons.icoWarning, errorID, descriptionText, string.Empty, string.Empty);
+            ShowCED(BuiltInIcons.WARNING, errorID, descriptionText, string.Empty, string.Empty);
         }
         //----------------------------------------------------------------------------------
         public static void ShowWarning(string errorID, string descriptionText, string reasonText, string solutionText)
         {
-            ShowCED(BuiltInIcons.icoWarning, errorID, descriptionText, reasonText, solutionText);
+            ShowCED(BuiltInIcons.WARNING, errorID, descriptionText, reasonText, solutionText);
         }
         //----------------------------------------------------------------------------------
         public static void ShowInfo(string errorID, string descriptionText)
         {
-            ShowCED(BuiltInIcons.icoInformation, errorID, descriptionText, string.Empty, string.Empty);
+            ShowCED(BuiltInIcons.INFO, errorID, descriptionText, string.Empty, string.Empty);
         }
         public static void ShowInfo(string errorID, string descriptionText, string reasonText, string solutionText)
         {
-            ShowCED(BuiltInIcons.icoInformation, errorID, descriptionText, reasonText, solutionText);
+            ShowCED(BuiltInIcons.INFO, errorID, descriptionText, reasonText, solutionText);
         }
 
         public static void ShowCED(BuiltInIcons icon, string errorID, string descriptionText, string reasonText, string solutionText)
@@ -72,8 +72,8 @@ namespace Garlario.TELDARA.SystemAdapter
             if (_applicationName == null)
                 InitCEDWrapper(IntPtr.Zero, "TELDARA", "EVOware Driver", Thread.CurrentThread.CurrentUICulture);
             ErrorMessageHandler cedLink = new ErrorMessageHandler();
-            LinkType servDesk = LinkType.LinkNone;
-            LinkType errManager = LinkType.LinkNone;
+            LinkType servDesk = LinkType.NOLINK;
+            LinkType errManager = LinkType.NOLINK;
             CultureInfo culture = _currentCulture;
             // Parsing the name "OK" gives the same value as MessageBoxButtons.OK; a renamed member
             // fails here at runtime.
@@ -82,7 +82,7 @@ namespace Garlario.TELDARA.SystemAdapter
             DialogResult result = new DialogResult();
             // Description, reason and solution are passed without format parameters, so texts are
             // shown as given.
-            result = cedLink.ShowError(errorID, // error message id
+            result = (DialogResult)cedLink.ShowError(errorID, // error message id
                                        descriptionText, // error description
                                        null, //error description parameters
                                        _applicationName, //Application name

@@ -182,6 +182,34 @@ namespace Garlario.TELDARA.SystemAdapter
             }
         }
 
+        /// <summary>
+        /// Polls the jobs every JOB_POLL_INTERVAL ms on the calling thread (the driver's background
+        /// worker) and follows the planner's plan changes once the scheduler is attached.
+        /// </summary>
+        public void Start()
+        {
+            bool planChangedAttached = false;
+            while (true)
+            {
+                try
+                {
+                    if (!planChangedAttached && _e2Adapter.EVOsystem.SchedulerPlanner != null)
+                    {
+                        _e2Adapter.EVOsystem.SchedulerPlanner.PlanChanged += SPlanner_PlanChanged;
+                        planChangedAttached = true;
+                    }
+                    UpdateJobHistory();
+                }
+                catch (Exception e)
+                {
+                    Log.LogError("Job update failed", e);
+                }
+                Thread.Sleep(JOB_POLL_INTERVAL);
+            }
+        }
+
+        private const int JOB_POLL_INTERVAL = 2000;
+
         private static string GetCPUID()
         {
             string cpuID = string.Empty;
@@ -921,7 +949,7 @@ namespace Garlario.TELDARA.SystemAdapter
                     }
                     else if (actState.Type.Equals(E2UiStateType.PAUSING))
                     {
-                        state = SystemState.SUSPENDING;
+                        state = SystemState.SUSPENDED;
                     }
                     else
                     {

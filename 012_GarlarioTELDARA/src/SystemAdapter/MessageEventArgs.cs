@@ -6,7 +6,6 @@ using System.ServiceModel;
 using Garlario.MCS.Contract.Message;
 using Garlario.TELDARA.EvoSystemAdapter;
 using SCHEDULERLib;
-using Garlario.TELDARA.SystemAdapter.Arm;
 
 namespace Garlario.TELDARA.SystemAdapter
 {

@@ -12,7 +12,9 @@ namespace Garlario.TELDARA.SystemAdapter
     using Garlario.MCS.CommonMessages;
     using Garlario.MCS.Messages.CommonErrorDialog;
     using Garlario.MCS.Messages.Standard.EVOware;
-    using Garlario.MCS.Messages.Standard.EVOware.Environment;
+    using Driver = Garlario.MCS.Messages.Standard.EVOware.Error.Question.Driver;
+    using E2State = Garlario.TELDARA.EvoSystemAdapter.E2State;
+    using Garlario.MCS.Contract.Message;
     using Garlario.MCS.Messages.Standard.EVOware.Error;
     using Garlario.MCS.Messages.Standard.EVOware.Error.Answer;
     using Garlario.MCS.Messages.Standard.EVOware.Error.Question;
@@ -182,7 +184,7 @@ namespace Garlario.TELDARA.SystemAdapter
         {
             foreach (Job running in EVOAdapter.Joblist.Values)
             {
-                if ((running.Name == jobName) && (running.ActualJobState == Job.JobState.Running))
+                if ((running.Name == jobName) && (running.ActualJobState == Job.JobState.STARTED))
                 {
                     return running;
                 }
@@ -216,28 +218,28 @@ namespace Garlario.TELDARA.SystemAdapter
         {
             _cedChallange = (CedChallenge)new CedChallenge().Subscribe(OnCEDChallenge);
             _cedResponse = (CedResponse)new CedResponse().Subscribe(OnCEDResponse);
-            _barcodeError = (Barcode)new Barcode(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _clotError = (Clot)new Clot(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _detectError = (Detect)new Detect(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _dilutorError = (Diluter)new Diluter(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _dilutorCheckError = (DiluterCheck)new DiluterCheck(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _ditiFetckError = (DitiFetch)new DitiFetch(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _ditiLostError = (DitiLost)new DitiLost(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _ditiMountedError = (DitiMounted)new DitiMounted(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _ditiTemoError = (DitiTemo)new DitiTemo(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _doorLockError = (DoorLock)new DoorLock(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _driverError = (Driver)new Driver(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _gripError = (Grip)new Grip(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _initializeError = (Initialize)new Initialize(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _instrumentError = (Instrument)new Instrument(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _lacError = (LAC)new LAC(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _msgBoxError = (MsgBox)new MsgBox(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _stackerError = (Stacker)new Stacker(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _vacuumWasteError = (VacuumWaste)new VacuumWaste(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _wrcError = (WRC)new WRC(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _userPrompt = (UserPrompt)new UserPrompt(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _setVariablePrompt = (SetVariablePrompt)new SetVariablePrompt(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessage);
-            _responseError = (Response)new Response(ErrorMessageBase.TargetReceiverDevice.CAS).Subscribe(OnErrorMessageResponse);
+            _barcodeError = (Barcode)new Barcode(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _clotError = (Clot)new Clot(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _detectError = (Detect)new Detect(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _dilutorError = (Diluter)new Diluter(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _dilutorCheckError = (DiluterCheck)new DiluterCheck(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _ditiFetckError = (DitiFetch)new DitiFetch(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _ditiLostError = (DitiLost)new DitiLost(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _ditiMountedError = (DitiMounted)new DitiMounted(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _ditiTemoError = (DitiTemo)new DitiTemo(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _doorLockError = (DoorLock)new DoorLock(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _driverError = (Driver)new Driver(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _gripError = (Grip)new Grip(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _initializeError = (Initialize)new Initialize(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _instrumentError = (Instrument)new Instrument(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _lacError = (LAC)new LAC(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _msgBoxError = (MsgBox)new MsgBox(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _stackerError = (Stacker)new Stacker(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _vacuumWasteError = (VacuumWaste)new VacuumWaste(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _wrcError = (WRC)new WRC(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _userPrompt = (UserPrompt)new UserPrompt(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _setVariablePrompt = (SetVariablePrompt)new SetVariablePrompt(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessage);
+            _responseError = (Response)new Response(ErrorMessageBase.TargetReceiverDevice.Unspecified).Subscribe(OnErrorMessageResponse);
         }
 
         /// <summary>
@@ -264,7 +266,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 // process name is used instead. Only the exact empty string triggers this
                 // fallback.
                 string scriptName = questionMessageBase.ScriptName == string.Empty ? questionMessageBase.ProcessName : questionMessageBase.ScriptName;
-                this.UserPromptOccurred(scriptName, Message.SeverityType.Information, questionMessageBase.DisplayString, questionMessageBase.MsgID);
+                this.UserPromptOccurred(scriptName, Message.SeverityType.Info, questionMessageBase.DisplayString, questionMessageBase.MsgID);
             }
         }
 
@@ -282,7 +284,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 {
                     // The response is matched to its prompt through OriginMsgGuid. This must equal
                     // the MsgID recorded in OnErrorMessage.
-                    this.UserPromptHandled(scriptName, Message.SeverityType.Information, string.Empty, response.OriginMsgGuid);
+                    this.UserPromptHandled(scriptName, Message.SeverityType.Info, string.Empty, response.OriginMsgGuid);
                 }
                 else
                 {
@@ -292,7 +294,7 @@ namespace Garlario.TELDARA.SystemAdapter
                         userInput += Environment.NewLine;
                         userInput = userInput + "Additional user Input: " + response.ResponseInformation;
                     }
-                    this.UserPromptHandled(scriptName, Message.SeverityType.Information, userInput, response.OriginMsgGuid);
+                    this.UserPromptHandled(scriptName, Message.SeverityType.Info, userInput, response.OriginMsgGuid);
                 }
             }
         }
@@ -313,7 +315,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 switch (cedChallenge.Payload.CedLevel)
                 {
                     case CedChallenge.CedLevel.accept:
-                        messageSeverity = Message.SeverityType.Information;
+                        messageSeverity = Message.SeverityType.Info;
                         break;
                     case CedChallenge.CedLevel.abort:
                         messageSeverity = Message.SeverityType.Warning;
@@ -322,7 +324,7 @@ namespace Garlario.TELDARA.SystemAdapter
                         messageSeverity = Message.SeverityType.Error;
                         break;
                     default:
-                        messageSeverity = Message.SeverityType.Information;
+                        messageSeverity = Message.SeverityType.Info;
                         break;
                 }
 
@@ -340,7 +342,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 string scriptName = cedResponse.ScriptName == string.Empty ? cedResponse.ProcessName : cedResponse.ScriptName;
                 // The answering user's name is passed in the forwarded text. Severity is always
                 // Information, whatever the level of the original challenge.
-                this.UserPromptHandled(scriptName, Message.SeverityType.Information, "User " + cedResponse.Payload.Username + " has answered.", cedResponse.Payload.SyncId);
+                this.UserPromptHandled(scriptName, Message.SeverityType.Info, "User " + cedResponse.Payload.Username + " has answered.", cedResponse.Payload.SyncId);
             }
         }
 
@@ -444,7 +446,7 @@ namespace Garlario.TELDARA.SystemAdapter
                     string runId = "Run " + DateTime.Now.ToString(DATETIME_FORMATSTRING);
                     RunEventArgs eventArgs = new RunEventArgs();
                     Run newRunObj = new Run();
-                    newRunObj.ActualSystemState = SystemState.Running;
+                    newRunObj.ActualSystemState = SystemState.RUNNING;
                     newRunObj.Name = runId;
                     newRunObj.Id = runId;
                     newRunObj.Progress = 0;
@@ -479,7 +481,7 @@ namespace Garlario.TELDARA.SystemAdapter
                     // The job name is the process file name without its folder or extension. This
                     // is the name that GetRunningJobByName matches against.
                     string procedureName = System.IO.Path.GetFileNameWithoutExtension(runMsg.ProcessName);
-                    Job job = new Job() { Id = procedureOrder.ToString(), Name = procedureName, ActualJobState = Job.JobState.Running, StartTime = DateTime.Now };
+                    Job job = new Job() { Id = procedureOrder.ToString(), Name = procedureName, ActualJobState = Job.JobState.STARTED, StartTime = DateTime.Now };
                     job.EndTime = job.StartTime.AddMinutes(1);
                     // add it to the dictionary...
                     EVOAdapter.Joblist.Add("0", job);
@@ -491,7 +493,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 EVOAdapter.IsBeginRunReceived = true;
 
                 #region Send start message
-                Message.SeverityType messageSeverity = Message.SeverityType.Information;
+                Message.SeverityType messageSeverity = Message.SeverityType.Info;
                 Message.EventType eventType = Message.EventType.RunStart;
                 string runMessage = "Run started";
                 try
@@ -536,7 +538,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 EVOAdapter.IsRunning = false;
                 EndRun endMsg = (EndRun)msg;
 
-                Message.SeverityType messageSeverity = Message.SeverityType.Information;
+                Message.SeverityType messageSeverity = Message.SeverityType.Info;
                 Message.EventType eventType = Message.EventType.Unknown;
                 string endMessage = "";
                 // Errors take precedence over warnings. A run with both is reported only as
@@ -555,7 +557,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 }
                 else
                 {
-                    messageSeverity = Message.SeverityType.Information;
+                    messageSeverity = Message.SeverityType.Info;
                     eventType = Message.EventType.RunSuccess;
                     endMessage = "Your Run completed successfully";
                 }
@@ -597,7 +599,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 {
                     // send a warning message to all frontends
                     Message newMessage = new Message();
-                    newMessage.Severity = Message.SeverityType.Debug;
+                    newMessage.Severity = Message.SeverityType.Comment;
                     newMessage.MessageType = Message.EventType.Unknown;
                     // The order here is the reverse of the prompt handlers: the process name comes
                     // first, with the script name as fallback.
@@ -635,7 +637,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 // Nothing is forwarded unless a case below sets this flag. Unknown statuses,
                 // standard-mode process reports and answered questions are all dropped.
                 bool messageToSend = false;
-                Message.SeverityType messageSeverity = Message.SeverityType.Information;
+                Message.SeverityType messageSeverity = Message.SeverityType.Info;
                 Message.EventType eventType = Message.EventType.Unknown;
 
                 switch (factsMessage.Status)
@@ -646,7 +648,7 @@ namespace Garlario.TELDARA.SystemAdapter
                         // EndRun, so a process report here would duplicate them.
                         if (EVOAdapter.E2Adapter.EVOsystem.IsEvowareInStandardMode())
                         {
-                            messageSeverity = Message.SeverityType.Information;
+                            messageSeverity = Message.SeverityType.Info;
                             eventType = Message.EventType.Unknown;
                             // in case TELDARA: in standard mode, process reports will be sent by run start/stop/success
                             // they have to occur as comments...
@@ -660,14 +662,14 @@ namespace Garlario.TELDARA.SystemAdapter
                                 // Job is started
                                 if (factsMessage.Msg.StartsWith("Start Process"))
                                 {
-                                    messageSeverity = Message.SeverityType.Information;
+                                    messageSeverity = Message.SeverityType.Info;
                                     eventType = Message.EventType.RunStart;
                                     messageToSend = true;
                                 }
                                 // Job is Ended(normally)
                                 else if (factsMessage.Msg.StartsWith("Process") && factsMessage.Msg.EndsWith("finished successfully!"))
                                 {
-                                    messageSeverity = Message.SeverityType.Information;
+                                    messageSeverity = Message.SeverityType.Info;
                                     eventType = Message.EventType.RunSuccess;
                                     messageToSend = true;
                                 }
@@ -713,9 +715,9 @@ namespace Garlario.TELDARA.SystemAdapter
                                     Log.LogDebug("Set all running and idle jobs to stopped");
                                     foreach (Job job in EVOAdapter.Joblist.Values)
                                     {
-                                        if (job.ActualJobState == Job.JobState.Running || job.ActualJobState == Job.JobState.Idle)
+                                        if (job.ActualJobState == Job.JobState.STARTED || job.ActualJobState == Job.JobState.ENTERED)
                                         {
-                                            job.ActualJobState = Job.JobState.Stopped;
+                                            job.ActualJobState = Job.JobState.ABORTED;
                                             Log.LogDebug("jobs to stopped:" + job.Id);
                                             try
                                             {
@@ -750,24 +752,24 @@ namespace Garlario.TELDARA.SystemAdapter
                         messageToSend = true;
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_QUESTION_ANSWERED:
-                        messageSeverity = Message.SeverityType.Information;
+                        messageSeverity = Message.SeverityType.Info;
                         eventType = Message.EventType.RunSuccess;
                         // The answer is reported through the result messages instead, so
                         // forwarding it here would duplicate it.
                         messageToSend = false; // result messages are used for this informations...
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_PROCESS_ERROR:
-                        messageSeverity = Message.SeverityType.Information;
+                        messageSeverity = Message.SeverityType.Info;
                         eventType = Message.EventType.ErrorRecovery;
                         messageToSend = true;
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_PROCESS_ERROR_RECOVERY:
-                        messageSeverity = Message.SeverityType.Information;
+                        messageSeverity = Message.SeverityType.Info;
                         eventType = Message.EventType.RunStop;
                         messageToSend = true;
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_END_OF_DEVICE_COMMUNICATION:
-                        messageSeverity = Message.SeverityType.Information;
+                        messageSeverity = Message.SeverityType.Info;
                         eventType = Message.EventType.ApplicationStopped;
                         messageToSend = true;
                         break;
