@@ -14,5 +14,7 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
         PersistingChunkSuccessful,
         DownloadSuccessful,
         PreparationOfDownloadFailed,
+        ChunkAlreadyExist,
+        Success = DownloadSuccessful,
     }
 }

@@ -8,7 +8,7 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
     {
         IConnectionSettings Data { get; set; }
 
-        bool TrySaveChanges(int retries);
+        bool TrySaveChanges(int retries = 1);
 
         bool TrySetDataFromDataStore(int retries);
     }

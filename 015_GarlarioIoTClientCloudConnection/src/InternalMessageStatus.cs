@@ -13,6 +13,13 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
         Downloaded = 2,
         TokenRequest = 3,
         InvalidToken = 4,
-        PendingDownload = 5
+        PendingDownload = 5,
+        ProcessingInProgress = 6,
+        ProcessingFailed = 7,
+        // Names the remote deployment module uses for the states above.
+        FailedDeleted = PendingDeletion,
+        ProcessingFinished = Downloaded,
+        TokenExpired = InvalidToken,
+        DownloadAndInstallationStartWasRequested = PendingDownload
     }
 }

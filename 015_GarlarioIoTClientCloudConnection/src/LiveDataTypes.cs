@@ -43,6 +43,8 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
 
         ProgressBarPercentage,
 
-        SoftwareVersion
+        SoftwareVersion,
+
+        IoTHubConnectionChanged
     }
 }

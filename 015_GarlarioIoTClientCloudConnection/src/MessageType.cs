@@ -30,6 +30,14 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
         Hardware,
         SystemConfig,
         PropertyUpdate,
-        RemoteUpdate
+        RemoteUpdate,
+        RemoteCommandPushPackage,
+        ConnectionMessages,
+        ApplicationToHost,
+        ResetToCloud,
+        DeviceRemoteDeployment,
+        RemoteDeployment,
+        RemoteDeploymentTokenRequest,
+        RemoteDeploymentStatusExchange
     }
 }

@@ -36,7 +36,7 @@ namespace Garlario.IoT.Client.CloudConnection.IoTHub
                 DateTime = DateTime.Now,
                 MessageType = LiveDataTypes.IoTHubConnectionChanged.ToString(),
                 Content = "NotConnected",
-                MessageSeverity = MessageSeverity.WARN.ToString()
+                MessageSeverity = MessageSeverity.Warning.ToString()
             };
             var disconnectMessages = new List<LiveMessagePayload> { disconnectMessage };
             var myTestMessage = new Contracts.Message

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Garlario.IoT.Client.CloudConnection.IoTHub;
 
-[ExcludeFromCodeCoverage]
 internal interface ICloudBlockBlobWrapper
 {
     /// <summary>

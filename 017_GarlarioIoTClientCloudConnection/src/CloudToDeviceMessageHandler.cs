@@ -164,16 +164,16 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers
 
 		private List<InternalMessage> CreateListOfProcessableMessages(List<InternalMessage> messages)
 		{
-			var resetMessages = messages.Where(x => x.MessageType == MessageType.ResetNfc.ToString()).ToList();
-			// Every message other than ResetNfc is processable at once; only ResetNfc messages can
-			// be held back as part of a set.
+			var resetMessages = messages.Where(x => x.MessageType == MessageType.RemoteDeployment.ToString()).ToList();
+			// Every message other than RemoteDeployment is processable at once; only RemoteDeployment
+			// messages can be held back as part of a set.
 			var allProcessableMessages = new List<InternalMessage>(messages.ToList().Except(resetMessages).ToList());
 
 			var multipleMessages = new List<InternalMessage>();
 
 			foreach (var message in resetMessages)
 			{
-				// A ResetNfc message declaring one part or fewer stands alone and is delivered
+				// A RemoteDeployment message declaring one part or fewer stands alone and is delivered
 				// without waiting.
 				if (message.Payload.NumberOfMessages <= 1)
 				{
@@ -321,10 +321,10 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers
 			}
 
 			return messages.Where(xx =>
-				xx.MessageType == MessageType.ResetNfc.ToString() ||
-				xx.MessageType == MessageType.StartNfc.ToString() ||
-				xx.MessageType == MessageType.TargetMapConfiguration.ToString() ||
-				xx.MessageType == MessageType.ConsumableSetDeploymentJob.ToString()).ToList();
+				xx.MessageType == MessageType.RemoteDeployment.ToString() ||
+				xx.MessageType == MessageType.DeviceRemoteDeployment.ToString() ||
+				xx.MessageType == MessageType.PropertyUpdate.ToString() ||
+				xx.MessageType == MessageType.RemoteUpdate.ToString()).ToList();
 		}
 
         public void Dispose()

@@ -61,11 +61,12 @@ public class InstrumentRegistration: IInstrumentRegistration
     var responseBody = await httpRequestResult.Content.ReadAsStringAsync();
      
     if(!httpRequestResult.IsSuccessStatusCode)
-      throw new  HttpRequestException(responseBody, null, httpRequestResult.StatusCode);
+      // net48 has no StatusCode on HttpRequestException, so the status travels in Data.
+      throw new  System.Net.Http.HttpRequestException(responseBody) { Data = { ["StatusCode"] = httpRequestResult.StatusCode } };
 
     // Case-insensitive matching lets camelCase JSON fields bind to the PascalCase model
     // properties.
-    var responseModel = System.Text.Json.JsonSerializer.Deserialize<RegistrationResponseModel>(responseBody, new ()
+    var responseModel = System.Text.Json.JsonSerializer.Deserialize<RegistrationResponseModel>(responseBody, new System.Text.Json.JsonSerializerOptions()
                                                                                                               {
                                                                                                                 PropertyNameCaseInsensitive = true
                                                                                                               });

@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
 {

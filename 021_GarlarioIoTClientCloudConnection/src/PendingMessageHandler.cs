@@ -68,7 +68,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
          message.MessageStatus = InternalMessageStatus.ProcessingInProgress;
          _cloudMessageDataStore.UpdateMessageIfPossible(message, typeof(ICloudModule));
          
-         ReportMessageStatusToGrpcServer(message, PackageStatusFactory.CreateDownloadingStatusInstance());
+         ReportMessageStatusToGrpcServer(message, PackageStatusFactory.CreateDownloadingStatusInstance((ulong)message.Payload.FileSizeInBytes, 0));
 
          if (!DownloadPackage(message)) return false;
          
@@ -78,7 +78,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
          _cloudMessageDataStore.UpdateMessageIfPossible(message, typeof(ICloudModule));
 
          _messageSender.SendPendingMessageStatusToIoTHub(message.Payload.ResourceId, "Downloaded",
-            "Download digital content finished successfully.");
+            "Download digital content finished successfully.", string.Empty);
          _loggingChannel.Log(() => "Download digital content finished successfully",Severity.DEBUG);
          
          return true;
@@ -217,9 +217,8 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
          }
 
          countOfAttempts++;
-         // Retries with the original message object, not the refreshed one returned from the data
-         // store.
-         return DownloadPackage(messageWhereTokenIsExpired, countOfAttempts);
+         // Retries with the refreshed message, which carries the new token.
+         return DownloadPackage(_tokenRefreshedMessage, countOfAttempts);
       }
       private void NotifyRemoteDeploymentAboutFail(string description, string additionalData, string resourceIdOfMessage)
       {
@@ -231,8 +230,8 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
          _cloudMessageDataStore.UpdateMessageIfPossible(messageToDelete, typeof(ICloudModule));
       }
       /// <summary>
-      /// Returns the first stored message with the same ResourceId that is PackageInformation and
-      /// has an unexpired token, or null after all polls; blocks the calling thread for timeout
+      /// Returns the first stored message with the same ResourceId and message type that has an
+      /// unexpired token, or null after all polls; blocks the calling thread for timeout
       /// milliseconds between polls.
       /// </summary>
       private InternalMessage WaitUntilTokenIsRefreshed(InternalMessage message, int timeout)
@@ -244,7 +243,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
 
             if (newMessageInDataStore != null)
             {
-               if (newMessageInDataStore.MessageType.Equals(MessageType.PackageInformation.ToString()) &&
+               if (newMessageInDataStore.MessageType.Equals(message.MessageType) &&
                    !newMessageInDataStore.IsTokenExpired)
                {
                   return newMessageInDataStore;

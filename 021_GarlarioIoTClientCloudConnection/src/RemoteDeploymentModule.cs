@@ -152,17 +152,17 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
 
             var internalMessages = messages.ToList();
 
-            // This only checks whether the batch holds a report or status response. If one is
-            // present, the full batch, including other types, goes to validation.
+            // Only the remote deployment messages of the batch go to validation; the validators
+            // read their manifest and deployment payload.
             var cdsPackageReportMessages = internalMessages.ToList()
-                .Where(x => x.MessageType == MessageType.CdsPackageReport.ToString() || x.MessageType == MessageType.CdsPackageStatusResponse.ToString()).ToList();
+                .Where(x => x.MessageType == MessageType.DeviceRemoteDeployment.ToString() || x.MessageType == MessageType.RemoteDeployment.ToString()).ToList();
 
             if (!cdsPackageReportMessages.Any())
             {
                 // An empty result means this module claims none of the messages.
                 return new List<InternalMessage>();
             }
-            return _moduleMessageHandler.ExecuteValidationAndCleanup(internalMessages, ValidationTime.PRE_DOWNLOAD);
+            return _moduleMessageHandler.ExecuteValidationAndCleanup(cdsPackageReportMessages, ValidationTime.PRE_DOWNLOAD);
         }
 
         /// <summary>

@@ -9,5 +9,6 @@ namespace Garlario.IoT.Client.ConfigurationManagement.Contracts
         UPDATE_CONFIGURATION,
         UPDATE_FEEDBACK,
         ResetProperty,
+        Log,
     }
 }

@@ -74,28 +74,28 @@ namespace Garlario.IoT.Client.LiveData.Core
                 new LiveMessagePayload()
                 {
                     DateTime = now,
-                    MessageType = LiveMessageType.MetaDataControllingApplication.ToString(),
+                    MessageType = LiveMessageType.ControlApplicationName.ToString(),
                     Content = liveDataSettings.ControllingApplication,
-                    MessageSeverity = MessageSeverity.None.ToString(),
+                    MessageSeverity = MessageSeverity.Other.ToString(),
                 },
                 new LiveMessagePayload()
                 {
                     DateTime = now,
-                    MessageType = LiveMessageType.MetaDataAlias.ToString(),
+                    MessageType = LiveMessageType.InstrumentName.ToString(),
                     Content = liveDataSettings.Alias,
-                    MessageSeverity = MessageSeverity.None.ToString()
+                    MessageSeverity = MessageSeverity.Other.ToString()
                 },
                 new LiveMessagePayload()
                 {
                     DateTime = now,
-                    MessageType =LiveMessageType.MetaDataWebcam.ToString(),
+                    MessageType =LiveMessageType.Webcam.ToString(),
                     Content = liveDataSettings.WebcamUrl,
-                    MessageSeverity = MessageSeverity.None.ToString()
+                    MessageSeverity = MessageSeverity.Other.ToString()
                 }
             };
 
             // All three metadata entries go to the hub in a single enqueue call.
-            _iotHub.EnqueueMessageToSend(messages, MessageType.LiveMessageSingle);
+            _iotHub.EnqueueMessageToSend(messages, MessageType.LiveData);
         }
         #endregion
     }

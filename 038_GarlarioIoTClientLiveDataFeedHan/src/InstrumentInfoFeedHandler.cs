@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.MAP.Contracts.Application.LiveData;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.LiveData.FeedHandler
 {
@@ -30,12 +31,12 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                 {
                     new LiveMessagePayload
                         {
-                            MessageType = LiveDataTypes.InstrumentWebcamUri.ToString(),
+                            MessageType = LiveDataTypes.WebcamUrl.ToString(),
                             Content = webcamUri.AbsoluteUri,
                             DateTime = DateTime.Now,
                             MessageSeverity = MESSAGE_SEVERITY_INFO
                         }
-                });
+                }, MessageType.LiveData);
             _loggingChannel.Log(() => $"{nameof(SetWebcamUri)}( Uri: {webcamUri.AbsolutePath} )");
         }
 
@@ -45,12 +46,12 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                 {
                     new LiveMessagePayload
                         {
-                            MessageType = LiveDataTypes.InstrumentAlias.ToString(),
+                            MessageType = LiveDataTypes.InstrumentName.ToString(),
                             Content = alias,
                             DateTime = DateTime.Now,
                             MessageSeverity = MESSAGE_SEVERITY_INFO
                         }
-                });
+                }, MessageType.LiveData);
             _loggingChannel.Log(() => $"{nameof(SetInstrumentAlias)}( Alias: {alias} )");
         }
     }

@@ -3,6 +3,7 @@ using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.MAP.Common.Units.Guards;
 using Garlario.MAP.Contracts.Application.LiveData;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.LiveData.FeedHandler
 {
@@ -55,12 +56,12 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                         new LiveMessagePayload
                             {
                                 DateTime = System.DateTime.Now.ToUniversalTime(),
-                                MessageType = LiveMessageType.Message.ToString(),
+                                MessageType = LiveMessageType.Custom.ToString(),
                                 Content = message,
                                 MessageSeverity = severity
 
                             }
-                    });
+                    }, MessageType.LiveData);
             _loggingChannel.Log(() => $"{nameof(SendCustomMessage)}(Message: {message}, Severity: {severity})");
         }
         #endregion

@@ -4,6 +4,8 @@ using System.Globalization;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.MAP.Contracts.Application.LiveData;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageSeverity = Garlario.MAP.Contracts.Application.LiveData.MessageSeverity;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.LiveData.FeedHandler
 {
@@ -111,7 +113,7 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                                 Content = name,
                                 MessageSeverity =  "Info"
                             }
-                    }
+                    }, MessageType.LiveData
             );
         }
 
@@ -129,7 +131,7 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                         Content = state.ToString(),
                         MessageSeverity = MessageSeverity.Info.ToString()
                     }
-                });
+                }, MessageType.LiveData);
                 _loggingChannel.Log(() => $"UpdateSystemState( State: {state.ToString()} )");
             }
         }
@@ -152,11 +154,11 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                     new LiveMessagePayload
                         {
                             DateTime = DateTime.Now,
-                            MessageType = LiveDataTypes.LoggedOnUser.ToString(),
+                            MessageType = LiveDataTypes.LoggedInUser.ToString(),
                             Content = userId,
                             MessageSeverity = MessageSeverity.Info.ToString()
                         }
-                });
+                }, MessageType.LiveData);
             _loggingChannel.Log(() => $"UpdateCurrentUser( UserId: {userId} )");
         }
 
@@ -210,7 +212,7 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
                             Content = message,
                             MessageSeverity = messageSeverity.ToString()
                         }
-                }
+                }, MessageType.LiveData
             );
             _loggingChannel.Log(() => $"{nameof(SendSystemMessage)}( Text: {message}, Type: {messageType} ), Severity: {messageSeverity}");
             

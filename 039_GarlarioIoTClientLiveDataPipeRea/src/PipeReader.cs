@@ -114,7 +114,17 @@ namespace Garlario.IoT.Client.LiveData.PipeReader
 							// Each connection carries one message: the line is everything read
 							// until the server closes its end, so a multi-line payload arrives as
 							// one string.
-							var line = await sr.ReadToEndAsync().ConfigureAwait(false);
+							string line;
+							try
+							{
+								line = await sr.ReadToEndAsync().ConfigureAwait(false);
+							}
+							catch (IOException)
+							{
+								// On Unix a connect can land on the writer's previous pipe instance
+								// while it closes; that connection is reset unread, so connect again.
+								continue;
+							}
 							// Stamped before parsing, so even an unparseable message counts as a
 							// sign of life for the heartbeat check.
 							_lastMessageRecieveDateTime = DateTime.Now;

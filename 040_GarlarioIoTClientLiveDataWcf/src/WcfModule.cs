@@ -20,9 +20,12 @@ namespace Garlario.IoT.Client.LiveData.Wcf
             var logger = loggingChannelFactory.CreateChannel(typeof(WcfModule));
             _wcfProxyProcess = new Process();
 
-            var wcfProxyInstallPath =
+            // Under Mono the Program Files (x86) folder is empty, so the path is made full against
+            // the host's working directory (Mono would look for a relative file name inside the
+            // relative working directory).
+            var wcfProxyInstallPath = Path.GetFullPath(
                 Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Garlario",
-                    "IoT Client", "WcfProxy");
+                    "IoT Client", "WcfProxy"));
 
             var startInfo = new ProcessStartInfo
             {

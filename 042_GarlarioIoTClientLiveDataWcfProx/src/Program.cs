@@ -1,6 +1,7 @@
 namespace Garlario.IoT.Client.LiveData.WcfProxy
 {
   using System;
+  using System.Threading;
 
   internal static class Program
   {
@@ -13,8 +14,12 @@ namespace Garlario.IoT.Client.LiveData.WcfProxy
 
       wcfProxy.SetupProxy();
 
-      // Feed reading carries on until a key is pressed; returning ends the process.
-      Console.ReadKey();
+      // Feed reading carries on until a key is pressed; returning ends the process. Without a
+      // console to read a key from (Mono returns at once then), it carries on until killed.
+      if (Console.IsInputRedirected)
+        Thread.Sleep(Timeout.Infinite);
+      else
+        Console.ReadKey();
     }
   }
 }

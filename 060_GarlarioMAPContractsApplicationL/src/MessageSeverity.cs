@@ -15,5 +15,11 @@ namespace Garlario.MAP.Contracts.Application.LiveData
         Warning,
 
         Error,
+
+        Unknown,
+
+        Information,
+
+        Undefined,
     }
 }

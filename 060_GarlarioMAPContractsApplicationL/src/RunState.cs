@@ -19,5 +19,23 @@ namespace Garlario.MAP.Contracts.Application.LiveData
         Paused,
 
         Aborted,
+
+        Stopped,
+
+        Finished,
+
+        Unknown,
+
+        Error,
+
+        UserAborted,
+
+        InstrumentError,
+
+        LabwareError,
+
+        LiquidError,
+
+        LabwareCollision,
     }
 }

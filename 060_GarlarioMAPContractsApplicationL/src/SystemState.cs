@@ -1,7 +1,7 @@
 namespace Garlario.MAP.Contracts.Application.LiveData
 {
     /// <summary>
-    /// Explicit values 0–8; NotConnected is the default value (0).
+    /// Explicit values 0–9; NotConnected is the default value (0).
     /// </summary>
     public enum SystemState
     {
@@ -22,5 +22,7 @@ namespace Garlario.MAP.Contracts.Application.LiveData
         UserInteractionRequired = 7,
 
         SoftwareNotRunning = 8,
+
+        Unknown = 9,
     }
 }

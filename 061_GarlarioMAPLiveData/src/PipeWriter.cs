@@ -253,7 +253,7 @@ namespace Garlario.MAP.LiveData
             try
             {
                 using (var pipeServer =
-                    new NamedPipeServerStream(_pipeServerName!, PipeDirection.Out, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous))
+                    new NamedPipeServerStream(_pipeServerName!, PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
                 {
                     await pipeServer.WaitForConnectionAsync().ConfigureAwait(false);
                     using (var writer = new StreamWriter(pipeServer))

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.CloudConnection.IoTHub.CloudMessageRepositories;
 

@@ -18,7 +18,8 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers.Converter
             // the same payload shape.
             RegisterPayload(MessageType.DeviceRemoteDeployment.ToString(),()=> new RemoteDeploymentInternalMessageConverter());
             RegisterPayload(MessageType.RemoteDeployment.ToString(),()=> new RemoteDeploymentInternalMessageConverter());
-            RegisterPayload(MessageType.DevicePropertyUpdate.ToString(),()=> new PropertyUpdateInternalMessageConverter());
+            RegisterPayload(MessageType.PropertyUpdate.ToString(),()=> new PropertyUpdateInternalMessageConverter());
+            RegisterPayload(MessageType.RemoteUpdate.ToString(),()=> new PropertyUpdateInternalMessageConverter());
         }
         
         private static void RegisterPayload(string messageType, Func<IInternalMessageConverter> instance)

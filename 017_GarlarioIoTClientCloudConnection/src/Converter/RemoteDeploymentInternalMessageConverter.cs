@@ -75,10 +75,10 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers.Converter
             var start = DateTimeOffset.FromUnixTimeMilliseconds(0);
             if (tokenExpiryMillisecondsTime.HasValue)
             {
-                // For example, exp 1700000000 gives the epoch plus 1700000000 seconds, converted
-                // to local time.
-                var convertedTokenDate = start.AddSeconds((double)tokenExpiryMillisecondsTime.Value).ToLocalTime();
-                return convertedTokenDate.DateTime;
+                // For example, exp 1700000000 gives the epoch plus 1700000000 seconds, in UTC as
+                // InternalMessage.IsTokenExpired compares it with DateTime.UtcNow.
+                var convertedTokenDate = start.AddSeconds((double)tokenExpiryMillisecondsTime.Value);
+                return convertedTokenDate.UtcDateTime;
             }
             // With no exp claim, the epoch is returned, so the token reads as long expired.
             return start.DateTime;

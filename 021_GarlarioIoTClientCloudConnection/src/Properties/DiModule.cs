@@ -43,6 +43,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment.Properties
             registry.RegisterSingleton<ICloudModuleSettingsRepository, CloudModuleSettingsRepository>();
             registry.RegisterSingleton<IModuleMessageHandler, ModuleMessageHandler>();
             registry.RegisterSingleton<IRsaCryptoServiceProviderFactory, RsaCryptoServiceProviderFactory>();
+            registry.RegisterSingleton<IDownloader, InternalRemoteDeploymentDownloadHandler>();
         }
     }
 }

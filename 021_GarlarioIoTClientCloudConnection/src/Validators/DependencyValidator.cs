@@ -154,7 +154,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment.Validators
         /// </summary>
         private string ConvertCodeIntoCorrectSchema(string dependencyCode)
         {
-            string nonHyphenatedUpgradeCode = dependencyCode.Replace("-", "", StringComparison.InvariantCulture);
+            string nonHyphenatedUpgradeCode = dependencyCode.Replace("-", "");
             StringBuilder revertedUpgradeCode = new StringBuilder();
             int counter = 0;
             foreach (var pattern in _guidRegistryFormatPattern)

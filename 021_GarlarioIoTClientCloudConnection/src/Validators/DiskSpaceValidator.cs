@@ -48,7 +48,9 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment.Validators
 
         private static bool HasAvailableFreeSpace(long requiredSpace)
         {
-            var systemDrive = new DirectoryInfo(Environment.SystemDirectory).Root;
+            // The drive of the common application data folder, where packages are downloaded; on
+            // Windows the system drive, and Mono has no system directory.
+            var systemDrive = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)).Root;
 
             // Root names are compared ignoring case. If the system drive is not listed, the
             // message fails.

@@ -51,29 +51,31 @@ namespace Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter
         void UnsubscribeEvents();
     }
 
+    // The void callbacks are one-way, as on the server side (079): Mono's WCF does not hand a callback's reply back
+    // to the service, whose call then hangs.
     [ServiceContract]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
     public interface ISystemAdapterEventsCallback
     {
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/PublishMessage")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/PublishMessage")]
         void PublishMessage(Message newMessage);
 
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/PublishTELDARAMessage")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/PublishTELDARAMessage")]
         void PublishTELDARAMessage(TELDARAMessage newMessage);
 
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/PublishJob")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/PublishJob")]
         void PublishJob(Job changedJob);
 
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/PublishUser")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/PublishUser")]
         void PublishUser(string newUserName);
 
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/PublishRun")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/PublishRun")]
         void PublishRun(Run changedRun);
 
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/PublishInstrumentId")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/PublishInstrumentId")]
         void PublishInstrumentId(string newInstrumentId);
 
-        [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/ResetMessageLists")]
+        [OperationContract(IsOneWay = true, Action = "http://tempuri.org/ISystemAdapter/ResetMessageLists")]
         void ResetMessageAndJobLists();
 
         [OperationContract(IsOneWay = false, Action = "http://tempuri.org/ISystemAdapter/GetAvailableChannels")]
@@ -110,5 +112,26 @@ namespace Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter
 
         [System.Runtime.Serialization.EnumMemberAttribute()]
         User_Interaction_Required = 6,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        READY = 7,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        RUNNING = 8,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SUSPENDING = 9,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SUSPENDED = 10,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        WAITING = 11,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        ERRORSTATE = 12,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        INDEFINITE = 13,
     }
 }

@@ -75,7 +75,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteUpdate
         {
             // Matches on the enum's string name, so the MessageType text must equal it exactly,
             // case included; a null sequence throws here.
-            var propertyUpdates = messages.Where(x => x.MessageType == MessageType.ChangeProperties.ToString()).ToList();
+            var propertyUpdates = messages.Where(x => x.MessageType == MessageType.RemoteUpdate.ToString()).ToList();
 
             if (propertyUpdates.Any())
             {

@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Garlario.IoT.Client.ConfigurationManagement.Contracts;
+using Garlario.IoT.Client.ConfigurationManagement.Contracts.Models;
+using Garlario.IoT.Client.IC.RemoteDeployment;
+using Garlario.IoT.Client.Parser.Contracts;
+using Garlario.IoT.Client.PipeService;
+using Garlario.MAP.Contracts.Application.Deployment;
+using Garlario.MAP.Contracts.Services.DependencyInjection;
+using Garlario.MAP.Contracts.Services.Logging;
+using Garlario.MAP.Services.DataStore;
+using Garlario.MAP.Services.DependencyInjection.MEF;
+using Garlario.MAP.Services.Logging;
+using InterProcessCommunicator.Common;
+using Newtonsoft.Json;
+using RemoteDeploymentPackage = InterProcessCommunicator.Common.RemoteDeploymentPackage;
+
+namespace Garlario.IoT.Client.CloudConnection.Tests
+{
+    internal class TestConfigurationManagementRepository : IConfigurationManagementRepository
+    {
+        public List<ISoftwarePackage> Data { get; set; }
+        public IInstrumentId InstrumentId { get; set; } = new InstrumentId { Type = "D300", SerialNumber = "1234", Size = 8 };
+        public int SaveCount { get; private set; }
+        public void SaveChanges() => SaveCount++;
+        public string PreviousSentItems { get; set; }
+        public ISoftwareInfo SoftwareInfo { get; set; }
+    }
+
+    internal class TestNamedPipeService : INamedPipeService
+    {
+        public bool RunFailed { get; set; }
+        public bool IoTHubIsConnected { get; set; }
+        public void Dispose()
+        {
+        }
+    }
+
+    internal class TestParserSettings : IParserSettings
+    {
+        public DateTime? LastSendTimestamp { get; set; }
+        public DateTime? LastParsedTimestamp { get; set; }
+        public DateTime TimeStampOfLastParsedLogFile { get; set; }
+        public DateTime TimeStampOfLastConvertedLogFile { get; set; }
+        public int LastParsedMessageID { get; set; }
+        public RestartMode RestartMode { get; set; }
+        public double InitialConnectTimOutMs { get; set; }
+        public int InitialParseDelayMin { get; set; }
+        public string HistoricalLogPath { get; set; }
+        public string DeviceType { get; set; }
+        public int ParseIntervalMin { get; set; }
+        public int AggregationIntervalMin { get; set; }
+        public string ApplicationLogPath { get; set; }
+        public bool RetryParsingOnErrorAfterOneMinute { get; set; }
+        public int ContinuousUpdateIntervalMin { get; set; }
+        public DateTime? LastContinuousTimestamp { get; set; }
+    }
+
+    internal class TestParserSettingsRepository : IParserSettingsRepository
+    {
+        public IParserSettings Data { get; set; } = new TestParserSettings();
+        public int SaveCount { get; private set; }
+        public bool Delete() => true;
+        public void SaveChanges() => SaveCount++;
+    }
+
+    /// <summary>
+    /// Plays the local companion process: records the package states the module reports.
+    /// </summary>
+    internal class TestRemoteDeploymentClient : IRemoteDeploymentClientForIoT
+    {
+        private readonly List<RemoteDeploymentPackage> _sent = new List<RemoteDeploymentPackage>();
+
+        public event EventHandler<ChangeDownloadSettingsEventArgs> DownloadSettingsChanged;
+        public event EventHandler<TriggerPackageInstallEventArgs> PackageInstallTriggered;
+        public event EventHandler<ToggleRemoteDeploymentFeatureEventArgs> RemoteDeploymentFeatureToggled;
+        public event EventHandler<ServerStateEventArgs> ServerConnectionChanged;
+
+        public List<RemoteDeploymentPackage> Sent
+        {
+            get { lock (_sent) { return _sent.ToList(); } }
+        }
+
+        public void SendPackageStatusChanged(RemoteDeploymentPackage package)
+        {
+            lock (_sent)
+            {
+                _sent.Add(package);
+            }
+        }
+
+        /// <summary>
+        /// The user asks the companion process to install a package.
+        /// </summary>
+        public void TriggerInstall(string packageId)
+        {
+            PackageInstallTriggered?.Invoke(this, new TriggerPackageInstallEventArgs(new RemoteDeploymentPackage { PackageId = packageId }));
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    internal class TestDataStoreConfiguration : IDataStoreConfiguration
+    {
+        public string ApplicationName => "IoT-Client";
+        public string BaseDirectory { get; set; }
+    }
+
+    /// <summary>
+    /// The client keeps its files under %ProgramData% (on Mono /usr/share) at fixed places: the data
+    /// store entries of the cloud connection, AlternateSettings.json and the download folder. The
+    /// host moves those it uses aside and puts them back at the end. The hub stand-in and the cloud
+    /// stand-in server keep their files in a temp folder.
+    /// </summary>
+    internal sealed class CloudHost : IDisposable
+    {
+        public const string HubName = "test-hub.example";
+        public const string DeviceId = "D300-1234.8";
+
+        private static readonly string ProgramData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        private readonly string _backupSuffix = ".cloudtests-" + Guid.NewGuid().ToString("N");
+        private readonly List<IContainer> _containers = new List<IContainer>();
+        private Process _cloud;
+
+        public CloudHost()
+        {
+            foreach (var path in UsedPaths)
+            {
+                if (Directory.Exists(path))
+                {
+                    Directory.Move(path, path + _backupSuffix);
+                }
+                else if (File.Exists(path))
+                {
+                    File.Move(path, path + _backupSuffix);
+                }
+            }
+
+            Root = Path.Combine(Path.GetTempPath(), "CloudTests-" + Guid.NewGuid().ToString("N"));
+            HubRoot = Path.Combine(Root, "hub");
+            Directory.CreateDirectory(HubRoot);
+            Environment.SetEnvironmentVariable("GARLARIO_IOTHUB_ROOT", HubRoot);
+        }
+
+        public static string DataStoreFolder => Path.Combine(ProgramData, "Garlario", "DataStore", "IoT-Client");
+
+        public static string ClientFolder => Path.Combine(ProgramData, "Garlario", "IoT Client");
+
+        private static IEnumerable<string> UsedPaths => new[]
+        {
+            Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.Contracts"),
+            Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.MessageHandlers"),
+            Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.RemoteDeployment.Repositories"),
+            Path.Combine(ClientFolder, "AlternateSettings.json"),
+            Path.Combine(ClientFolder, "Remote Deployment"),
+            Path.Combine(DataStoreFolder, "Logs", typeof(CloudHost).Assembly.GetName().Name + ".log")
+        };
+
+        public string Root { get; }
+
+        public string HubRoot { get; }
+
+        public string DeviceFolder => Path.Combine(HubRoot, HubName, DeviceId);
+
+        public string CloudAddress { get; private set; }
+
+        public TestConfigurationManagementRepository ConfigurationManagementRepository { get; } = new TestConfigurationManagementRepository();
+
+        public TestRemoteDeploymentClient RemoteDeploymentClient { get; } = new TestRemoteDeploymentClient();
+
+        public TestParserSettingsRepository ParserSettingsRepository { get; } = new TestParserSettingsRepository();
+
+        /// <summary>
+        /// A container built as the host builds it: configuration instances, the parts the host or
+        /// other folders hand in, then the plug-in assemblies. A null base directory is the client's
+        /// own data store location.
+        /// </summary>
+        public IContainer CreateContainer(string dataStoreBaseDirectory, params string[] assemblyNames)
+        {
+            var registry = new MefRegistry();
+            registry.RegisterInstance<IDataStoreConfiguration>(new TestDataStoreConfiguration { BaseDirectory = dataStoreBaseDirectory });
+            registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
+            registry.RegisterInstance<IConfigurationManagementRepository>(ConfigurationManagementRepository);
+            registry.RegisterInstance<INamedPipeService>(new TestNamedPipeService());
+            registry.RegisterInstance<IRemoteDeploymentClientForIoT>(RemoteDeploymentClient);
+            registry.RegisterInstance<IParserSettingsRepository>(ParserSettingsRepository);
+            registry.RegisterAssembly(typeof(FileDataStore).Assembly);
+            foreach (var assemblyName in assemblyNames)
+            {
+                registry.RegisterAssembly(Assembly.Load(assemblyName));
+            }
+
+            var container = registry.CreateContainer();
+            _containers.Add(container);
+            return container;
+        }
+
+        /// <summary>
+        /// Starts the cloud stand-in server on a free loopback port; its root is the hub root.
+        /// </summary>
+        public string StartCloud()
+        {
+            var dll = FindCloudStandIn();
+            var startInfo = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:0 --root \"{HubRoot}\" --hub {HubName}")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            _cloud = Process.Start(startInfo);
+            var end = DateTime.UtcNow.AddSeconds(60);
+            while (DateTime.UtcNow < end)
+            {
+                var line = _cloud.StandardOutput.ReadLine();
+                if (line == null)
+                {
+                    break;
+                }
+
+                if (line.StartsWith("Listening on http://", StringComparison.Ordinal))
+                {
+                    CloudAddress = line.Substring("Listening on http://".Length).TrimEnd('/');
+                    return CloudAddress;
+                }
+            }
+
+            throw new InvalidOperationException("Cloud stand-in did not start: " + _cloud.StandardError.ReadToEnd());
+        }
+
+        public void WriteAlternateSettings(Dictionary<string, string> settings)
+        {
+            Directory.CreateDirectory(ClientFolder);
+            File.WriteAllText(Path.Combine(ClientFolder, "AlternateSettings.json"), JsonConvert.SerializeObject(settings));
+        }
+
+        public void DropIntoInbox(string name, string message)
+        {
+            var inbox = Path.Combine(DeviceFolder, "inbox");
+            Directory.CreateDirectory(inbox);
+            File.WriteAllText(Path.Combine(inbox, name + ".tmp"), message);
+            File.Move(Path.Combine(inbox, name + ".tmp"), Path.Combine(inbox, name));
+        }
+
+        public IEnumerable<string> SentMessages()
+        {
+            var sent = Path.Combine(DeviceFolder, "sent");
+            return Directory.Exists(sent)
+                ? Directory.GetFiles(sent, "*.json").OrderBy(x => x, StringComparer.Ordinal).Select(File.ReadAllText).ToList()
+                : new List<string>();
+        }
+
+        public static bool WaitFor(Func<bool> condition, int seconds = 30)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (DateTime.UtcNow < end)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+
+                Thread.Sleep(100);
+            }
+
+            return condition();
+        }
+
+        public void Dispose()
+        {
+            foreach (var container in _containers)
+            {
+                container.Dispose();
+            }
+
+            if (_cloud != null && !_cloud.HasExited)
+            {
+                _cloud.Kill();
+                _cloud.WaitForExit(5000);
+            }
+
+            foreach (var path in UsedPaths)
+            {
+                if (Directory.Exists(path))
+                {
+                    Directory.Delete(path, true);
+                }
+                else if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+
+                if (Directory.Exists(path + _backupSuffix))
+                {
+                    Directory.Move(path + _backupSuffix, path);
+                }
+                else if (File.Exists(path + _backupSuffix))
+                {
+                    File.Move(path + _backupSuffix, path);
+                }
+            }
+
+            try
+            {
+                Directory.Delete(Root, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private static string FindCloudStandIn()
+        {
+            var directory = new DirectoryInfo(Path.GetDirectoryName(typeof(CloudHost).Assembly.Location));
+            while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "stubs", "CloudStandIn")))
+            {
+                directory = directory.Parent;
+            }
+
+            var bin = Path.Combine(directory?.FullName ?? ".", "stubs", "CloudStandIn", "bin");
+            return Directory.GetFiles(bin, "CloudStandIn.dll", SearchOption.AllDirectories)
+                .OrderByDescending(File.GetLastWriteTimeUtc).First();
+        }
+    }
+}
