@@ -158,6 +158,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.Contracts"),
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.MessageHandlers"),
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.RemoteDeployment.Repositories"),
+            Path.Combine(DataStoreFolder, "IoT.Client.IC.Manager"),
             Path.Combine(ClientFolder, "AlternateSettings.json"),
             Path.Combine(ClientFolder, "Remote Deployment"),
             Path.Combine(DataStoreFolder, "Logs", typeof(CloudHost).Assembly.GetName().Name + ".log")
@@ -179,8 +180,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
 
         /// <summary>
         /// A container built as the host builds it: configuration instances, the parts the host or
-        /// other folders hand in, then the plug-in assemblies. A null base directory is the client's
-        /// own data store location.
+        /// other folders hand in (the companion client's double unless 036's real client is among the
+        /// assemblies), then the plug-in assemblies. A null base directory is the client's own data
+        /// store location.
         /// </summary>
         public IContainer CreateContainer(string dataStoreBaseDirectory, params string[] assemblyNames)
         {
@@ -189,7 +191,11 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
             registry.RegisterInstance<IConfigurationManagementRepository>(ConfigurationManagementRepository);
             registry.RegisterInstance<INamedPipeService>(new TestNamedPipeService());
-            registry.RegisterInstance<IRemoteDeploymentClientForIoT>(RemoteDeploymentClient);
+            if (!assemblyNames.Contains("Garlario.IoT.Client.IC.RemoteDeployment"))
+            {
+                registry.RegisterInstance<IRemoteDeploymentClientForIoT>(RemoteDeploymentClient);
+            }
+
             registry.RegisterInstance<IParserSettingsRepository>(ParserSettingsRepository);
             registry.RegisterAssembly(typeof(FileDataStore).Assembly);
             foreach (var assemblyName in assemblyNames)

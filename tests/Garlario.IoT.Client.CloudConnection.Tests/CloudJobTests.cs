@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net.Http;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.CloudConnection.Register.Contracts;
+using Garlario.IoT.Client.IC.Tests;
+using Google.Protobuf;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
 using InterProcessCommunicator.Common;
 using Newtonsoft.Json;
@@ -29,6 +31,8 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         private const string RestApiClient = "Garlario.IoT.Client.CloudConnection.RestApiClient.Contracts";
         private const string Register = "Garlario.IoT.Client.CloudConnection.Register";
         private const string RegistryWrapper = "Garlario.IoT.Client.Common.RegistryWrapper";
+        private const string IcManager = "Garlario.IoT.Client.IC.Manager";
+        private const string IcRemoteDeployment = "Garlario.IoT.Client.IC.RemoteDeployment";
 
         private static IConnectionSettingsRepository ConnectToHubStandIn(IContainer container)
         {
@@ -168,6 +172,51 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 var states = host.SentMessages().Where(m => m.Contains("RemoteDeploymentStatusExchange")).Select(JObject.Parse).ToList();
                 Assert.Equal(new[] { "Downloaded", "Failed" }, states.Select(m => (string)m["Payload"]["State"]).ToArray());
                 Assert.All(states, m => Assert.Equal(CloudHost.DeviceId, (string)m["InstrumentId"]));
+            }
+        }
+
+        [Fact]
+        public void IcServerRequests_RunTheInstallAndToggleTheModule()
+        {
+            using (var host = new CloudHost())
+            using (var ic = IcServer.Start(IcServer.FreeLoopbackAddress()))
+            {
+                var cloud = host.StartCloud();
+                WriteRemoteDeploymentSettings(cloud);
+                // The companion server's address, where 035's RemoteDeploymentClientConfiguration reads it.
+                var folder = Path.Combine(CloudHost.DataStoreFolder, "IoT.Client.IC.Manager", "RemoteDeploymentClientConfiguration");
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "RemoteDeploymentClientConfiguration"), JsonConvert.SerializeObject(new { ServerAddress = ic.Address }));
+                var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RestApiClient, RegistryWrapper, IcManager, IcRemoteDeployment);
+                ConnectToHubStandIn(container);
+                container.Resolve<IIoTHub>();
+                var resourceId = (string)JObject.Parse(PublishPackage(cloud, "name=Tool&productGroup=D300&entryPoint=install.sh"))["Payload"]["ResourceId"];
+                Func<StatusType[]> received = () => JArray.Parse(ic.PackageStatuses())
+                    .Select(p => JsonParser.Default.Parse<RemoteDeploymentPackage>(p.ToString()))
+                    .Where(p => p.PackageId == resourceId).Select(p => p.PackageStatus.Name).ToArray();
+                Assert.True(CloudHost.WaitFor(() => received().Any()), "package not offered to the IC server");
+
+                ic.Stream($"/tester/package-install?packageId={resourceId}");
+
+                // The installer start fails here (no Windows executable); each status reaches the server.
+                Assert.True(CloudHost.WaitFor(() => received().Contains(StatusType.Error)), "install not run");
+                Assert.Equal(new[] { StatusType.Available, StatusType.Downloading, StatusType.Installing, StatusType.Error }, received());
+
+                ic.Stream("/tester/feature?enable=false");
+
+                var settings = Path.Combine(CloudHost.DataStoreFolder, "IoT.Client.CloudConnection.RemoteDeployment.Repositories", "ICloudModuleSettingsRepository", "ICloudModuleSettingsRepository");
+                // The module saves the setting (delete, then write) and stops its loop.
+                Assert.True(CloudHost.WaitFor(() =>
+                {
+                    try
+                    {
+                        return File.ReadAllText(settings).Contains("\"RemoteDeploymentModuleIsActive\": false");
+                    }
+                    catch (IOException)
+                    {
+                        return false;
+                    }
+                }), "feature not switched off");
             }
         }
 
