@@ -26,13 +26,19 @@ namespace Garlario.IoT.Client.Common.DependencyInjection
             var knownAssemblies = Directory.EnumerateFiles(executablePath, filter, SearchOption.AllDirectories)
                 .ToDictionary(f => AssemblyName.GetAssemblyName(f).FullName);
 
-            var files = Directory.EnumerateFiles(path, filter, SearchOption.AllDirectories);
+            var files = Directory.EnumerateFiles(path, filter, SearchOption.AllDirectories).ToList();
+            // With the pipe reader present this process reads live data from the pipe; the WCF reader
+            // and the pipe writer (MAP.LiveData) register the same interfaces for the WcfProxy process.
+            var isPipeReaderPresent = files.Any(f => Path.GetFileName(f).IndexOf("Garlario.IoT.Client.LiveData.PipeReader", StringComparison.InvariantCulture) >= 0);
             foreach (var file in files)
             {
                 try
                 {
                     var candidateAssembly = AssemblyName.GetAssemblyName(file);
-                    var isPipeReaderPresent = candidateAssembly.FullName.IndexOf("Garlario.IoT.Client.LiveData.PipeReader", StringComparison.InvariantCulture) >= 0;
+                    if (isPipeReaderPresent && (candidateAssembly.Name == "Garlario.IoT.Client.LiveData.WcfReader" || candidateAssembly.Name == "Garlario.MAP.LiveData"))
+                    {
+                        continue;
+                    }
 
                     knownAssemblies.TryGetValue(candidateAssembly.FullName, out var knownPath);
                     var knownAssembly = Assembly.LoadFrom(knownPath ?? Path.Combine(path, file));

@@ -20,6 +20,7 @@ using Garlario.IoT.Client.PlatformSetup;
 using Garlario.MAP.Contracts.Services.Logging;
 
 namespace Garlario.IoT.Client.EntryPoint {
+	using Bootstrapper = Garlario.IoT.Client.Bootstrapper.Bootstrapper;
 
 	/// <summary>
 	/// A central lifetime mechanism is provided that will stop all components when the console is stopped without using a "try finally" block.
@@ -174,7 +175,7 @@ namespace Garlario.IoT.Client.EntryPoint {
 			// Counted as registered when AppKey is not written as null, or when the connection
 			// string key is present and not null. The text match depends on the exact spacing
 			// "\"AppKey\": null"; any other formatting of a null reads as registered.
-			return !connectionSettings.Contains("\"AppKey\": null", StringComparison.OrdinalIgnoreCase) || (connectionSettings.Contains("\"OrgManagementInstrumentConnectionString\"", StringComparison.OrdinalIgnoreCase) && !connectionSettings.Contains("\"OrgManagementInstrumentConnectionString\": null", StringComparison.OrdinalIgnoreCase));
+			return connectionSettings.IndexOf("\"AppKey\": null", StringComparison.OrdinalIgnoreCase) < 0 || (connectionSettings.IndexOf("\"OrgManagementInstrumentConnectionString\"", StringComparison.OrdinalIgnoreCase) >= 0 && connectionSettings.IndexOf("\"OrgManagementInstrumentConnectionString\": null", StringComparison.OrdinalIgnoreCase) < 0);
 		}
 
 		/// <summary>

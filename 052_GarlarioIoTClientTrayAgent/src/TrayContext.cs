@@ -48,7 +48,7 @@ namespace Garlario.IoT.Client.TrayAgent
 
         private const string ENTRYPOINT_PROCESSNAME = "Garlario.IoT.Client.EntryPoint";
         private const string IC_SERVER_PROCESSNAME = "Garlario.IoT.Client.IC.Server";
-        private const string WCF_PROXY_PROCESSNAME = "Garlario.IoT.Client.WcfProxy";
+        private const string WCF_PROXY_PROCESSNAME = "Garlario.IoT.Client.LiveData.WcfProxy";
         private const string SERVICE_IS_STOPPING = "Service is stopping";
 
         public TrayContext(ILoggingChannelFactory loggingFactory, IConnectionSettingsRepository connectionSettingsRepository, IDialogService dialogService, ICleanupCallerClient cleanupCallerClient)

@@ -7,6 +7,7 @@ using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Newtonsoft.Json;
 using Garlario.MAP.Contracts.Services.Logging;
 using Timer = System.Timers.Timer;
+using MessageType = Garlario.IoT.Client.ConfigurationManagement.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.UpdateModule
 {

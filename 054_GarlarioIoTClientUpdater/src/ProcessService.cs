@@ -42,7 +42,7 @@ namespace Garlario.IoT.Client.Updater
             var processes = Process.GetProcesses();
             // Matches by name suffix, so any running process whose name ends with appName counts
             // as already running.
-            if (processes.Any(p => p.ProcessName.EndsWith(appName)))
+            if (processes.Any(p => NameOf(p).EndsWith(appName)))
             {
                 return;
             }
@@ -73,8 +73,8 @@ namespace Garlario.IoT.Client.Updater
             // Matches any process name containing the client prefix, while the updater itself is
             // left out so it does not kill itself.
             var processes = Process
-                .GetProcesses().Where(p => p.ProcessName.Contains("Garlario.IoT.Client.")
-                    && !p.ProcessName.Contains("Garlario.IoT.Client.Updater"));
+                .GetProcesses().Where(p => NameOf(p).Contains("Garlario.IoT.Client.")
+                    && !NameOf(p).Contains("Garlario.IoT.Client.Updater"));
             foreach (var process in processes)
             {
                 try
@@ -104,6 +104,21 @@ namespace Garlario.IoT.Client.Updater
             }
         }
 
+        /// <summary>
+        /// Mono reads a process name only when asked, and throws for a process that has ended since
+        /// the list was taken; such a process has no name to match.
+        /// </summary>
+        private static string NameOf(Process process)
+        {
+            try
+            {
+                return process.ProcessName;
+            }
+            catch (InvalidOperationException)
+            {
+                return string.Empty;
+            }
+        }
 
         #endregion
     }

@@ -175,9 +175,9 @@ namespace Garlario.IoT.Client.Updater
             }
 
             var dllPath = assembly.Location;
-            // Under .NET 6 the entry assembly is a .dll; the .exe host beside it is what gets
-            // relaunched with runas.
-            var exePath = dllPath.Replace(".dll", ".exe", StringComparison.CurrentCultureIgnoreCase);
+            // Where the entry assembly is a .dll, the .exe host beside it is what gets relaunched
+            // with runas.
+            var exePath = System.Text.RegularExpressions.Regex.Replace(dllPath, @"\.dll", ".exe", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             var exeStartInfo = new ProcessStartInfo
             {

@@ -10,6 +10,7 @@ using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.IoT.Client.DialogServiceProvider;
 using Garlario.IoT.Client.Updater.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.ConfigurationManagement.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.Updater;
 
@@ -17,7 +18,6 @@ public class UpdateManager
 {
     private const string PENDING_UPDATES_FILE = @"Garlario\DataStore\IoT-Client\IoT.Client.ConfigurationManagement.Contracts\IUpdateManager\PendingUpdates.json";
 
-    [MaybeNull]
     private static string ReleaseNotesPath { get; set; }
 
     private readonly string _notificationMessageId;

@@ -448,7 +448,8 @@ namespace Garlario.IoT.Client.Updater
                 foreach (var file in files)
                 {
                     var fileInfo = new FileInfo(file);
-                    File.Move(fileInfo.FullName, Path.Combine(destinationPath, fileInfo.Name), true);
+                    File.Delete(Path.Combine(destinationPath, fileInfo.Name));
+                    File.Move(fileInfo.FullName, Path.Combine(destinationPath, fileInfo.Name));
 
                     _loggingChannel.Log(() => "Successfully moved " + fileInfo.Name + " file.");
                 }

@@ -9,6 +9,8 @@ namespace Garlario.IoT.Client.Updater.Contracts
 
         CommonApplicationData,
 
+        ProgramData = CommonApplicationData,
+
         SystemDrive,
     }
 }

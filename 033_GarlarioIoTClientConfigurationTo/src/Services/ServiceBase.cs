@@ -89,18 +89,18 @@ internal class ServiceBase
 
         // Only a 400 response is inspected for application error codes; other status codes keep
         // the generic guidance.
-        if (exception.StatusCode is HttpStatusCode.BadRequest)
+        if (exception.Data["StatusCode"] is HttpStatusCode.BadRequest)
         {
             // Matches the raw JSON fragment in the exception message, so spacing changes in the
             // server response would stop the match.
-            if (exception.Message.Contains("\"applicationErrorCode\":2", StringComparison.OrdinalIgnoreCase))
+            if (exception.Message.IndexOf("\"applicationErrorCode\":2", StringComparison.OrdinalIgnoreCase) >= 0)
                 messageContent = new StringBuilder("This serial number is already registered with different organization. ")
                                        .Append
                                        ("To register this serial number, it needs to be unregistered from the previous organization.");
 
             // "applicationErrorCode":1 is also a prefix of codes such as 10 or 12, so those would
             // match this check too; as the later check, it replaces any message set above.
-            if (exception.Message.Contains("\"applicationErrorCode\":1", StringComparison.OrdinalIgnoreCase))
+            if (exception.Message.IndexOf("\"applicationErrorCode\":1", StringComparison.OrdinalIgnoreCase) >= 0)
                 messageContent = new StringBuilder("The selected platform is not compatible with instrument registration. ")
                                        .Append("Please choose a valid platform for instrument registration.");
         }

@@ -264,7 +264,7 @@ internal class SettingsService : ServiceBase, ISettingsService
             return _propertyUpdaterClient.DisposeAsync();
         }
 
-        return ValueTask.CompletedTask;
+        return default;
     }
 
     /// <summary>

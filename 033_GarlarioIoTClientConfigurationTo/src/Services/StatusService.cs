@@ -48,13 +48,13 @@ internal class StatusService : ServiceBase, IStatusService
             {
                 var parameterValue = ProcessParameterValue(parameter, content);
                 // Display keys replace underscores, e.g. "parse_errors" becomes "parse errors".
-                resultList[parameter.Replace("_", " ", StringComparison.InvariantCulture)] = parameterValue;
+                resultList[parameter.Replace("_", " ")] = parameterValue;
             }
             catch (InvalidOperationException)
             {
                 // A missing or unparsable value still gets an entry, so the UI always sees all
                 // three keys.
-                resultList.Add(parameter.Replace("_", " ", StringComparison.InvariantCulture), string.Empty);
+                resultList.Add(parameter.Replace("_", " "), string.Empty);
             }
         }
 

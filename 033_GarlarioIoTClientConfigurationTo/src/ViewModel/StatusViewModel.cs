@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Garlario.IoT.Client.ConfigurationTool.CustomControl.HeaderElementControl;
+using static Garlario.IoT.Client.ConfigurationTool.CustomControl.HeaderElementControl;
 using Garlario.IoT.Client.ConfigurationTool.Model;
 using Garlario.IoT.Client.ConfigurationTool.ViewModel.Components;
 using Garlario.MAP.Contracts.Services.Logging;

@@ -3,6 +3,7 @@ using Garlario.IoT.Client.Common.Contracts;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
+using FileProcessor = Garlario.IoT.Client.Updater.FileProcessor;
 
 namespace Garlario.IoT.Client.UpdateModule.Properties
 {

@@ -93,7 +93,8 @@ namespace Garlario.IoT.Client.Updater.Versions
                 _loggingChannel.Log(() => $"Nothing to restore {_connectionSettingsFilePath} or {_connectionSettingsBackupFilePath} does not exists.");
                 return;
             }
-            File.Move(_connectionSettingsBackupFilePath, _connectionSettingsFilePath, true);
+            File.Delete(_connectionSettingsFilePath);
+            File.Move(_connectionSettingsBackupFilePath, _connectionSettingsFilePath);
             _loggingChannel.Log(() => "Successful restored " + _connectionSettingsFilePath);
         }
     }

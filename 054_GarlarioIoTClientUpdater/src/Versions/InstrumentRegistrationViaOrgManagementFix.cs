@@ -162,7 +162,8 @@ namespace Garlario.IoT.Client.Updater.Versions
 
             // Move with overwrite replaces the current settings file and consumes the backup in
             // one step.
-            File.Move(ConnectionSettingsRepositoryBackupFile, ConnectionSettingsRepositoryFile, true);
+            File.Delete(ConnectionSettingsRepositoryFile);
+            File.Move(ConnectionSettingsRepositoryBackupFile, ConnectionSettingsRepositoryFile);
 
             _loggingChannel.Log(() => $"Successfully restored {ConnectionSettingsRepositoryFile} file");
         }

@@ -76,14 +76,16 @@ namespace Garlario.IoT.Client.Updater.Versions
                 if (File.Exists(PackageDefinitionSha512File))
                 {
                     // Overwrite is required because the default file normally already exists.
-                    File.Move(PackageDefinitionSha512File, PackageDefinitionFile, true);
+                    File.Delete(PackageDefinitionFile);
+                    File.Move(PackageDefinitionSha512File, PackageDefinitionFile);
 
                     _loggingChannel.Log(() => $"Successfully moved {PackageDefinitionSha512File} file to default");
                 }
 
                 if (File.Exists(ParserParametersDefinitionSha512File))
                 {
-                    File.Move(ParserParametersDefinitionSha512File, ParserParametersDefinitionFile, true);
+                    File.Delete(ParserParametersDefinitionFile);
+                    File.Move(ParserParametersDefinitionSha512File, ParserParametersDefinitionFile);
 
                     _loggingChannel.Log(() => $"Successfully moved {ParserParametersDefinitionSha512File} file to default");
                 }

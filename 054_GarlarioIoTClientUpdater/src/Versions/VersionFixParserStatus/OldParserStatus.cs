@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Garlario.IoT.Client.Parser.GenericParser;
+using ParserConfigurationWrapper = Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper;
 
 namespace Garlario.IoT.Client.Updater.Versions.VersionFixParserStatus
 {

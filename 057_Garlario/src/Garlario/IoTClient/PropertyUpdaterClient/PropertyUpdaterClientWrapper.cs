@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using Grpc.Net.Client;
 using Grpc.Net.Client.Web;
-using Garlario.IoT.Client.PropertyUpdater.Proto.PropertyUpdateConsumerService;
+using static Garlario.IoT.Client.PropertyUpdater.Proto.PropertyUpdateConsumerService;
 using Garlario.IoTClient.Contracts.Settings;
 using Garlario.MAP.Contracts.Services.Logging;
 
