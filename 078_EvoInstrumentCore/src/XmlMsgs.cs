@@ -7,13 +7,20 @@ namespace EvoInstrument
     // FACTS messages between EVOware and its instrument drivers, written like the message
     // classes of FacsModuleMessages.cs: build the XML from the values, or parse it back.
 
-    #region XmlMsgInitialize
-    public class XmlMsgInitialize : XmlMsgBase
+    #region XmlMsgCommandBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgCommandBase : XmlMsgBase
     {
-        public XmlMsgInitialize()
+        protected XmlMsgCommandBase(string docType)
         {
-            XmlDocType = "FACTS_Initialize";
+            XmlDocType = docType;
             CreateXMLContent();
+        }
+        protected XmlMsgCommandBase(string docType, string pContent)
+            : base(pContent)
+        {
+            XmlDocType = docType;
+            Valid = false;
         }
         public void CreateXMLContent()
         {
@@ -31,284 +38,108 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_Initialize", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             Valid = true;
+        }
+    }
+    #endregion // XmlMsgCommandBase
+
+    #region XmlMsgInitialize
+    public class XmlMsgInitialize : XmlMsgCommandBase
+    {
+        public XmlMsgInitialize()
+            : base("FACTS_Initialize")
+        {
         }
     }
     #endregion // XmlMsgInitialize
 
     #region XmlMsgIsInitialized
-    public class XmlMsgIsInitialized : XmlMsgBase
+    public class XmlMsgIsInitialized : XmlMsgCommandBase
     {
         public XmlMsgIsInitialized()
+            : base("FACTS_IsInitialized")
         {
-            XmlDocType = "FACTS_IsInitialized";
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_IsInitialized", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgIsInitialized
 
     #region XmlMsgIsShutdown
-    public class XmlMsgIsShutdown : XmlMsgBase
+    public class XmlMsgIsShutdown : XmlMsgCommandBase
     {
         public XmlMsgIsShutdown()
+            : base("FACTS_IsShutdown")
         {
-            XmlDocType = "FACTS_IsShutdown";
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_IsShutdown", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgIsShutdown
 
     #region XmlMsgAskForRegister
-    public class XmlMsgAskForRegister : XmlMsgBase
+    public class XmlMsgAskForRegister : XmlMsgCommandBase
     {
         public XmlMsgAskForRegister()
+            : base("FACTS_ModuleAskForRegister")
         {
-            XmlDocType = "FACTS_ModuleAskForRegister";
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ModuleAskForRegister", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgAskForRegister
 
     #region XmlMsgShutdown
-    public class XmlMsgShutdown : XmlMsgBase
+    public class XmlMsgShutdown : XmlMsgCommandBase
     {
         public XmlMsgShutdown(string pContent)
-            : base(pContent)
+            : base("FACTS_Shutdown", pContent)
         {
-            XmlDocType = "FACTS_Shutdown";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_Shutdown", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgShutdown
 
     #region XmlMsgHaltMacro
-    public class XmlMsgHaltMacro : XmlMsgBase
+    public class XmlMsgHaltMacro : XmlMsgCommandBase
     {
         public XmlMsgHaltMacro(string pContent)
-            : base(pContent)
+            : base("FACTS_NotHalt", pContent)
         {
-            XmlDocType = "FACTS_NotHalt";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_NotHalt", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgHaltMacro
 
     #region XmlMsgTimeout
-    public class XmlMsgTimeout : XmlMsgBase
+    public class XmlMsgTimeout : XmlMsgCommandBase
     {
         public XmlMsgTimeout(string pContent)
-            : base(pContent)
+            : base("FACTS_Timeout", pContent)
         {
-            XmlDocType = "FACTS_Timeout";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_Timeout", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgTimeout
 
     #region XmlMsgAskForDisconnect
-    public class XmlMsgAskForDisconnect : XmlMsgBase
+    public class XmlMsgAskForDisconnect : XmlMsgCommandBase
     {
         public XmlMsgAskForDisconnect(string pContent)
-            : base(pContent)
+            : base("AskForDisconnect", pContent)
         {
-            XmlDocType = "AskForDisconnect";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("AskForDisconnect", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgAskForDisconnect
 
     #region XmlMsgGetAbout
-    public class XmlMsgGetAbout : XmlMsgBase
+    public class XmlMsgGetAbout : XmlMsgCommandBase
     {
         public XmlMsgGetAbout(string pContent)
-            : base(pContent)
+            : base("FACTS_GetAbout", pContent)
         {
-            XmlDocType = "FACTS_GetAbout";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_GetAbout", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgGetAbout
 
     #region XmlMsgReadConfiguration
-    public class XmlMsgReadConfiguration : XmlMsgBase
+    public class XmlMsgReadConfiguration : XmlMsgCommandBase
     {
         public XmlMsgReadConfiguration(string pContent)
-            : base(pContent)
+            : base("FACTS_ModuleReadConfiguration", pContent)
         {
-            XmlDocType = "FACTS_ModuleReadConfiguration";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ModuleReadConfiguration", ref test);    // parse the root node
-            Valid = true;
         }
     }
     #endregion // XmlMsgReadConfiguration
@@ -470,20 +301,21 @@ namespace EvoInstrument
     }
     #endregion // XmlMsgWriteProfileString
 
-    #region XmlMsgCheckDialogParam
-    public class XmlMsgCheckDialogParam : XmlMsgBase
+    #region XmlMsgMacroParameterBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgMacroParameterBase : XmlMsgBase
     {
         string Macro = "";
         string Parameter = "";
-        public XmlMsgCheckDialogParam(string pContent)
+        protected XmlMsgMacroParameterBase(string docType, string pContent)
             : base(pContent)
         {
-            XmlDocType = "FACTS_ModuleCheckDlgParam";
+            XmlDocType = docType;
             Valid = false;
         }
-        public XmlMsgCheckDialogParam(string pMacro, string pParameter)
+        protected XmlMsgMacroParameterBase(string docType, string pMacro, string pParameter)
         {
-            XmlDocType = "FACTS_ModuleCheckDlgParam";
+            XmlDocType = docType;
             Macro = pMacro;
             Parameter = pParameter;
             CreateXMLContent();
@@ -506,7 +338,7 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_ModuleCheckDlgParam", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("Macro", ref Macro);
             GetElement("Parameter", ref Parameter);
             Valid = true;
@@ -518,110 +350,51 @@ namespace EvoInstrument
         public string GetParameter()
         {
             return Parameter;
+        }
+    }
+    #endregion // XmlMsgMacroParameterBase
+
+    #region XmlMsgCheckDialogParam
+    public class XmlMsgCheckDialogParam : XmlMsgMacroParameterBase
+    {
+        public XmlMsgCheckDialogParam(string pContent)
+            : base("FACTS_ModuleCheckDlgParam", pContent)
+        {
+        }
+
+        public XmlMsgCheckDialogParam(string pMacro, string pParameter)
+            : base("FACTS_ModuleCheckDlgParam", pMacro, pParameter)
+        {
         }
     }
     #endregion // XmlMsgCheckDialogParam
 
     #region XmlMsgGetDialogFormat
-    public class XmlMsgGetDialogFormat : XmlMsgBase
+    public class XmlMsgGetDialogFormat : XmlMsgMacroParameterBase
     {
-        string Macro = "";
-        string Parameter = "";
         public XmlMsgGetDialogFormat(string pContent)
-            : base(pContent)
+            : base("FACTS_ModuleGetDialogFormat", pContent)
         {
-            XmlDocType = "FACTS_ModuleGetDialogFormat";
-            Valid = false;
         }
+
         public XmlMsgGetDialogFormat(string pMacro, string pParameter)
+            : base("FACTS_ModuleGetDialogFormat", pMacro, pParameter)
         {
-            XmlDocType = "FACTS_ModuleGetDialogFormat";
-            Macro = pMacro;
-            Parameter = pParameter;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Macro", Macro);
-            TextWriter.WriteElementString("Parameter", Parameter);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ModuleGetDialogFormat", ref test);    // parse the root node
-            GetElement("Macro", ref Macro);
-            GetElement("Parameter", ref Parameter);
-            Valid = true;
-        }
-        public string GetMacro()
-        {
-            return Macro;
-        }
-        public string GetParameter()
-        {
-            return Parameter;
         }
     }
     #endregion // XmlMsgGetDialogFormat
 
     #region XmlMsgGetExpectedMacroRuntime
-    public class XmlMsgGetExpectedMacroRuntime : XmlMsgBase
+    public class XmlMsgGetExpectedMacroRuntime : XmlMsgMacroParameterBase
     {
-        string Macro = "";
-        string Parameter = "";
         public XmlMsgGetExpectedMacroRuntime(string pContent)
-            : base(pContent)
+            : base("FACTS_ModuleGetDuration", pContent)
         {
-            XmlDocType = "FACTS_ModuleGetDuration";
-            Valid = false;
         }
+
         public XmlMsgGetExpectedMacroRuntime(string pMacro, string pParameter)
+            : base("FACTS_ModuleGetDuration", pMacro, pParameter)
         {
-            XmlDocType = "FACTS_ModuleGetDuration";
-            Macro = pMacro;
-            Parameter = pParameter;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Macro", Macro);
-            TextWriter.WriteElementString("Parameter", Parameter);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ModuleGetDuration", ref test);    // parse the root node
-            GetElement("Macro", ref Macro);
-            GetElement("Parameter", ref Parameter);
-            Valid = true;
-        }
-        public string GetMacro()
-        {
-            return Macro;
-        }
-        public string GetParameter()
-        {
-            return Parameter;
         }
     }
     #endregion // XmlMsgGetExpectedMacroRuntime
@@ -821,18 +594,19 @@ namespace EvoInstrument
     }
     #endregion // XmlMsgRobotDelete
 
-    #region XmlMsgToolWork
-    public class XmlMsgToolWork : XmlMsgToolBase
+    #region XmlMsgToolRobotBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgToolRobotBase : XmlMsgToolBase
     {
-        public XmlMsgToolWork(string pContent)
+        protected XmlMsgToolRobotBase(string docType, string pContent)
             : base(pContent)
         {
-            XmlDocType = "FACTS_ToolWork";
+            XmlDocType = docType;
             Valid = false;
         }
-        public XmlMsgToolWork(string pRobot, string pObject, long pDuration)
+        protected XmlMsgToolRobotBase(string docType, string pRobot, string pObject, long pDuration)
         {
-            XmlDocType = "FACTS_ToolWork";
+            XmlDocType = docType;
             Robot = pRobot;
             Object = pObject;
             Duration = pDuration;
@@ -857,73 +631,59 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_ToolWork", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("Robot", ref Robot);
             GetElement("Object", ref Object);
             GetElement("Duration", ref Duration);
             Valid = true;
+        }
+    }
+    #endregion // XmlMsgToolRobotBase
+
+    #region XmlMsgToolWork
+    public class XmlMsgToolWork : XmlMsgToolRobotBase
+    {
+        public XmlMsgToolWork(string pContent)
+            : base("FACTS_ToolWork", pContent)
+        {
+        }
+
+        public XmlMsgToolWork(string pRobot, string pObject, long pDuration)
+            : base("FACTS_ToolWork", pRobot, pObject, pDuration)
+        {
         }
     }
     #endregion // XmlMsgToolWork
 
     #region XmlMsgToolWaitForReady
-    public class XmlMsgToolWaitForReady : XmlMsgToolBase
+    public class XmlMsgToolWaitForReady : XmlMsgToolRobotBase
     {
         public XmlMsgToolWaitForReady(string pContent)
-            : base(pContent)
+            : base("FACTS_ToolWaitForReady", pContent)
         {
-            XmlDocType = "FACTS_ToolWaitForReady";
-            Valid = false;
         }
+
         public XmlMsgToolWaitForReady(string pRobot, string pObject, long pDuration)
+            : base("FACTS_ToolWaitForReady", pRobot, pObject, pDuration)
         {
-            XmlDocType = "FACTS_ToolWaitForReady";
-            Robot = pRobot;
-            Object = pObject;
-            Duration = pDuration;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Robot", Robot);
-            TextWriter.WriteElementString("Object", Object);
-            TextWriter.WriteElementString("Duration", Duration.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolWaitForReady", ref test);    // parse the root node
-            GetElement("Robot", ref Robot);
-            GetElement("Object", ref Object);
-            GetElement("Duration", ref Duration);
-            Valid = true;
         }
     }
     #endregion // XmlMsgToolWaitForReady
 
-    #region XmlMsgToolExecute
-    public class XmlMsgToolExecute : XmlMsgToolBase
+    #region XmlMsgToolCommandBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgToolCommandBase : XmlMsgToolBase
     {
         string Command = "";
-        public XmlMsgToolExecute(string pContent)
+        protected XmlMsgToolCommandBase(string docType, string pContent)
             : base(pContent)
         {
-            XmlDocType = "FACTS_ToolExecute";
+            XmlDocType = docType;
             Valid = false;
         }
-        public XmlMsgToolExecute(string pCommand, long pDuration)
+        protected XmlMsgToolCommandBase(string docType, string pCommand, long pDuration)
         {
-            XmlDocType = "FACTS_ToolExecute";
+            XmlDocType = docType;
             Command = pCommand;
             Duration = pDuration;
             CreateXMLContent();
@@ -946,7 +706,7 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_ToolExecute", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("Command", ref Command);
             GetElement("Duration", ref Duration);
             Valid = true;
@@ -954,71 +714,55 @@ namespace EvoInstrument
         public string GetCommand()
         {
             return Command;
+        }
+    }
+    #endregion // XmlMsgToolCommandBase
+
+    #region XmlMsgToolExecute
+    public class XmlMsgToolExecute : XmlMsgToolCommandBase
+    {
+        public XmlMsgToolExecute(string pContent)
+            : base("FACTS_ToolExecute", pContent)
+        {
+        }
+
+        public XmlMsgToolExecute(string pCommand, long pDuration)
+            : base("FACTS_ToolExecute", pCommand, pDuration)
+        {
         }
     }
     #endregion // XmlMsgToolExecute
 
     #region XmlMsgToolRequest
-    public class XmlMsgToolRequest : XmlMsgToolBase
+    public class XmlMsgToolRequest : XmlMsgToolCommandBase
     {
-        string Command = "";
         public XmlMsgToolRequest(string pContent)
-            : base(pContent)
+            : base("FACTS_ToolRequest", pContent)
         {
-            XmlDocType = "FACTS_ToolRequest";
-            Valid = false;
         }
+
         public XmlMsgToolRequest(string pCommand, long pDuration)
+            : base("FACTS_ToolRequest", pCommand, pDuration)
         {
-            XmlDocType = "FACTS_ToolRequest";
-            Command = pCommand;
-            Duration = pDuration;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Command", Command);
-            TextWriter.WriteElementString("Duration", Duration.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolRequest", ref test);    // parse the root node
-            GetElement("Command", ref Command);
-            GetElement("Duration", ref Duration);
-            Valid = true;
-        }
-        public string GetCommand()
-        {
-            return Command;
         }
     }
     #endregion // XmlMsgToolRequest
 
-    #region XmlMsgToolPrepareSource
-    public class XmlMsgToolPrepareSource : XmlMsgToolBase
+    #region XmlMsgToolLocationBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgToolLocationBase : XmlMsgToolBase
     {
         string Location = "";
         SPoint Position;
-        public XmlMsgToolPrepareSource(string pContent)
+        protected XmlMsgToolLocationBase(string docType, string pContent)
             : base(pContent)
         {
-            XmlDocType = "FACTS_ToolPrepareSource";
+            XmlDocType = docType;
             Valid = false;
         }
-        public XmlMsgToolPrepareSource(string pRobot, string pObject, long pDuration, string pLocation, SPoint pPosition)
+        protected XmlMsgToolLocationBase(string docType, string pRobot, string pObject, long pDuration, string pLocation, SPoint pPosition)
         {
-            XmlDocType = "FACTS_ToolPrepareSource";
+            XmlDocType = docType;
             Robot = pRobot;
             Object = pObject;
             Duration = pDuration;
@@ -1047,7 +791,7 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_ToolPrepareSource", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("Robot", ref Robot);
             GetElement("Object", ref Object);
             GetElement("Duration", ref Duration);
@@ -1062,207 +806,85 @@ namespace EvoInstrument
         public SPoint GetPosition()
         {
             return Position;
+        }
+    }
+    #endregion // XmlMsgToolLocationBase
+
+    #region XmlMsgToolPrepareSource
+    public class XmlMsgToolPrepareSource : XmlMsgToolLocationBase
+    {
+        public XmlMsgToolPrepareSource(string pContent)
+            : base("FACTS_ToolPrepareSource", pContent)
+        {
+        }
+
+        public XmlMsgToolPrepareSource(string pRobot, string pObject, long pDuration, string pLocation, SPoint pPosition)
+            : base("FACTS_ToolPrepareSource", pRobot, pObject, pDuration, pLocation, pPosition)
+        {
         }
     }
     #endregion // XmlMsgToolPrepareSource
 
     #region XmlMsgToolPrepareDest
-    public class XmlMsgToolPrepareDest : XmlMsgToolBase
+    public class XmlMsgToolPrepareDest : XmlMsgToolLocationBase
     {
-        string Location = "";
-        SPoint Position;
         public XmlMsgToolPrepareDest(string pContent)
-            : base(pContent)
+            : base("FACTS_ToolPrepareDest", pContent)
         {
-            XmlDocType = "FACTS_ToolPrepareDest";
-            Valid = false;
         }
+
         public XmlMsgToolPrepareDest(string pRobot, string pObject, long pDuration, string pLocation, SPoint pPosition)
+            : base("FACTS_ToolPrepareDest", pRobot, pObject, pDuration, pLocation, pPosition)
         {
-            XmlDocType = "FACTS_ToolPrepareDest";
-            Robot = pRobot;
-            Object = pObject;
-            Duration = pDuration;
-            Location = pLocation;
-            Position = pPosition;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Robot", Robot);
-            TextWriter.WriteElementString("Object", Object);
-            TextWriter.WriteElementString("Duration", Duration.ToString());
-            TextWriter.WriteElementString("Location", Location);
-            TextWriter.WriteElementString("Position", Position.x.ToString(culture) + "," + Position.y.ToString(culture) + "," + Position.z.ToString(culture));
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolPrepareDest", ref test);    // parse the root node
-            GetElement("Robot", ref Robot);
-            GetElement("Object", ref Object);
-            GetElement("Duration", ref Duration);
-            GetElement("Location", ref Location);
-            GetElement("Position", ref Position);
-            Valid = true;
-        }
-        public string GetLocation()
-        {
-            return Location;
-        }
-        public SPoint GetPosition()
-        {
-            return Position;
         }
     }
     #endregion // XmlMsgToolPrepareDest
 
     #region XmlMsgToolFinishSource
-    public class XmlMsgToolFinishSource : XmlMsgToolBase
+    public class XmlMsgToolFinishSource : XmlMsgToolLocationBase
     {
-        string Location = "";
-        SPoint Position;
         public XmlMsgToolFinishSource(string pContent)
-            : base(pContent)
+            : base("FACTS_ToolFinishSource", pContent)
         {
-            XmlDocType = "FACTS_ToolFinishSource";
-            Valid = false;
         }
+
         public XmlMsgToolFinishSource(string pRobot, string pObject, long pDuration, string pLocation, SPoint pPosition)
+            : base("FACTS_ToolFinishSource", pRobot, pObject, pDuration, pLocation, pPosition)
         {
-            XmlDocType = "FACTS_ToolFinishSource";
-            Robot = pRobot;
-            Object = pObject;
-            Duration = pDuration;
-            Location = pLocation;
-            Position = pPosition;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Robot", Robot);
-            TextWriter.WriteElementString("Object", Object);
-            TextWriter.WriteElementString("Duration", Duration.ToString());
-            TextWriter.WriteElementString("Location", Location);
-            TextWriter.WriteElementString("Position", Position.x.ToString(culture) + "," + Position.y.ToString(culture) + "," + Position.z.ToString(culture));
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolFinishSource", ref test);    // parse the root node
-            GetElement("Robot", ref Robot);
-            GetElement("Object", ref Object);
-            GetElement("Duration", ref Duration);
-            GetElement("Location", ref Location);
-            GetElement("Position", ref Position);
-            Valid = true;
-        }
-        public string GetLocation()
-        {
-            return Location;
-        }
-        public SPoint GetPosition()
-        {
-            return Position;
         }
     }
     #endregion // XmlMsgToolFinishSource
 
     #region XmlMsgToolFinishDest
-    public class XmlMsgToolFinishDest : XmlMsgToolBase
+    public class XmlMsgToolFinishDest : XmlMsgToolLocationBase
     {
-        string Location = "";
-        SPoint Position;
         public XmlMsgToolFinishDest(string pContent)
-            : base(pContent)
+            : base("FACTS_ToolFinishDest", pContent)
         {
-            XmlDocType = "FACTS_ToolFinishDest";
-            Valid = false;
         }
+
         public XmlMsgToolFinishDest(string pRobot, string pObject, long pDuration, string pLocation, SPoint pPosition)
+            : base("FACTS_ToolFinishDest", pRobot, pObject, pDuration, pLocation, pPosition)
         {
-            XmlDocType = "FACTS_ToolFinishDest";
-            Robot = pRobot;
-            Object = pObject;
-            Duration = pDuration;
-            Location = pLocation;
-            Position = pPosition;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("Robot", Robot);
-            TextWriter.WriteElementString("Object", Object);
-            TextWriter.WriteElementString("Duration", Duration.ToString());
-            TextWriter.WriteElementString("Location", Location);
-            TextWriter.WriteElementString("Position", Position.x.ToString(culture) + "," + Position.y.ToString(culture) + "," + Position.z.ToString(culture));
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolFinishDest", ref test);    // parse the root node
-            GetElement("Robot", ref Robot);
-            GetElement("Object", ref Object);
-            GetElement("Duration", ref Duration);
-            GetElement("Location", ref Location);
-            GetElement("Position", ref Position);
-            Valid = true;
-        }
-        public string GetLocation()
-        {
-            return Location;
-        }
-        public SPoint GetPosition()
-        {
-            return Position;
         }
     }
     #endregion // XmlMsgToolFinishDest
 
-    #region XmlMsgInitializeResult
-    public class XmlMsgInitializeResult : XmlMsgResult
+    #region XmlMsgBoolResultBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgBoolResultBase : XmlMsgResult
     {
         bool Result;
-        public XmlMsgInitializeResult()
+        protected XmlMsgBoolResultBase(string docType)
             : base()
         {
-            XmlDocType = "FACTS_InitializeResult";
+            XmlDocType = docType;
             Valid = false;
         }
-        public XmlMsgInitializeResult(long pMsgId, string pSender, bool pResult)
+        protected XmlMsgBoolResultBase(string docType, long pMsgId, string pSender, bool pResult)
             : base(pMsgId, pSender, "")
         {
-            XmlDocType = "FACTS_InitializeResult";
+            XmlDocType = docType;
             Result = pResult;
             CreateXMLContent();
         }
@@ -1284,7 +906,7 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_InitializeResult", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("MsgID", ref m_MsgId);
             GetElement("Result", ref Result);
             Valid = true;
@@ -1292,212 +914,100 @@ namespace EvoInstrument
         public bool GetResult()
         {
             return Result;
+        }
+    }
+    #endregion // XmlMsgBoolResultBase
+
+    #region XmlMsgInitializeResult
+    public class XmlMsgInitializeResult : XmlMsgBoolResultBase
+    {
+        public XmlMsgInitializeResult()
+            : base("FACTS_InitializeResult")
+        {
+        }
+
+        public XmlMsgInitializeResult(long pMsgId, string pSender, bool pResult)
+            : base("FACTS_InitializeResult", pMsgId, pSender, pResult)
+        {
         }
     }
     #endregion // XmlMsgInitializeResult
 
     #region XmlMsgIsInitializedResult
-    public class XmlMsgIsInitializedResult : XmlMsgResult
+    public class XmlMsgIsInitializedResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgIsInitializedResult()
-            : base()
+            : base("FACTS_IsInitializedResult")
         {
-            XmlDocType = "FACTS_IsInitializedResult";
-            Valid = false;
         }
+
         public XmlMsgIsInitializedResult(long pMsgId, string pSender, bool pResult)
-            : base(pMsgId, pSender, "")
+            : base("FACTS_IsInitializedResult", pMsgId, pSender, pResult)
         {
-            XmlDocType = "FACTS_IsInitializedResult";
-            Result = pResult;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_IsInitializedResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgIsInitializedResult
 
     #region XmlMsgShutdownResult
-    public class XmlMsgShutdownResult : XmlMsgResult
+    public class XmlMsgShutdownResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgShutdownResult()
-            : base()
+            : base("FACTS_ShutdownResult")
         {
-            XmlDocType = "FACTS_ShutdownResult";
-            Valid = false;
         }
+
         public XmlMsgShutdownResult(long pMsgId, string pSender, bool pResult)
-            : base(pMsgId, pSender, "")
+            : base("FACTS_ShutdownResult", pMsgId, pSender, pResult)
         {
-            XmlDocType = "FACTS_ShutdownResult";
-            Result = pResult;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ShutdownResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgShutdownResult
 
     #region XmlMsgIsShutdownResult
-    public class XmlMsgIsShutdownResult : XmlMsgResult
+    public class XmlMsgIsShutdownResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgIsShutdownResult()
-            : base()
+            : base("FACTS_IsShutdownResult")
         {
-            XmlDocType = "FACTS_IsShutdownResult";
-            Valid = false;
         }
+
         public XmlMsgIsShutdownResult(long pMsgId, string pSender, bool pResult)
-            : base(pMsgId, pSender, "")
+            : base("FACTS_IsShutdownResult", pMsgId, pSender, pResult)
         {
-            XmlDocType = "FACTS_IsShutdownResult";
-            Result = pResult;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_IsShutdownResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgIsShutdownResult
 
     #region XmlMsgWriteProfileStringResult
-    public class XmlMsgWriteProfileStringResult : XmlMsgResult
+    public class XmlMsgWriteProfileStringResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgWriteProfileStringResult()
-            : base()
+            : base("FACTS_ModuleWriteProfileStringResult")
         {
-            XmlDocType = "FACTS_ModuleWriteProfileStringResult";
-            Valid = false;
         }
+
         public XmlMsgWriteProfileStringResult(long pMsgId, string pSender, bool pResult)
-            : base(pMsgId, pSender, "")
+            : base("FACTS_ModuleWriteProfileStringResult", pMsgId, pSender, pResult)
         {
-            XmlDocType = "FACTS_ModuleWriteProfileStringResult";
-            Result = pResult;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ModuleWriteProfileStringResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgWriteProfileStringResult
 
-    #region XmlMsgGetAboutResult
-    public class XmlMsgGetAboutResult : XmlMsgResult
+    #region XmlMsgStringResultBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgStringResultBase : XmlMsgResult
     {
         string Result = "";
-        public XmlMsgGetAboutResult()
+        protected XmlMsgStringResultBase(string docType)
             : base()
         {
-            XmlDocType = "FACTS_GetAboutResult";
+            XmlDocType = docType;
             Valid = false;
         }
-        public XmlMsgGetAboutResult(long pMsgId, string pSender, string pResult)
+        protected XmlMsgStringResultBase(string docType, long pMsgId, string pSender, string pResult)
             : base(pMsgId, pSender, "")
         {
-            XmlDocType = "FACTS_GetAboutResult";
+            XmlDocType = docType;
             Result = pResult;
             CreateXMLContent();
         }
@@ -1519,7 +1029,7 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_GetAboutResult", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("MsgID", ref m_MsgId);
             GetElement("Result", ref Result);
             Valid = true;
@@ -1527,53 +1037,36 @@ namespace EvoInstrument
         public string GetResult()
         {
             return Result;
+        }
+    }
+    #endregion // XmlMsgStringResultBase
+
+    #region XmlMsgGetAboutResult
+    public class XmlMsgGetAboutResult : XmlMsgStringResultBase
+    {
+        public XmlMsgGetAboutResult()
+            : base("FACTS_GetAboutResult")
+        {
+        }
+
+        public XmlMsgGetAboutResult(long pMsgId, string pSender, string pResult)
+            : base("FACTS_GetAboutResult", pMsgId, pSender, pResult)
+        {
         }
     }
     #endregion // XmlMsgGetAboutResult
 
     #region XmlMsgGetProfileStringResult
-    public class XmlMsgGetProfileStringResult : XmlMsgResult
+    public class XmlMsgGetProfileStringResult : XmlMsgStringResultBase
     {
-        string Result = "";
         public XmlMsgGetProfileStringResult()
-            : base()
+            : base("FACTS_ModuleGetProfileStringResult")
         {
-            XmlDocType = "FACTS_ModuleGetProfileStringResult";
-            Valid = false;
         }
+
         public XmlMsgGetProfileStringResult(long pMsgId, string pSender, string pResult)
-            : base(pMsgId, pSender, "")
+            : base("FACTS_ModuleGetProfileStringResult", pMsgId, pSender, pResult)
         {
-            XmlDocType = "FACTS_ModuleGetProfileStringResult";
-            Result = pResult;
-            CreateXMLContent();
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result);
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ModuleGetProfileStringResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public string GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgGetProfileStringResult
@@ -1735,14 +1228,15 @@ namespace EvoInstrument
     }
     #endregion // XmlMsgGetExpectedMacroRuntimeResult
 
-    #region XmlMsgDFExecuteResult
-    public class XmlMsgDFExecuteResult : XmlMsgResult
+    #region XmlMsgIntResultBase
+    // Shared by the messages below, which differ only in their document type.
+    public abstract class XmlMsgIntResultBase : XmlMsgResult
     {
         int Result;
-        public XmlMsgDFExecuteResult()
+        protected XmlMsgIntResultBase(string docType)
             : base()
         {
-            XmlDocType = "FACTS_DFExecuteResult";
+            XmlDocType = docType;
             Valid = false;
         }
         public void CreateXMLContent()
@@ -1763,7 +1257,7 @@ namespace EvoInstrument
         {
             string test = "";
             Valid = false;
-            GetElement("FACTS_DFExecuteResult", ref test);    // parse the root node
+            GetElement(XmlDocType, ref test);    // parse the root node
             GetElement("MsgID", ref m_MsgId);
             GetElement("Result", ref Result);
             Valid = true;
@@ -1771,406 +1265,116 @@ namespace EvoInstrument
         public int GetResult()
         {
             return Result;
+        }
+    }
+    #endregion // XmlMsgIntResultBase
+
+    #region XmlMsgDFExecuteResult
+    public class XmlMsgDFExecuteResult : XmlMsgIntResultBase
+    {
+        public XmlMsgDFExecuteResult()
+            : base("FACTS_DFExecuteResult")
+        {
         }
     }
     #endregion // XmlMsgDFExecuteResult
 
     #region XmlMsgRobotExecuteResult
-    public class XmlMsgRobotExecuteResult : XmlMsgResult
+    public class XmlMsgRobotExecuteResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgRobotExecuteResult()
-            : base()
+            : base("FACTS_RobotExecuteResult")
         {
-            XmlDocType = "FACTS_RobotExecuteResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_RobotExecuteResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgRobotExecuteResult
 
     #region XmlMsgRobotSetSlotResult
-    public class XmlMsgRobotSetSlotResult : XmlMsgResult
+    public class XmlMsgRobotSetSlotResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgRobotSetSlotResult()
-            : base()
+            : base("FACTS_RobotSetSlotResult")
         {
-            XmlDocType = "FACTS_RobotSetSlotResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_RobotSetSlotResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgRobotSetSlotResult
 
     #region XmlMsgRobotDeleteResult
-    public class XmlMsgRobotDeleteResult : XmlMsgResult
+    public class XmlMsgRobotDeleteResult : XmlMsgBoolResultBase
     {
-        bool Result;
         public XmlMsgRobotDeleteResult()
-            : base()
+            : base("FACTS_RobotDeleteResult")
         {
-            XmlDocType = "FACTS_RobotDeleteResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", (Result == true) ? "1" : "0");
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_RobotDeleteResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public bool GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgRobotDeleteResult
 
     #region XmlMsgToolWorkResult
-    public class XmlMsgToolWorkResult : XmlMsgResult
+    public class XmlMsgToolWorkResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolWorkResult()
-            : base()
+            : base("FACTS_ToolWorkResult")
         {
-            XmlDocType = "FACTS_ToolWorkResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolWorkResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolWorkResult
 
     #region XmlMsgToolExecuteResult
-    public class XmlMsgToolExecuteResult : XmlMsgResult
+    public class XmlMsgToolExecuteResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolExecuteResult()
-            : base()
+            : base("FACTS_ToolExecuteResult")
         {
-            XmlDocType = "FACTS_ToolExecuteResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolExecuteResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolExecuteResult
 
     #region XmlMsgToolPrepareSourceResult
-    public class XmlMsgToolPrepareSourceResult : XmlMsgResult
+    public class XmlMsgToolPrepareSourceResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolPrepareSourceResult()
-            : base()
+            : base("FACTS_ToolPrepareSourceResult")
         {
-            XmlDocType = "FACTS_ToolPrepareSourceResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolPrepareSourceResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolPrepareSourceResult
 
     #region XmlMsgToolPrepareDestResult
-    public class XmlMsgToolPrepareDestResult : XmlMsgResult
+    public class XmlMsgToolPrepareDestResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolPrepareDestResult()
-            : base()
+            : base("FACTS_ToolPrepareDestResult")
         {
-            XmlDocType = "FACTS_ToolPrepareDestResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolPrepareDestResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolPrepareDestResult
 
     #region XmlMsgToolFinishSourceResult
-    public class XmlMsgToolFinishSourceResult : XmlMsgResult
+    public class XmlMsgToolFinishSourceResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolFinishSourceResult()
-            : base()
+            : base("FACTS_ToolFinishSourceResult")
         {
-            XmlDocType = "FACTS_ToolFinishSourceResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolFinishSourceResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolFinishSourceResult
 
     #region XmlMsgToolFinishDestResult
-    public class XmlMsgToolFinishDestResult : XmlMsgResult
+    public class XmlMsgToolFinishDestResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolFinishDestResult()
-            : base()
+            : base("FACTS_ToolFinishDestResult")
         {
-            XmlDocType = "FACTS_ToolFinishDestResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolFinishDestResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolFinishDestResult
 
     #region XmlMsgToolWaitForReadyResult
-    public class XmlMsgToolWaitForReadyResult : XmlMsgResult
+    public class XmlMsgToolWaitForReadyResult : XmlMsgIntResultBase
     {
-        int Result;
         public XmlMsgToolWaitForReadyResult()
-            : base()
+            : base("FACTS_ToolWaitForReadyResult")
         {
-            XmlDocType = "FACTS_ToolWaitForReadyResult";
-            Valid = false;
-        }
-        public void CreateXMLContent()
-        {
-            Valid = false;
-            System.IO.StringWriter SWriter = new System.IO.StringWriter();
-            System.Xml.XmlTextWriter TextWriter = new System.Xml.XmlTextWriter(SWriter);
-            TextWriter.Formatting = System.Xml.Formatting.Indented;
-            TextWriter.WriteStartElement(XmlDocType);
-            TextWriter.WriteElementString("MsgID", MsgId.ToString());
-            TextWriter.WriteElementString("Result", Result.ToString());
-            TextWriter.WriteEndElement();
-            TextWriter.Close();
-            XmlContent = SWriter.ToString();
-            Valid = true;
-        }
-        public override void Parse()
-        {
-            string test = "";
-            Valid = false;
-            GetElement("FACTS_ToolWaitForReadyResult", ref test);    // parse the root node
-            GetElement("MsgID", ref m_MsgId);
-            GetElement("Result", ref Result);
-            Valid = true;
-        }
-        public int GetResult()
-        {
-            return Result;
         }
     }
     #endregion // XmlMsgToolWaitForReadyResult
