@@ -29,8 +29,8 @@ namespace EvoInstrument
 		public uint HelpId;
 		public string LinkLabel1;
 		/// <summary>
-		/// Link types default to CONTENTID, so the two short constructors and the copy constructors
-		/// leave them at CONTENTID rather than the enum's zero value.
+		/// Link types default to NOLINK (013's LinkType has no CONTENTID), so the two short constructors
+		/// and the copy constructors leave them at NOLINK rather than the enum's zero value.
 		/// </summary>
 		public LinkType LinkType1 = LinkType.NOLINK;
 		public string LinkDestination1;

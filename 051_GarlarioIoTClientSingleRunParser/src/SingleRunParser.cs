@@ -412,8 +412,8 @@ namespace Garlario.IoT.Client.SingleRunParser
 				return null;
 			}
 			string rootPath = logfilePath;
-			// Last() takes the last entry in insertion order, not the highest version.
-			KeyValuePair<Version, string> keyValuePair = dictionary.Last();
+			// The folder of the highest version is searched.
+			KeyValuePair<Version, string> keyValuePair = dictionary.OrderBy(entry => entry.Key).Last();
 			foreach (DirectoryInfo serialDirectory in from d in new DirectoryInfo(Path.Combine(rootPath, keyValuePair.Value)).GetDirectories()
 													  orderby d.LastWriteTime descending
 													  select d)

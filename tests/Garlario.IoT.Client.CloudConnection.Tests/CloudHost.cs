@@ -5,108 +5,19 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using Garlario.IoT.Client.ConfigurationManagement.Contracts;
-using Garlario.IoT.Client.ConfigurationManagement.Contracts.Models;
-using Garlario.IoT.Client.IC.RemoteDeployment;
-using Garlario.IoT.Client.Parser.Contracts;
-using Garlario.IoT.Client.PipeService;
-using Garlario.MAP.Contracts.Application.Deployment;
+using Garlario.IoT.Client.IC.Tests;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
 using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.Logging;
+using Google.Protobuf;
 using InterProcessCommunicator.Common;
 using Newtonsoft.Json;
-using RemoteDeploymentPackage = InterProcessCommunicator.Common.RemoteDeploymentPackage;
+using Newtonsoft.Json.Linq;
 
 namespace Garlario.IoT.Client.CloudConnection.Tests
 {
-    internal class TestConfigurationManagementRepository : IConfigurationManagementRepository
-    {
-        public List<ISoftwarePackage> Data { get; set; }
-        public IInstrumentId InstrumentId { get; set; } = new InstrumentId { Type = "D300", SerialNumber = "1234", Size = 8 };
-        public int SaveCount { get; private set; }
-        public void SaveChanges() => SaveCount++;
-        public string PreviousSentItems { get; set; }
-        public ISoftwareInfo SoftwareInfo { get; set; }
-    }
-
-    internal class TestNamedPipeService : INamedPipeService
-    {
-        public bool RunFailed { get; set; }
-        public bool IoTHubIsConnected { get; set; }
-        public void Dispose()
-        {
-        }
-    }
-
-    internal class TestParserSettings : IParserSettings
-    {
-        public DateTime? LastSendTimestamp { get; set; }
-        public DateTime? LastParsedTimestamp { get; set; }
-        public DateTime TimeStampOfLastParsedLogFile { get; set; }
-        public DateTime TimeStampOfLastConvertedLogFile { get; set; }
-        public int LastParsedMessageID { get; set; }
-        public RestartMode RestartMode { get; set; }
-        public double InitialConnectTimOutMs { get; set; }
-        public int InitialParseDelayMin { get; set; }
-        public string HistoricalLogPath { get; set; }
-        public string DeviceType { get; set; }
-        public int ParseIntervalMin { get; set; }
-        public int AggregationIntervalMin { get; set; }
-        public string ApplicationLogPath { get; set; }
-        public bool RetryParsingOnErrorAfterOneMinute { get; set; }
-        public int ContinuousUpdateIntervalMin { get; set; }
-        public DateTime? LastContinuousTimestamp { get; set; }
-    }
-
-    internal class TestParserSettingsRepository : IParserSettingsRepository
-    {
-        public IParserSettings Data { get; set; } = new TestParserSettings();
-        public int SaveCount { get; private set; }
-        public bool Delete() => true;
-        public void SaveChanges() => SaveCount++;
-    }
-
-    /// <summary>
-    /// Plays the local companion process: records the package states the module reports.
-    /// </summary>
-    internal class TestRemoteDeploymentClient : IRemoteDeploymentClientForIoT
-    {
-        private readonly List<RemoteDeploymentPackage> _sent = new List<RemoteDeploymentPackage>();
-
-        public event EventHandler<ChangeDownloadSettingsEventArgs> DownloadSettingsChanged;
-        public event EventHandler<TriggerPackageInstallEventArgs> PackageInstallTriggered;
-        public event EventHandler<ToggleRemoteDeploymentFeatureEventArgs> RemoteDeploymentFeatureToggled;
-        public event EventHandler<ServerStateEventArgs> ServerConnectionChanged;
-
-        public List<RemoteDeploymentPackage> Sent
-        {
-            get { lock (_sent) { return _sent.ToList(); } }
-        }
-
-        public void SendPackageStatusChanged(RemoteDeploymentPackage package)
-        {
-            lock (_sent)
-            {
-                _sent.Add(package);
-            }
-        }
-
-        /// <summary>
-        /// The user asks the companion process to install a package.
-        /// </summary>
-        public void TriggerInstall(string packageId)
-        {
-            PackageInstallTriggered?.Invoke(this, new TriggerPackageInstallEventArgs(new RemoteDeploymentPackage { PackageId = packageId }));
-        }
-
-        public void Dispose()
-        {
-        }
-    }
-
     internal class TestDataStoreConfiguration : IDataStoreConfiguration
     {
         public string ApplicationName => "IoT-Client";
@@ -115,9 +26,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
 
     /// <summary>
     /// The client keeps its files under %ProgramData% (on Mono /usr/share) at fixed places: the data
-    /// store entries of the cloud connection, AlternateSettings.json and the download folder. The
-    /// host moves those it uses aside and puts them back at the end. The hub stand-in and the cloud
-    /// stand-in server keep their files in a temp folder.
+    /// store entries of the cloud connection and the parts it uses, AlternateSettings.json and the
+    /// download folder. The host moves those it uses aside and puts them back at the end. The hub
+    /// stand-in and the cloud stand-in server keep their files in a temp folder.
     /// </summary>
     internal sealed class CloudHost : IDisposable
     {
@@ -159,6 +70,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.MessageHandlers"),
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.RemoteDeployment.Repositories"),
             Path.Combine(DataStoreFolder, "IoT.Client.IC.Manager"),
+            Path.Combine(DataStoreFolder, "IoT.Client.ConfigurationManagement.Contracts"),
+            Path.Combine(DataStoreFolder, "IoT.Client.ConfigurationManagement.Contracts.Models"),
+            Path.Combine(DataStoreFolder, "IoT.Client.Parser.Contracts"),
             Path.Combine(ClientFolder, "AlternateSettings.json"),
             Path.Combine(ClientFolder, "Remote Deployment"),
             Path.Combine(DataStoreFolder, "Logs", typeof(CloudHost).Assembly.GetName().Name + ".log")
@@ -172,33 +86,21 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
 
         public string CloudAddress { get; private set; }
 
-        public TestConfigurationManagementRepository ConfigurationManagementRepository { get; } = new TestConfigurationManagementRepository();
-
-        public TestRemoteDeploymentClient RemoteDeploymentClient { get; } = new TestRemoteDeploymentClient();
-
-        public TestParserSettingsRepository ParserSettingsRepository { get; } = new TestParserSettingsRepository();
+        public IcServer IcServer { get; private set; }
 
         /// <summary>
-        /// A container built as the host builds it: configuration instances, the parts the host or
-        /// other folders hand in (the companion client's double unless 036's real client is among the
-        /// assemblies), then the plug-in assemblies. A null base directory is the client's own data
-        /// store location.
+        /// A container built as the host builds it: configuration instances, the parts the cloud
+        /// modules take from other folders (configuration management, notification pipe, parser
+        /// settings, the IC client), then the cloud assemblies given. A null base directory is the
+        /// client's own data store location.
         /// </summary>
         public IContainer CreateContainer(string dataStoreBaseDirectory, params string[] assemblyNames)
         {
             var registry = new MefRegistry();
             registry.RegisterInstance<IDataStoreConfiguration>(new TestDataStoreConfiguration { BaseDirectory = dataStoreBaseDirectory });
             registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
-            registry.RegisterInstance<IConfigurationManagementRepository>(ConfigurationManagementRepository);
-            registry.RegisterInstance<INamedPipeService>(new TestNamedPipeService());
-            if (!assemblyNames.Contains("Garlario.IoT.Client.IC.RemoteDeployment"))
-            {
-                registry.RegisterInstance<IRemoteDeploymentClientForIoT>(RemoteDeploymentClient);
-            }
-
-            registry.RegisterInstance<IParserSettingsRepository>(ParserSettingsRepository);
             registry.RegisterAssembly(typeof(FileDataStore).Assembly);
-            foreach (var assemblyName in assemblyNames)
+            foreach (var assemblyName in new[] { "Garlario.IoT.Client.ConfigurationManagement", "Garlario.IoT.Client.PipeService", "Garlario.IoT.Client.Parser", "Garlario.IoT.Client.IC.Manager", "Garlario.IoT.Client.IC.RemoteDeployment" }.Concat(assemblyNames))
             {
                 registry.RegisterAssembly(Assembly.Load(assemblyName));
             }
@@ -206,6 +108,28 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             var container = registry.CreateContainer();
             _containers.Add(container);
             return container;
+        }
+
+        /// <summary>
+        /// Starts the IC server stand-in at the address the IC client reads from 035's stored
+        /// RemoteDeploymentClientConfiguration.
+        /// </summary>
+        public IcServer StartIcServer()
+        {
+            IcServer = IcServer.Start(IcServer.FreeLoopbackAddress());
+            var folder = Path.Combine(DataStoreFolder, "IoT.Client.IC.Manager", "RemoteDeploymentClientConfiguration");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "RemoteDeploymentClientConfiguration"), JsonConvert.SerializeObject(new { ServerAddress = IcServer.Address }));
+            return IcServer;
+        }
+
+        /// <summary>
+        /// The statuses of a package that the IC server received, in order.
+        /// </summary>
+        public StatusType[] PackageStatuses(string packageId)
+        {
+            return JArray.Parse(IcServer.PackageStatuses()).Select(p => JsonParser.Default.Parse<RemoteDeploymentPackage>(p.ToString()))
+                .Where(p => p.PackageId == packageId).Select(p => p.PackageStatus.Name).ToArray();
         }
 
         /// <summary>
@@ -285,6 +209,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 container.Dispose();
             }
 
+            IcServer?.Dispose();
             if (_cloud != null && !_cloud.HasExited)
             {
                 _cloud.Kill();

@@ -6,10 +6,12 @@ using System.Linq;
 using System.Net.Http;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.CloudConnection.Register.Contracts;
-using Garlario.IoT.Client.IC.Tests;
-using Google.Protobuf;
+using Garlario.IoT.Client.ConfigurationManagement.Contracts;
+using Garlario.IoT.Client.ConfigurationManagement.Contracts.Models;
+using Garlario.IoT.Client.Parser.Contracts;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
 using InterProcessCommunicator.Common;
+using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -31,11 +33,10 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         private const string RestApiClient = "Garlario.IoT.Client.CloudConnection.RestApiClient.Contracts";
         private const string Register = "Garlario.IoT.Client.CloudConnection.Register";
         private const string RegistryWrapper = "Garlario.IoT.Client.Common.RegistryWrapper";
-        private const string IcManager = "Garlario.IoT.Client.IC.Manager";
-        private const string IcRemoteDeployment = "Garlario.IoT.Client.IC.RemoteDeployment";
 
         private static IConnectionSettingsRepository ConnectToHubStandIn(IContainer container)
         {
+            container.Resolve<IConfigurationManagementRepository>().InstrumentId = new InstrumentId { Type = "D300", SerialNumber = "1234", Size = 8 };
             var settings = container.Resolve<IConnectionSettingsRepository>();
             settings.Data.OrgManagementInstrumentConnectionString =
                 $"HostName={CloudHost.HubName};DeviceId={CloudHost.DeviceId};SharedAccessKey=c3RhbmQtaW4ta2V5";
@@ -123,6 +124,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             {
                 var cloud = host.StartCloud();
                 WriteRemoteDeploymentSettings(cloud);
+                host.StartIcServer();
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, PropertyUpdater, RemoteDeployment, RemoteUpdate, RestApiClient, RegistryWrapper);
                 var settings = ConnectToHubStandIn(container);
                 container.Resolve<IIoTHub>();
@@ -140,38 +142,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 Assert.True(CloudHost.WaitFor(() => settings.Data.Alias == "Robot 7"), "property update not applied");
                 var dataStore = container.Resolve<ICloudMessageDataStore>();
                 Assert.True(CloudHost.WaitFor(() => dataStore.GetMessagesFromDataStore(typeof(ICloudModule)).Any(m => m.Payload.ResourceId == "ru-1")), "remote update not kept");
-                Assert.True(CloudHost.WaitFor(() => host.RemoteDeploymentClient.Sent.Any(p => p.PackageId == resourceId)), "remote deployment not offered");
-                var package = host.RemoteDeploymentClient.Sent.First(p => p.PackageId == resourceId);
-                Assert.Equal(StatusType.Available, package.PackageStatus.Name);
+                Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Any()), "remote deployment not offered");
+                Assert.Equal(StatusType.Available, host.PackageStatuses(resourceId).First());
                 Assert.Contains(dataStore.GetMessagesFromDataStore(typeof(ICloudModule)), m => m.Payload.ResourceId == resourceId && !m.IsTokenExpired);
-            }
-        }
-
-        [Fact]
-        public void InstallRequest_DownloadsTheOfferedPackageAndReportsTheOutcome()
-        {
-            using (var host = new CloudHost())
-            {
-                var cloud = host.StartCloud();
-                WriteRemoteDeploymentSettings(cloud);
-                var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RemoteUpdate, RestApiClient, RegistryWrapper);
-                ConnectToHubStandIn(container);
-                container.Resolve<IIoTHub>();
-                var resourceId = (string)JObject.Parse(PublishPackage(cloud, "name=Tool&productGroup=D300&entryPoint=install.sh"))["Payload"]["ResourceId"];
-                Assert.True(CloudHost.WaitFor(() => host.RemoteDeploymentClient.Sent.Any(p => p.PackageId == resourceId)));
-
-                host.RemoteDeploymentClient.TriggerInstall(resourceId);
-
-                // The package is downloaded, unpacked and checked against its manifest; the
-                // installer then runs (here it cannot: the entry point is no Windows executable)
-                // and its outcome goes to the companion process and to the cloud.
-                Assert.True(CloudHost.WaitFor(() => host.RemoteDeploymentClient.Sent.Any(p => p.PackageStatus.Name == StatusType.Error)));
-                Assert.Equal(new[] { StatusType.Available, StatusType.Downloading, StatusType.Installing, StatusType.Error },
-                    host.RemoteDeploymentClient.Sent.Select(p => p.PackageStatus.Name).ToArray());
-                Assert.True(CloudHost.WaitFor(() => host.SentMessages().Count(m => m.Contains("RemoteDeploymentStatusExchange")) == 2));
-                var states = host.SentMessages().Where(m => m.Contains("RemoteDeploymentStatusExchange")).Select(JObject.Parse).ToList();
-                Assert.Equal(new[] { "Downloaded", "Failed" }, states.Select(m => (string)m["Payload"]["State"]).ToArray());
-                Assert.All(states, m => Assert.Equal(CloudHost.DeviceId, (string)m["InstrumentId"]));
             }
         }
 
@@ -179,28 +152,27 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         public void IcServerRequests_RunTheInstallAndToggleTheModule()
         {
             using (var host = new CloudHost())
-            using (var ic = IcServer.Start(IcServer.FreeLoopbackAddress()))
             {
                 var cloud = host.StartCloud();
                 WriteRemoteDeploymentSettings(cloud);
-                // The companion server's address, where 035's RemoteDeploymentClientConfiguration reads it.
-                var folder = Path.Combine(CloudHost.DataStoreFolder, "IoT.Client.IC.Manager", "RemoteDeploymentClientConfiguration");
-                Directory.CreateDirectory(folder);
-                File.WriteAllText(Path.Combine(folder, "RemoteDeploymentClientConfiguration"), JsonConvert.SerializeObject(new { ServerAddress = ic.Address }));
-                var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RestApiClient, RegistryWrapper, IcManager, IcRemoteDeployment);
+                var ic = host.StartIcServer();
+                var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RestApiClient, RegistryWrapper);
                 ConnectToHubStandIn(container);
                 container.Resolve<IIoTHub>();
                 var resourceId = (string)JObject.Parse(PublishPackage(cloud, "name=Tool&productGroup=D300&entryPoint=install.sh"))["Payload"]["ResourceId"];
-                Func<StatusType[]> received = () => JArray.Parse(ic.PackageStatuses())
-                    .Select(p => JsonParser.Default.Parse<RemoteDeploymentPackage>(p.ToString()))
-                    .Where(p => p.PackageId == resourceId).Select(p => p.PackageStatus.Name).ToArray();
-                Assert.True(CloudHost.WaitFor(() => received().Any()), "package not offered to the IC server");
+                Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Any()), "package not offered to the IC server");
 
                 ic.Stream($"/tester/package-install?packageId={resourceId}");
 
-                // The installer start fails here (no Windows executable); each status reaches the server.
-                Assert.True(CloudHost.WaitFor(() => received().Contains(StatusType.Error)), "install not run");
-                Assert.Equal(new[] { StatusType.Available, StatusType.Downloading, StatusType.Installing, StatusType.Error }, received());
+                // The package is downloaded, unpacked and checked against its manifest; the
+                // installer then runs (here it cannot: the entry point is no Windows executable)
+                // and its outcome goes to the IC server and to the cloud.
+                Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Contains(StatusType.Error)), "install not run");
+                Assert.Equal(new[] { StatusType.Available, StatusType.Downloading, StatusType.Installing, StatusType.Error }, host.PackageStatuses(resourceId));
+                Assert.True(CloudHost.WaitFor(() => host.SentMessages().Count(m => m.Contains("RemoteDeploymentStatusExchange")) == 2));
+                var states = host.SentMessages().Where(m => m.Contains("RemoteDeploymentStatusExchange")).Select(JObject.Parse).ToList();
+                Assert.Equal(new[] { "Downloaded", "Failed" }, states.Select(m => (string)m["Payload"]["State"]).ToArray());
+                Assert.All(states, m => Assert.Equal(CloudHost.DeviceId, (string)m["InstrumentId"]));
 
                 ic.Stream("/tester/feature?enable=false");
 
@@ -227,13 +199,14 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             {
                 var cloud = host.StartCloud();
                 WriteRemoteDeploymentSettings(cloud);
+                var ic = host.StartIcServer();
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RestApiClient, RegistryWrapper);
                 ConnectToHubStandIn(container);
                 container.Resolve<IIoTHub>();
                 var resourceId = (string)JObject.Parse(PublishPackage(cloud, "name=Tool&productGroup=D300&entryPoint=install.sh&validSeconds=-60"))["Payload"]["ResourceId"];
-                Assert.True(CloudHost.WaitFor(() => host.RemoteDeploymentClient.Sent.Any(p => p.PackageId == resourceId)));
+                Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Any()));
 
-                host.RemoteDeploymentClient.TriggerInstall(resourceId);
+                ic.Stream($"/tester/package-install?packageId={resourceId}");
 
                 Assert.True(CloudHost.WaitFor(() => host.SentMessages().Any(m => m.Contains("\"RemoteDeploymentTokenRequest\"") && m.Contains(resourceId))), "no token request");
                 using (var client = new HttpClient())
@@ -284,11 +257,12 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 }).Result;
 
                 Assert.StartsWith($"HostName={CloudHost.HubName};DeviceId={CloudHost.DeviceId};SharedAccessKey=", response.ConnectionString);
-                Assert.Equal("D300", host.ConfigurationManagementRepository.InstrumentId.Type);
-                Assert.Equal(1, host.ParserSettingsRepository.SaveCount);
 
                 // A client started afterwards reads the registration from the store.
-                var stored = host.CreateContainer(null, Common).Resolve<IConnectionSettingsRepository>().Data;
+                var restarted = host.CreateContainer(null, Common);
+                Assert.Equal("D300", restarted.Resolve<IConfigurationManagementRepository>().InstrumentId.Type);
+                Assert.Equal("/logs/history", restarted.Resolve<IParserSettingsRepository>().Data.HistoricalLogPath);
+                var stored = restarted.Resolve<IConnectionSettingsRepository>().Data;
                 Assert.Equal(response.ConnectionString, stored.OrgManagementInstrumentConnectionString);
                 Assert.Null(stored.AppKey);
                 Assert.Equal("Robot", stored.Alias);
@@ -315,8 +289,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
 
                 Assert.IsType<HttpRequestException>(exception.InnerException);
                 Assert.Contains("applicationErrorCode", exception.InnerException.Message);
-                Assert.Equal(0, host.ParserSettingsRepository.SaveCount);
-                Assert.Null(host.CreateContainer(null, Common).Resolve<IConnectionSettingsRepository>().Data.OrgManagementInstrumentConnectionString);
+                var restarted = host.CreateContainer(null, Common);
+                Assert.Null(restarted.Resolve<IConfigurationManagementRepository>().InstrumentId.Type);
+                Assert.Null(restarted.Resolve<IConnectionSettingsRepository>().Data.OrgManagementInstrumentConnectionString);
             }
         }
     }

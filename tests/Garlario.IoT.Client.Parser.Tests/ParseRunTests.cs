@@ -25,8 +25,9 @@ namespace Garlario.IoT.Client.Parser.Tests
                               @"<Log MsgID=""not a number"" TimeStamp=""2024-03-01 10:00:02.000"" Message=""corrupt"" />",
                               ParserHost.ReportLine(3, "2024-03-01 10:00:03.000", "Flush"));
 
-                // The module starts the scheduler; the first run follows the (zero) initial delay.
-                Assert.IsType<ParserModule>(host.Get<IClientModule>());
+                // The client modules start; the parser module starts the scheduler, and the first
+                // run follows the (zero) initial delay.
+                Assert.Contains(host.GetAll<IClientModule>(), module => module is ParserModule);
                 var entries = WaitForEntries(host, e => e.ContainsKey("service_error"));
 
                 var data = Assert.Single(host.IoTHub.HistoricalData);

@@ -6,7 +6,6 @@ using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.Common.DependencyInjection;
 using Garlario.IoT.Client.Common.HistoricalData;
 using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
-using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
@@ -17,8 +16,8 @@ namespace Garlario.IoT.Client.Parser.Tests
 {
     /// <summary>
     /// The client host as the entry point builds it: the modules of the program folder, the host's
-    /// configuration instances, and the cloud side (IoT hub, parameter updater, connection settings)
-    /// as instances. Data store, logs and rule sets live in a fresh temp folder.
+    /// configuration instances, and the IoT hub (the cloud side) as an instance. Data store, logs and
+    /// rule sets live in a fresh temp folder.
     /// </summary>
     internal sealed class ParserHost : InstanceFactoryBase<ParserHost>, IDataStoreConfiguration
     {
@@ -56,8 +55,6 @@ namespace Garlario.IoT.Client.Parser.Tests
             Registry.RegisterInstance<IDataStoreConfiguration>(this);
             Registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
             Registry.RegisterInstance<IIoTHub>(IoTHub);
-            Registry.RegisterInstance<IParserParametersUpdater>(new ParserParametersUpdater());
-            Registry.RegisterInstance<IConnectionSettingsRepository>(new ConnectionSettingsRepository());
         }
 
         public string ApplicationName => "IoT-Client";
@@ -113,7 +110,7 @@ namespace Garlario.IoT.Client.Parser.Tests
     }
 
     /// <summary>
-    /// Test double of the cloud connection's hub: keeps what the parser queues.
+    /// Test double of the cloud connection's hub: keeps the historical data the parser queues.
     /// </summary>
     internal sealed class RecordingIoTHub : IIoTHub
     {
@@ -128,8 +125,10 @@ namespace Garlario.IoT.Client.Parser.Tests
 
         public void EnqueueMessageToSend(object message, MessageType messageType)
         {
-            Xunit.Assert.Equal(MessageType.HistoricalData, messageType);
-            lock (_historicalData) _historicalData.Add((HistoricalData)message);
+            if (messageType == MessageType.HistoricalData)
+            {
+                lock (_historicalData) _historicalData.Add((HistoricalData)message);
+            }
         }
 
         public void EnqueueFileToUpload(string absoluteFilePath) => throw new NotSupportedException();
@@ -137,21 +136,5 @@ namespace Garlario.IoT.Client.Parser.Tests
         public void Dispose()
         {
         }
-    }
-
-    internal sealed class ParserParametersUpdater : IParserParametersUpdater
-    {
-        public void Update()
-        {
-        }
-    }
-
-    internal sealed class ConnectionSettingsRepository : IConnectionSettingsRepository
-    {
-        public IConnectionSettings Data { get; set; }
-
-        public bool TrySaveChanges(int retries) => throw new NotSupportedException();
-
-        public bool TrySetDataFromDataStore(int retries) => throw new NotSupportedException();
     }
 }

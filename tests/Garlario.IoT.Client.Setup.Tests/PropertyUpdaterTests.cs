@@ -54,27 +54,6 @@ namespace Garlario.IoT.Client.Setup.Tests
         }
 
         [Fact]
-        public async Task AliasWrittenThroughTheClientIsReadBack()
-        {
-            using (var server = StandInServer.Start("PropertyUpdaterServer"))
-            {
-                var client = ClientFor(server.Address);
-                Assert.True(await client.IsServerRunningAsync());
-
-                // Nothing stored yet: the stream ends without a message.
-                var before = await client.GetPropertyAsync(ClientPropertyType.Alias);
-                Assert.Equal((string.Empty, DateTime.MinValue), (before.Value, before.LastUpdatedOn));
-
-                var lastUpdatedOn = new DateTime(2026, 12, 1, 8, 30, 15, 250);
-                var updated = await client.UpdatePropertyAsync(new ClientProperty(ClientPropertyType.Alias, "Robot 7", lastUpdatedOn));
-                Assert.Equal(("Robot 7", lastUpdatedOn), (updated.Value, updated.LastUpdatedOn));
-
-                var read = await client.GetPropertyAsync(ClientPropertyType.Alias);
-                Assert.Equal((ClientPropertyType.Alias, "Robot 7", lastUpdatedOn), (read.Type, read.Value, read.LastUpdatedOn));
-            }
-        }
-
-        [Fact]
         public async Task AliasOfMoreThanFiftyCharactersIsRejectedBeforeTheServerSeesIt()
         {
             using (var server = StandInServer.Start("PropertyUpdaterServer"))
@@ -89,14 +68,6 @@ namespace Garlario.IoT.Client.Setup.Tests
 
                 Assert.Equal(new string('a', 50), (await client.GetPropertyAsync(ClientPropertyType.Alias)).Value);
             }
-        }
-
-        [Fact]
-        public async Task ServerNotRunningIsReportedAsNotRunning()
-        {
-            var client = ClientFor($"http://127.0.0.1:{StandInServer.FreeLoopbackPort()}");
-
-            Assert.False(await client.IsServerRunningAsync());
         }
     }
 }

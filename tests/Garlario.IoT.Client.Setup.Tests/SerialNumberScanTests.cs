@@ -98,5 +98,16 @@ namespace Garlario.IoT.Client.Setup.Tests
 
             Assert.Equal("D3-2222", Scan("D300e"));
         }
+
+        [Fact]
+        public void SparkScanTakesTheSerialNumberFolderOfTheHighestVersion()
+        {
+            // A service pack ranks above a release candidate, whatever the directory order.
+            Directory.CreateDirectory(Path.Combine(_logDirectory, "2.1RC2", "1200002"));
+            Directory.CreateDirectory(Path.Combine(_logDirectory, "2.1 SP3", "1200003"));
+            Directory.CreateDirectory(Path.Combine(_logDirectory, "2.0", "1200001"));
+
+            Assert.Equal("1200003", Scan("Spark"));
+        }
     }
 }

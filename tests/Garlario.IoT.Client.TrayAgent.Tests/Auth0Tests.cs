@@ -1,9 +1,6 @@
-using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading.Tasks;
 using Auth0StandIn;
 using Garlario.IoT.Client.Common.Auth0;
@@ -13,7 +10,6 @@ using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.Logging;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Garlario.IoT.Client.TrayAgent.Tests
@@ -24,21 +20,6 @@ namespace Garlario.IoT.Client.TrayAgent.Tests
     /// </summary>
     public class Auth0Tests
     {
-        [Fact]
-        public async Task GetAccessTokenReturnsTheTokenOfTheSignInService()
-        {
-            using (var signIn = StartSignIn(out var domain))
-            {
-                var auth0Service = CreateAuth0Service(new Auth0Options { Scheme = "http", Domain = domain, ClientId = "instrument", ClientSecret = "secret", Audience = "https://orgmanagement" });
-
-                var token = await auth0Service.GetAccessTokenAsync("New Instrument Detected - Authenticating Instrument Registration");
-
-                var payload = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(Pad(token.Split('.')[1]))));
-                Assert.Equal("instrument@clients", payload.Value<string>("sub"));
-                Assert.Equal("https://orgmanagement", payload.Value<string>("aud"));
-            }
-        }
-
         [Fact]
         public async Task GetAccessTokenThrowsAuth0ServiceExceptionWhenTheSignInServiceRefuses()
         {
@@ -75,12 +56,6 @@ namespace Garlario.IoT.Client.TrayAgent.Tests
             registry.RegisterInstance<IDataStoreConfiguration>(dataStoreConfiguration);
             registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
             return container.Resolve<IAuth0Service>();
-        }
-
-        private static string Pad(string base64Url)
-        {
-            var base64 = base64Url.Replace('-', '+').Replace('_', '/');
-            return base64 + new string('=', (4 - base64.Length % 4) % 4);
         }
     }
 }

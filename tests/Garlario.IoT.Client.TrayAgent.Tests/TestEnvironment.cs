@@ -71,19 +71,19 @@ namespace Garlario.IoT.Client.TrayAgent.Tests
         }
 
         /// <summary>
-        /// Runs the client host with the shutdown listener (ClientHost project) on a temp data store;
-        /// returns once its modules have started.
+        /// Runs the client host (ClientHost project) with the shutdown listener beside it; returns
+        /// once its modules have started.
         /// </summary>
         public static Process StartClientHost()
         {
             var host = Process.Start(new ProcessStartInfo("mono",
-                $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Garlario.IoT.Client.TrayAgent.Tests.ClientHost.exe")}\" \"{NewTempDirectory()}\"")
+                $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Garlario.IoT.Client.TrayAgent.Tests.ClientHost.exe")}\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             });
             var started = host.StandardOutput.ReadLine();
-            if (started != "started ShutdownListener")
+            if (started != "IoT Client started")
             {
                 Stop(host);
                 throw new InvalidOperationException($"Client host did not start: {started}");

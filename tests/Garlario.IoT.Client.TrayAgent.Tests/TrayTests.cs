@@ -117,7 +117,7 @@ namespace Garlario.IoT.Client.TrayAgent.Tests
 
                 Assert.True(clientHost.WaitForExit(10000), "client host ended");
                 Assert.Equal(0, clientHost.ExitCode);
-                Assert.Equal("stopped 1 modules", clientHost.StandardOutput.ReadLine());
+                Assert.Equal("IoT Client stopped.", clientHost.StandardOutput.ReadLine());
                 Assert.True(WaitUntil(() => !GetField<bool>(trayContext, "_shuttingDown"), 10));
                 Assert.Contains("IoT client accepted the shutdown request.", logging.Lines);
                 Assert.DoesNotContain(logging.Lines, l => l.Contains("Forcing shutdown"));

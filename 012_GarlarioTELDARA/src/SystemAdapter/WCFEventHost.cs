@@ -266,7 +266,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 // process name is used instead. Only the exact empty string triggers this
                 // fallback.
                 string scriptName = questionMessageBase.ScriptName == string.Empty ? questionMessageBase.ProcessName : questionMessageBase.ScriptName;
-                this.UserPromptOccurred(scriptName, Message.SeverityType.Info, questionMessageBase.DisplayString, questionMessageBase.MsgID);
+                this.UserPromptOccurred(scriptName, Message.SeverityType.Information, questionMessageBase.DisplayString, questionMessageBase.MsgID);
             }
         }
 
@@ -284,7 +284,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 {
                     // The response is matched to its prompt through OriginMsgGuid. This must equal
                     // the MsgID recorded in OnErrorMessage.
-                    this.UserPromptHandled(scriptName, Message.SeverityType.Info, string.Empty, response.OriginMsgGuid);
+                    this.UserPromptHandled(scriptName, Message.SeverityType.Information, string.Empty, response.OriginMsgGuid);
                 }
                 else
                 {
@@ -294,7 +294,7 @@ namespace Garlario.TELDARA.SystemAdapter
                         userInput += Environment.NewLine;
                         userInput = userInput + "Additional user Input: " + response.ResponseInformation;
                     }
-                    this.UserPromptHandled(scriptName, Message.SeverityType.Info, userInput, response.OriginMsgGuid);
+                    this.UserPromptHandled(scriptName, Message.SeverityType.Information, userInput, response.OriginMsgGuid);
                 }
             }
         }
@@ -315,7 +315,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 switch (cedChallenge.Payload.CedLevel)
                 {
                     case CedChallenge.CedLevel.accept:
-                        messageSeverity = Message.SeverityType.Info;
+                        messageSeverity = Message.SeverityType.Information;
                         break;
                     case CedChallenge.CedLevel.abort:
                         messageSeverity = Message.SeverityType.Warning;
@@ -324,7 +324,7 @@ namespace Garlario.TELDARA.SystemAdapter
                         messageSeverity = Message.SeverityType.Error;
                         break;
                     default:
-                        messageSeverity = Message.SeverityType.Info;
+                        messageSeverity = Message.SeverityType.Information;
                         break;
                 }
 
@@ -342,7 +342,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 string scriptName = cedResponse.ScriptName == string.Empty ? cedResponse.ProcessName : cedResponse.ScriptName;
                 // The answering user's name is passed in the forwarded text. Severity is always
                 // Information, whatever the level of the original challenge.
-                this.UserPromptHandled(scriptName, Message.SeverityType.Info, "User " + cedResponse.Payload.Username + " has answered.", cedResponse.Payload.SyncId);
+                this.UserPromptHandled(scriptName, Message.SeverityType.Information, "User " + cedResponse.Payload.Username + " has answered.", cedResponse.Payload.SyncId);
             }
         }
 
@@ -493,7 +493,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 EVOAdapter.IsBeginRunReceived = true;
 
                 #region Send start message
-                Message.SeverityType messageSeverity = Message.SeverityType.Info;
+                Message.SeverityType messageSeverity = Message.SeverityType.Information;
                 Message.EventType eventType = Message.EventType.RunStart;
                 string runMessage = "Run started";
                 try
@@ -538,7 +538,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 EVOAdapter.IsRunning = false;
                 EndRun endMsg = (EndRun)msg;
 
-                Message.SeverityType messageSeverity = Message.SeverityType.Info;
+                Message.SeverityType messageSeverity = Message.SeverityType.Information;
                 Message.EventType eventType = Message.EventType.Unknown;
                 string endMessage = "";
                 // Errors take precedence over warnings. A run with both is reported only as
@@ -557,7 +557,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 }
                 else
                 {
-                    messageSeverity = Message.SeverityType.Info;
+                    messageSeverity = Message.SeverityType.Information;
                     eventType = Message.EventType.RunSuccess;
                     endMessage = "Your Run completed successfully";
                 }
@@ -599,7 +599,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 {
                     // send a warning message to all frontends
                     Message newMessage = new Message();
-                    newMessage.Severity = Message.SeverityType.Comment;
+                    newMessage.Severity = Message.SeverityType.Debug;
                     newMessage.MessageType = Message.EventType.Unknown;
                     // The order here is the reverse of the prompt handlers: the process name comes
                     // first, with the script name as fallback.
@@ -637,7 +637,7 @@ namespace Garlario.TELDARA.SystemAdapter
                 // Nothing is forwarded unless a case below sets this flag. Unknown statuses,
                 // standard-mode process reports and answered questions are all dropped.
                 bool messageToSend = false;
-                Message.SeverityType messageSeverity = Message.SeverityType.Info;
+                Message.SeverityType messageSeverity = Message.SeverityType.Information;
                 Message.EventType eventType = Message.EventType.Unknown;
 
                 switch (factsMessage.Status)
@@ -648,7 +648,7 @@ namespace Garlario.TELDARA.SystemAdapter
                         // EndRun, so a process report here would duplicate them.
                         if (EVOAdapter.E2Adapter.EVOsystem.IsEvowareInStandardMode())
                         {
-                            messageSeverity = Message.SeverityType.Info;
+                            messageSeverity = Message.SeverityType.Information;
                             eventType = Message.EventType.Unknown;
                             // in case TELDARA: in standard mode, process reports will be sent by run start/stop/success
                             // they have to occur as comments...
@@ -662,14 +662,14 @@ namespace Garlario.TELDARA.SystemAdapter
                                 // Job is started
                                 if (factsMessage.Msg.StartsWith("Start Process"))
                                 {
-                                    messageSeverity = Message.SeverityType.Info;
+                                    messageSeverity = Message.SeverityType.Information;
                                     eventType = Message.EventType.RunStart;
                                     messageToSend = true;
                                 }
                                 // Job is Ended(normally)
                                 else if (factsMessage.Msg.StartsWith("Process") && factsMessage.Msg.EndsWith("finished successfully!"))
                                 {
-                                    messageSeverity = Message.SeverityType.Info;
+                                    messageSeverity = Message.SeverityType.Information;
                                     eventType = Message.EventType.RunSuccess;
                                     messageToSend = true;
                                 }
@@ -752,24 +752,24 @@ namespace Garlario.TELDARA.SystemAdapter
                         messageToSend = true;
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_QUESTION_ANSWERED:
-                        messageSeverity = Message.SeverityType.Info;
+                        messageSeverity = Message.SeverityType.Information;
                         eventType = Message.EventType.RunSuccess;
                         // The answer is reported through the result messages instead, so
                         // forwarding it here would duplicate it.
                         messageToSend = false; // result messages are used for this informations...
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_PROCESS_ERROR:
-                        messageSeverity = Message.SeverityType.Info;
+                        messageSeverity = Message.SeverityType.Information;
                         eventType = Message.EventType.ErrorRecovery;
                         messageToSend = true;
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_PROCESS_ERROR_RECOVERY:
-                        messageSeverity = Message.SeverityType.Info;
+                        messageSeverity = Message.SeverityType.Information;
                         eventType = Message.EventType.RunStop;
                         messageToSend = true;
                         break;
                     case FactsProtocol.T_FACTSPROTOCOL_STATUS.STATUS_END_OF_DEVICE_COMMUNICATION:
-                        messageSeverity = Message.SeverityType.Info;
+                        messageSeverity = Message.SeverityType.Information;
                         eventType = Message.EventType.ApplicationStopped;
                         messageToSend = true;
                         break;

@@ -4,8 +4,8 @@ using System.Runtime.Serialization;
 namespace Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter
 {
     // Client copies of the data contracts the TELDARA driver (012, namespace
-    // Garlario.TELDARA.SystemAdapter) sends over the events service. The enums hold every member
-    // name the driver uses, so each value it sends can be read here.
+    // Garlario.TELDARA.SystemAdapter) sends over the events service. The enums hold the wire name
+    // of every value the driver's contract (079) sends, so each one can be read here.
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Garlario.TELDARA.SystemAdapter")]
     [KnownType(typeof(TELDARAMessage))]
@@ -43,8 +43,6 @@ namespace Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter
             [EnumMember] Info,
             [EnumMember] Warning,
             [EnumMember] Error,
-            [EnumMember] Information,
-            [EnumMember] Debug,
             [EnumMember] Unknown,
         }
     }
@@ -79,12 +77,6 @@ namespace Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter
             [EnumMember] Scheduled,
             [EnumMember] Running,
             [EnumMember] Paused,
-            [EnumMember] Idle,
-            [EnumMember] ENTERED,
-            [EnumMember] STARTED,
-            [EnumMember] SUSPENDED,
-            [EnumMember] FINISHED,
-            [EnumMember] ABORTED,
             [EnumMember] INDEFINITE,
         }
     }

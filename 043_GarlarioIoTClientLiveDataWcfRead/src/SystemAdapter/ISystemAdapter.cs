@@ -112,26 +112,5 @@ namespace Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter
 
         [System.Runtime.Serialization.EnumMemberAttribute()]
         User_Interaction_Required = 6,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        READY = 7,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        RUNNING = 8,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        SUSPENDING = 9,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        SUSPENDED = 10,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        WAITING = 11,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        ERRORSTATE = 12,
-
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        INDEFINITE = 13,
     }
 }

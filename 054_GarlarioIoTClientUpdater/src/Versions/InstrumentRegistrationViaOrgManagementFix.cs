@@ -160,8 +160,8 @@ namespace Garlario.IoT.Client.Updater.Versions
                 return;
             }
 
-            // Move with overwrite replaces the current settings file and consumes the backup in
-            // one step.
+            // The backup replaces the current settings file and is consumed; net48's File.Move
+            // does not overwrite, so the current file is deleted first.
             File.Delete(ConnectionSettingsRepositoryFile);
             File.Move(ConnectionSettingsRepositoryBackupFile, ConnectionSettingsRepositoryFile);
 

@@ -4,11 +4,6 @@ using System.Windows.Forms;
 
 namespace Garlario.Utilities.Gui.Controls
 {
-	#region delegates
-
-
-	#endregion
-
 	public sealed class DataGridComboBoxColumn : DataGridFormattableTextBoxColumn
 	{
 		#region attribute
