@@ -876,9 +876,9 @@ namespace EvoInstrument
 					catch(EvoDriverException)
 					{
 						// Only an EvoDriverException from Parse or PreExecute produces a
-						// TMsgInvalid reply. It is queued without setting EventAddMsg, so it runs
-						// the next time the worker thread wakes or loops.
+						// TMsgInvalid reply.
 						SyncMsgQueue.Enqueue(new TMsgInvalid(MsgID, Sender, this, Instr));
+						EventAddMsg.Set();
 					}
 				}
 			}

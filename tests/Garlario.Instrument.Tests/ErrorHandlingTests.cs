@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -104,6 +106,30 @@ namespace Garlario.Instrument.Tests
             {
                 watcher.Dispose();
             }
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
+        }
+
+        [Fact]
+        public void DetailsAndMailWindowsLayOutTheirFieldsAndButtons()
+        {
+            foreach (Form window in new Form[] { new ErrorMessage(Mode.Normal), new EVOwareMailWindow() })
+                using (window)
+                {
+                    window.Show();
+                    Rectangle client = window.RectangleToScreen(window.ClientRectangle);
+                    Rectangle[] fields = AllControls(window).Where(c => (c is TextBoxBase || c is ButtonBase) && c.Visible)
+                        .Select(c => c.RectangleToScreen(c.ClientRectangle)).ToArray();
+
+                    Assert.True(fields.Length >= 5);
+                    Assert.All(fields, f => Assert.True(!f.IsEmpty && client.Contains(f), f + " outside " + client));
+                    for (int i = 0; i < fields.Length; i++)
+                        for (int j = i + 1; j < fields.Length; j++)
+                            Assert.False(fields[i].IntersectsWith(fields[j]), fields[i] + " overlaps " + fields[j]);
+                }
         }
 
         [Fact]

@@ -83,6 +83,12 @@ namespace Garlario.TELDARA.Tests
         }
 
         [Fact]
+        public void MalformedMessageIsAnsweredAtOnce()
+        {
+            Assert.Contains("<InvalidMessage>", Ask("FACTS_ModuleGetDuration", "<FACTS_ModuleGetDuration><Macro>Mix", "InvalidMessage"));
+        }
+
+        [Fact]
         public void ConfigurationIsReadWrittenAndGuardedByItsChecksum()
         {
             string read = Ask("FACTS_ModuleReadConfiguration", "<FACTS_ModuleReadConfiguration></FACTS_ModuleReadConfiguration>", "FACTS_ModuleReadConfigurationResult");
