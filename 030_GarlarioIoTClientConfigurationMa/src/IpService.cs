@@ -1,3 +1,4 @@
+using System;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.CloudConnection.RestApiClient.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
@@ -6,8 +7,8 @@ using Garlario.MAP.Contracts.Services.Logging;
 namespace Garlario.IoT.Client.ConfigurationManagement
 {
     /// <summary>
-    /// CheckConnection always reports true; the injected client, settings and logger are not used
-    /// by the shown members.
+    /// Checks that the cloud service answers at the registration address, built from the
+    /// connection settings as the instrument registration builds it.
     /// </summary>
     public class IpService : IIpService
     {
@@ -22,9 +23,26 @@ namespace Garlario.IoT.Client.ConfigurationManagement
             _loggingChannel = channelFactory.CreateChannel(typeof(IpService));
         }
 
+        /// <summary>
+        /// Any answer counts as a connection; no answer (or an address that cannot be built) is
+        /// logged and gives false.
+        /// </summary>
         public bool CheckConnection()
         {
-            return true;
+            var settings = _connectionSettingsRepository.Data;
+            var address = $"{settings.ServiceScheme}://{settings.GetHostname()}/{settings.RegisterInstrumentServiceUri}";
+            try
+            {
+                using (_restApiClient.HttpDownload(address))
+                {
+                    return true;
+                }
+            }
+            catch (Exception e)
+            {
+                _loggingChannel.LogException(() => "No connection to the cloud service at " + address, e);
+                return false;
+            }
         }
     }
 }

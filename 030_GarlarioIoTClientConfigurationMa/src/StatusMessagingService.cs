@@ -3,34 +3,69 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Timers;
+using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
+using MessageType = Garlario.IoT.Client.ConfigurationManagement.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.ConfigurationManagement
 {
     /// <summary>
-    /// Sends pending status messages and retries failures on a timer.
+    /// Sends update status messages to the cloud as RemoteUpdate messages, keeps those that cannot
+    /// be sent, and retries them on a timer.
     /// </summary>
     public class StatusMessagingService : IStatusMessagingService
     {
         private readonly INotificationMessageRepository _notificationMessageRepository;
         private readonly IStatusMessageRepository _statusMessageRepository;
+        private readonly IIoTHub _ioTHub;
         private readonly ILoggingChannel _loggingChannel;
 
-        public StatusMessagingService(INotificationMessageRepository notificationMessageRepository, IStatusMessageRepository statusMessageRepository, ILoggingChannelFactory channelFactory)
+        public StatusMessagingService(INotificationMessageRepository notificationMessageRepository, IStatusMessageRepository statusMessageRepository, ILoggingChannelFactory channelFactory, IIoTHub ioTHub)
         {
             _notificationMessageRepository = notificationMessageRepository;
+            _ioTHub = ioTHub;
             _statusMessageRepository = statusMessageRepository;
             _loggingChannel = channelFactory.CreateChannel(typeof(StatusMessagingService));
         }
 
         /// <summary>
-        /// Always reports failure, so every pending message stays queued and the retry timer keeps
-        /// running.
+        /// A status without Id answers the latest cloud message of its type (UPDATE_FEEDBACK answers
+        /// UPDATE_CONFIGURATION). Returns whether the message was handed to the IoT hub.
         /// </summary>
         public bool SendMessage(IStatusMessage statusMessage, bool cancelUpdate = false, bool saveMessageIfFailsToSend = true)
         {
-            return false;
+            if (string.IsNullOrEmpty(statusMessage.Id))
+            {
+                statusMessage.Id = _notificationMessageRepository.GetLastMessageIdForType(
+                    statusMessage.MessageType == MessageType.UPDATE_FEEDBACK ? MessageType.UPDATE_CONFIGURATION : statusMessage.MessageType);
+            }
+
+            statusMessage.InternalId = statusMessage.InternalId ?? Guid.NewGuid().ToString();
+            statusMessage.UpdateTime = statusMessage.UpdateTime ?? DateTime.UtcNow.ToString("o");
+
+            var sent = false;
+            try
+            {
+                _ioTHub.EnqueueMessageToSend(statusMessage, CloudConnection.Contracts.MessageType.RemoteUpdate);
+                sent = true;
+            }
+            catch (Exception e)
+            {
+                _loggingChannel.LogException(() => "Cannot send status message " + statusMessage.Status, e);
+                // A retried message is already in the repository.
+                if (saveMessageIfFailsToSend && _statusMessageRepository.Messages.All(m => m.InternalId != statusMessage.InternalId))
+                {
+                    _statusMessageRepository.AddMessage(statusMessage);
+                }
+            }
+
+            if (cancelUpdate)
+            {
+                CancelUpdate();
+            }
+
+            return sent;
         }
 
         private static void CancelUpdate()

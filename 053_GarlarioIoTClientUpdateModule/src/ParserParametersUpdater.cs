@@ -83,8 +83,8 @@ namespace Garlario.IoT.Client.UpdateModule
             }
 
             // Locked rule-set files would make clearing the folder fail partway, so the update is
-            // refused before anything is deleted.
-            if (_fileProcessor.HasLockedFile(Directory.GetFiles(this.RuleSetFolder)))
+            // refused before anything is deleted. Without a rule-set folder nothing is locked.
+            if (Directory.Exists(this.RuleSetFolder) && _fileProcessor.HasLockedFile(Directory.GetFiles(this.RuleSetFolder)))
             {
                 SendMessageToConfigurationManagement(UpdateStatus.UPDATE_FAILED,
                     "Cannot update the rule sets, some files are in use");
