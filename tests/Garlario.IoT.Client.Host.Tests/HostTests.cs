@@ -186,10 +186,8 @@ namespace Garlario.IoT.Client.Host.Tests
                 Directory.CreateDirectory(Path.Combine(installRoot, "Garlario", "IoT Client"));
                 Process.Start("ln", $"-s \"{IcServerOutput()}\" \"{Path.Combine(installRoot, "Garlario", "IoT Client", "InterprocessCommunicationServer")}\"").WaitForExit();
 
-                var exe = Directory.GetFiles(Path.Combine(ClientFolders.RepositoryRoot, "examples", "Garlario.IoT.Client.Host.Example", "bin"), "Garlario.IoT.Client.Host.Example.exe", SearchOption.AllDirectories)
-                    .OrderByDescending(File.GetLastWriteTimeUtc).First();
                 // Mono handles Ctrl+C only on a terminal: script gives the example one.
-                var startInfo = new ProcessStartInfo("script", $"-qfc \"mono '{exe}'\" /dev/null")
+                var startInfo = new ProcessStartInfo("script", $"-qfc \"mono '{ExampleExe}'\" /dev/null")
                 {
                     UseShellExecute = false,
                     WorkingDirectory = installRoot,
@@ -259,6 +257,32 @@ namespace Garlario.IoT.Client.Host.Tests
 
                 // IcManager's Dispose ends the IC server.
                 Assert.True(ClientFolders.WaitFor(() => OpenStreams(icAddress) < 0, 20));
+            }
+        }
+
+        [Fact]
+        public void ExampleEndsAtOnceWhenTheInstrumentIsNotRegistered()
+        {
+            using (new ClientFolders())
+            {
+                var startInfo = new ProcessStartInfo("mono", $"\"{ExampleExe}\"") { UseShellExecute = false, RedirectStandardOutput = true };
+                startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (var example = Process.Start(startInfo))
+                {
+                    var output = example.StandardOutput.ReadToEndAsync();
+                    var ended = example.WaitForExit(30000);
+                    if (!ended)
+                    {
+                        KillTree(example.Id);
+                    }
+
+                    Assert.True(ended, "the example did not end");
+                    Assert.Equal(0, example.ExitCode);
+                    Assert.Contains("The instrument is not registered.", output.Result);
+                }
+
+                // No bootstrapper was created, so nothing was logged.
+                Assert.False(File.Exists(Path.Combine(ClientFolders.DataStoreFolder, "Logs", "Garlario.IoT.Client.Host.Example.log")));
             }
         }
 
@@ -333,6 +357,9 @@ namespace Garlario.IoT.Client.Host.Tests
                 // already ended
             }
         }
+
+        private static string ExampleExe => Directory.GetFiles(Path.Combine(ClientFolders.RepositoryRoot, "examples", "Garlario.IoT.Client.Host.Example", "bin"), "Garlario.IoT.Client.Host.Example.exe", SearchOption.AllDirectories)
+            .OrderByDescending(File.GetLastWriteTimeUtc).First();
 
         private static string[] SentMessages(string deviceFolder)
         {

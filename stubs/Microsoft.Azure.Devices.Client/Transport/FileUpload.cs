@@ -1,6 +1,6 @@
 // Stand-in for the Azure IoT Hub device SDK: file upload request, SAS URI response and completion
 // notification. GetBlobUri builds https://<HostName>/<ContainerName>/<BlobName><SasToken> as the SDK
-// does; for a loopback host (a local storage emulator) it uses http.
+// does; for the address 127.0.0.1 (a local storage emulator) it uses http.
 using System;
 using System.Linq;
 
@@ -25,8 +25,7 @@ namespace Microsoft.Azure.Devices.Client.Transport
 
         public Uri GetBlobUri()
         {
-            var host = HostName.Split(':')[0];
-            var scheme = host == "localhost" || host == "127.0.0.1" ? "http" : "https";
+            var scheme = HostName.Split(':')[0] == "127.0.0.1" ? "http" : "https";
             var blobPath = string.Join("/", BlobName.Split('/').Select(Uri.EscapeDataString));
             return new Uri($"{scheme}://{HostName}/{ContainerName}/{blobPath}{SasToken}");
         }
