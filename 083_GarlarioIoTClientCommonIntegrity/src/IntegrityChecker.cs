@@ -46,7 +46,8 @@ namespace Garlario.IoT.Client.Common.IntegrityCheckService
                     signature = new byte[0];
                 }
 
-                if (!rsa.VerifyData(signedData, signature, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1))
+                // Mono's VerifyData throws on an empty signature instead of returning false.
+                if (signature.Length == 0 || !rsa.VerifyData(signedData, signature, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1))
                 {
                     throw new IntegrityCheckFailedException($"The signature of {definitionFile} is not valid", new string[0]);
                 }

@@ -158,6 +158,11 @@ namespace Garlario.IoT.Client.Host.Tests
                 failed = Assert.Throws<IntegrityCheckFailedException>(() =>
                     IntegrityChecker.CheckIntegrity(definition, otherKey.ToXmlString(false), pending, new[] { pending }));
                 Assert.Empty(failed.Files);
+
+                File.WriteAllText(definition, "<Definition><File Path=\"a.xml\" Hash=\"\" /></Definition>");
+                failed = Assert.Throws<IntegrityCheckFailedException>(() =>
+                    IntegrityChecker.CheckIntegrity(definition, key.ToXmlString(false), pending, new[] { pending }));
+                Assert.Empty(failed.Files);
             }
         }
 
