@@ -113,6 +113,10 @@ namespace Garlario.TELDARA.SystemAdapter
         ERRORSTATE,
         [EnumMember(Value = "User_Interaction_Required")]
         WAITING,
+        // The driver's names for RUNNING and SUSPENDED: not members of the contract, so they go
+        // on the wire under the names of the values they equal.
+        Running = RUNNING,
+        SUSPENDING = SUSPENDED,
     }
 
     [DataContract(Namespace = Run.ContractNamespace)]
@@ -153,6 +157,10 @@ namespace Garlario.TELDARA.SystemAdapter
             FINISHED,
             [EnumMember(Value = "Stopped")]
             ABORTED,
+            // The driver's names for STARTED, ENTERED and ABORTED, on the wire as those.
+            Running = STARTED,
+            Idle = ENTERED,
+            Stopped = ABORTED,
         }
 
         [DataMember]

@@ -949,7 +949,7 @@ namespace Garlario.TELDARA.SystemAdapter
                     }
                     else if (actState.Type.Equals(E2UiStateType.PAUSING))
                     {
-                        state = SystemState.SUSPENDED;
+                        state = SystemState.SUSPENDING;
                     }
                     else
                     {

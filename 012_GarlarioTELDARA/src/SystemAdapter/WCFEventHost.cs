@@ -184,7 +184,7 @@ namespace Garlario.TELDARA.SystemAdapter
         {
             foreach (Job running in EVOAdapter.Joblist.Values)
             {
-                if ((running.Name == jobName) && (running.ActualJobState == Job.JobState.STARTED))
+                if ((running.Name == jobName) && (running.ActualJobState == Job.JobState.Running))
                 {
                     return running;
                 }
@@ -446,7 +446,7 @@ namespace Garlario.TELDARA.SystemAdapter
                     string runId = "Run " + DateTime.Now.ToString(DATETIME_FORMATSTRING);
                     RunEventArgs eventArgs = new RunEventArgs();
                     Run newRunObj = new Run();
-                    newRunObj.ActualSystemState = SystemState.RUNNING;
+                    newRunObj.ActualSystemState = SystemState.Running;
                     newRunObj.Name = runId;
                     newRunObj.Id = runId;
                     newRunObj.Progress = 0;
@@ -481,7 +481,7 @@ namespace Garlario.TELDARA.SystemAdapter
                     // The job name is the process file name without its folder or extension. This
                     // is the name that GetRunningJobByName matches against.
                     string procedureName = System.IO.Path.GetFileNameWithoutExtension(runMsg.ProcessName);
-                    Job job = new Job() { Id = procedureOrder.ToString(), Name = procedureName, ActualJobState = Job.JobState.STARTED, StartTime = DateTime.Now };
+                    Job job = new Job() { Id = procedureOrder.ToString(), Name = procedureName, ActualJobState = Job.JobState.Running, StartTime = DateTime.Now };
                     job.EndTime = job.StartTime.AddMinutes(1);
                     // add it to the dictionary...
                     EVOAdapter.Joblist.Add("0", job);
@@ -715,9 +715,9 @@ namespace Garlario.TELDARA.SystemAdapter
                                     Log.LogDebug("Set all running and idle jobs to stopped");
                                     foreach (Job job in EVOAdapter.Joblist.Values)
                                     {
-                                        if (job.ActualJobState == Job.JobState.STARTED || job.ActualJobState == Job.JobState.ENTERED)
+                                        if (job.ActualJobState == Job.JobState.Running || job.ActualJobState == Job.JobState.Idle)
                                         {
-                                            job.ActualJobState = Job.JobState.ABORTED;
+                                            job.ActualJobState = Job.JobState.Stopped;
                                             Log.LogDebug("jobs to stopped:" + job.Id);
                                             try
                                             {
