@@ -1,7 +1,8 @@
 // Stand-in for EVOware, the host of the instrument drivers (not available here): it creates a
 // driver the way EVOware does (COM object by ProgId, IInstrument.CreateDriver(ini), Attach),
 // takes part on the MCS bus as "EVOware" (sends FACTS messages to drivers, runs and error
-// questions, receives the drivers' replies) and answers the commands of the "EVOware" named pipe.
+// questions, receives the drivers' replies), answers the commands of the "EVOware" named pipe
+// and deposits the login of its user. Its Scheduler is the stand-in of stubs/Scheduler.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,8 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using EvoInstrument;
+using Garlario.TELDARA.Global;
+using Garlario.UserManagement;
 using MCSLib;
 using Microsoft.Win32;
 
@@ -31,6 +34,8 @@ namespace EVOware
         public readonly Dictionary<string, string> Variables = new Dictionary<string, string>();
         /// <summary>Serial number the pipe command COMMAND;M1RFV2 returns.</summary>
         public string InstrumentSerialNumber = "705000123";
+        /// <summary>EVOware standard (true) or plus (false), the mode the pipe command GetModeAtStartup returns.</summary>
+        public bool StandardMode;
         /// <summary>Messages the host received on the MCS bus: type and content.</summary>
         public readonly List<KeyValuePair<string, string>> Received = new List<KeyValuePair<string, string>>();
         public event Action<string, string> MessageReceived;
@@ -71,6 +76,13 @@ namespace EVOware
                 }
             }
             throw new ArgumentException("No driver with ProgId " + progId + " in " + assemblyPath);
+        }
+
+        /// <summary>Logs the user in: deposits the login for the applications that take it over.</summary>
+        public void LogIn(string user)
+        {
+            Directory.CreateDirectory(LoginDeposit.DepositDirectory);
+            File.WriteAllText(Path.Combine(LoginDeposit.DepositDirectory, Constants.UMS_DEPOSITNAME), user);
         }
 
         /// <summary>Runs a macro of a driver, as a script line does: FACTS_ModuleExecuteMacro to the driver's call name.</summary>
@@ -174,7 +186,7 @@ namespace EVOware
                 case "GET_VERSION":
                     return "0;Version 2, 8;STD";
                 case "GetModeAtStartup":
-                    return "0;0";
+                    return StandardMode ? "0;0" : "0;1";
                 case "IsStartupReady":
                     return "0;1";
                 default:

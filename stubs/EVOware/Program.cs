@@ -3,8 +3,10 @@
 using System;
 using System.IO;
 using System.Text;
+using EVOApiErrorMsg;
 using EvoInstrument;
 using Garlario.MCS.CommonMessages;
+using Garlario.MCS.Messages.Standard.EVOware.Error.Answer;
 using Garlario.MCS.Messages.Standard.EVOware.Error.Question;
 
 namespace EVOware
@@ -12,26 +14,43 @@ namespace EVOware
     public static class Program
     {
         /// <summary>
-        /// EVOware.exe [driver.dll [ProgId [driver.ini]]]; then commands on stdin:
+        /// EVOware.exe [-b] [-u user] [driver.dll [ProgId [driver.ini]]]: -b starts EVOware standard,
+        /// else EVOware plus; -u logs the user in. Then commands on stdin:
         ///   notify recipients#... severity channel#... text   - run the SendNotification macro
         ///   macro Name parameter                             - run any macro of the driver
+        ///   post Type content                                - post a message to the driver
         ///   var name value                                   - set a script variable (pipe)
-        ///   beginrun process | endrun | question text | quit
+        ///   beginrun process | endrun | question text | answer Button text | quit
         /// </summary>
         public static int Main(string[] args)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string driverPath = args.Length > 0 ? args[0] : Path.Combine(dir, "Garlario.TELDARA.dll");
-            string progId = args.Length > 1 ? args[1] : "Garlario.TELDARA.EVOwareAdapter";
-            string ini = args.Length > 2 ? args[2] : Path.Combine(dir, "TELDARA.ini");
+            bool standard = false;
+            string user = null;
+            int first = 0;
+            for (; first < args.Length && args[first].StartsWith("-"); first++)
+            {
+                if (args[first] == "-b")
+                    standard = true;
+                else if (args[first] == "-u")
+                    user = args[++first];
+            }
+            string driverPath = args.Length > first ? args[first] : Path.Combine(dir, "Garlario.TELDARA.dll");
+            string progId = args.Length > first + 1 ? args[first + 1] : "Garlario.TELDARA.EVOwareAdapter";
+            string ini = args.Length > first + 2 ? args[first + 2] : Path.Combine(dir, "TELDARA.ini");
             string callName = IniFile.IniReadValue("Module", "CallName", ini);
+            string uiMode = standard ? "Std" : "Plus";
 
             using (EvowareHost host = new EvowareHost(dir))
             {
+                host.StandardMode = standard;
+                if (user != null)
+                    host.LogIn(user);
                 host.MessageReceived += (type, content) => Console.WriteLine("<- " + type + ": " + content);
-                host.LoadDriver(driverPath, progId, ini);
+                IInstrument driver = host.LoadDriver(driverPath, progId, ini);
                 Console.WriteLine("EVOware stand-in: driver " + progId + " loaded as " + callName);
                 int pid = 64535;
+                string question = "";
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
@@ -48,6 +67,10 @@ namespace EVOware
                             string[] m = rest.Split(new char[] { ' ' }, 2);
                             host.ExecuteMacro(callName, m[0], m.Length > 1 ? m[1] : "", ++pid);
                             break;
+                        case "post":
+                            string[] p = rest.Split(new char[] { ' ' }, 2);
+                            host.Post(callName, p[0], p.Length > 1 ? p[1] : "");
+                            break;
                         case "var":
                             string[] v = rest.Split(new char[] { ' ' }, 2);
                             lock (host.Variables)
@@ -55,14 +78,23 @@ namespace EVOware
                             break;
                         case "beginrun":
                             new BeginRun(rest, rest).Send();
+                            new EVOwareUIStatus("", "", uiMode + "RunTime_Running").Send();
                             break;
                         case "endrun":
                             new EndRun().Send();
+                            new EVOwareUIStatus("", "", uiMode + "RunTime_Finished").Send();
                             break;
                         case "question":
-                            new DoorLock(new EVOApiErrorMsg.XmlMsgDoorLockError(rest, "Switch lock", "Help", "Cancel")).Send();
+                            DoorLock doorLock = new DoorLock(new XmlMsgDoorLockError(rest, "Switch lock", "Help", "Cancel"));
+                            question = doorLock.MsgID;
+                            doorLock.Send();
+                            break;
+                        case "answer":
+                            string[] a = rest.Split(new char[] { ' ' }, 2);
+                            new Response((ErrorResponseOption)Enum.Parse(typeof(ErrorResponseOption), a[0], true), question, a.Length > 1 ? a[1] : "").Send();
                             break;
                         case "quit":
+                            driver.DestroyDriver();
                             return 0;
                     }
                 }

@@ -83,6 +83,14 @@ namespace Garlario.TELDARA.Tests
         }
 
         [Fact]
+        public void ProfileStringIsAnsweredFromTheIniOrItsDefault()
+        {
+            string ask = "<FACTS_ModuleGetProfileString><Section>Module</Section><Key>{0}</Key><Default>fallback</Default></FACTS_ModuleGetProfileString>";
+            Assert.Contains("<Result>" + CallName + "</Result>", Ask("FACTS_ModuleGetProfileString", string.Format(ask, "CallName"), "FACTS_ModuleGetProfileStringResult"));
+            Assert.Contains("<Result>fallback</Result>", Ask("FACTS_ModuleGetProfileString", string.Format(ask, "Missing"), "FACTS_ModuleGetProfileStringResult"));
+        }
+
+        [Fact]
         public void ConfigurationIsReadWrittenAndGuardedByItsChecksum()
         {
             string read = Ask("FACTS_ModuleReadConfiguration", "<FACTS_ModuleReadConfiguration></FACTS_ModuleReadConfiguration>", "FACTS_ModuleReadConfigurationResult");
