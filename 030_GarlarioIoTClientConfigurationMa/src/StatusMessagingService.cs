@@ -166,9 +166,8 @@ namespace Garlario.IoT.Client.ConfigurationManagement
             }
 
             _statusMessageRepository.DeleteMessages(sentItems);
-            // Compared after deletion: true only when nothing is left, e.g. 3 pending, 3 sent
-            // gives 3 == 0 only if... so in effect true only when no messages remain.
-            return sentItems.Count == _statusMessageRepository.Messages.Count;
+            // True only when no messages remain.
+            return !_statusMessageRepository.Messages.Any();
         }
     }
 }

@@ -64,6 +64,10 @@ namespace Garlario.IoT.Client.Bootstrapper
                     File.Copy(source, target, true);
                     Console.WriteLine($"{file} replaced");
                 }
+
+                // The container loads the active modules, so it is built only after the replacement.
+                InstanceFactory.Instance().Get<ILoggingChannelFactory>().CreateChannel(typeof(Bootstrapper))
+                    .LogException(() => "Integrity check for the platform setup failed", integrityCheckFailedException);
             }
         }
 
