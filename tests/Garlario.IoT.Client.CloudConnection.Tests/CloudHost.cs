@@ -36,24 +36,12 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         public const string DeviceId = "D300-1234.8";
 
         private static readonly string ProgramData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-        private readonly string _backupSuffix = ".cloudtests-" + Guid.NewGuid().ToString("N");
+        private readonly PathsSetAside _usedPaths = new PathsSetAside(UsedPaths);
         private readonly List<IContainer> _containers = new List<IContainer>();
         private Process _cloud;
 
         public CloudHost()
         {
-            foreach (var path in UsedPaths)
-            {
-                if (Directory.Exists(path))
-                {
-                    Directory.Move(path, path + _backupSuffix);
-                }
-                else if (File.Exists(path))
-                {
-                    File.Move(path, path + _backupSuffix);
-                }
-            }
-
             Root = Path.Combine(Path.GetTempPath(), "CloudTests-" + Guid.NewGuid().ToString("N"));
             HubRoot = Path.Combine(Root, "hub");
             Directory.CreateDirectory(HubRoot);
@@ -216,26 +204,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 _cloud.WaitForExit(5000);
             }
 
-            foreach (var path in UsedPaths)
-            {
-                if (Directory.Exists(path))
-                {
-                    Directory.Delete(path, true);
-                }
-                else if (File.Exists(path))
-                {
-                    File.Delete(path);
-                }
-
-                if (Directory.Exists(path + _backupSuffix))
-                {
-                    Directory.Move(path + _backupSuffix, path);
-                }
-                else if (File.Exists(path + _backupSuffix))
-                {
-                    File.Move(path + _backupSuffix, path);
-                }
-            }
+            _usedPaths.Dispose();
 
             try
             {

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Auth0StandIn;
 using Garlario.IoT.Client.CloudConnection.Contracts;
+using Garlario.IoT.Client.CloudConnection.Tests;
 using Garlario.IoT.Client.Common.Auth0;
 using Garlario.IoT.Client.Parser.Contracts;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
@@ -39,7 +40,7 @@ namespace Garlario.IoT.Client.Setup.Tests
             "Garlario.IoT.Client.Parser.dll"
         };
 
-        private readonly string _backupSuffix = ".setuptests-" + Guid.NewGuid().ToString("N");
+        private readonly PathsSetAside _usedPaths = new PathsSetAside(UsedPaths);
         private readonly string _root = Path.Combine(Path.GetTempPath(), "setup-tests-" + Guid.NewGuid().ToString("N"));
 
         private static IEnumerable<string> UsedPaths => new[]
@@ -57,44 +58,13 @@ namespace Garlario.IoT.Client.Setup.Tests
 
         public AutoRegistrationTests()
         {
-            foreach (var path in UsedPaths)
-            {
-                if (Directory.Exists(path))
-                {
-                    Directory.Move(path, path + _backupSuffix);
-                }
-                else if (File.Exists(path))
-                {
-                    File.Move(path, path + _backupSuffix);
-                }
-            }
-
             Directory.CreateDirectory(_root);
             Directory.CreateDirectory(ClientFolder);
         }
 
         public void Dispose()
         {
-            foreach (var path in UsedPaths)
-            {
-                if (Directory.Exists(path))
-                {
-                    Directory.Delete(path, true);
-                }
-                else if (File.Exists(path))
-                {
-                    File.Delete(path);
-                }
-
-                if (Directory.Exists(path + _backupSuffix))
-                {
-                    Directory.Move(path + _backupSuffix, path);
-                }
-                else if (File.Exists(path + _backupSuffix))
-                {
-                    File.Move(path + _backupSuffix, path);
-                }
-            }
+            _usedPaths.Dispose();
 
             Directory.Delete(_root, true);
         }
