@@ -14,18 +14,14 @@ namespace Garlario.TELDARA.SystemAdapter
         {
             [EnumMember]
             Unknown,
-            [EnumMember]
-            Comment,
-            [EnumMember]
-            Info,
+            [EnumMember(Value = "Comment")]
+            Debug,
+            [EnumMember(Value = "Info")]
+            Information,
             [EnumMember]
             Warning,
             [EnumMember]
             Error,
-            // The driver's names for Info and Comment: not members of the contract, so they go on
-            // the wire under the names of the values they equal.
-            Information = Info,
-            Debug = Comment,
         }
 
         [DataContract(Name = "Message.EventType", Namespace = Run.ContractNamespace)]

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Garlario.IoT.Client.Common.Configuration;
 using System.Threading;
 using Garlario.IoT.Client.IC.Tests;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
@@ -11,6 +11,8 @@ using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.Logging;
+using Garlario.MAP.Tests;
+using Garlario.IoT.Client.Setup.Tests;
 using Google.Protobuf;
 using InterProcessCommunicator.Common;
 using Newtonsoft.Json;
@@ -18,34 +20,27 @@ using Newtonsoft.Json.Linq;
 
 namespace Garlario.IoT.Client.CloudConnection.Tests
 {
-    internal class TestDataStoreConfiguration : IDataStoreConfiguration
-    {
-        public string ApplicationName => "IoT-Client";
-        public string BaseDirectory { get; set; }
-    }
-
     /// <summary>
     /// The client keeps its files under %ProgramData% (on Mono /usr/share) at fixed places: the data
     /// store entries of the cloud connection and the parts it uses, AlternateSettings.json and the
     /// download folder. The host moves those it uses aside and puts them back at the end. The hub
-    /// stand-in and the cloud stand-in server keep their files in a temp folder.
+    /// stand-in (HubStandIn) and the cloud stand-in server keep their files in a temp folder.
     /// </summary>
     internal sealed class CloudHost : IDisposable
     {
-        public const string HubName = "test-hub.example";
-        public const string DeviceId = "D300-1234.8";
+        public const string HubName = HubStandIn.HubName;
+        public const string DeviceId = HubStandIn.DeviceId;
 
         private static readonly string ProgramData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
         private readonly PathsSetAside _usedPaths = new PathsSetAside(UsedPaths);
         private readonly List<IContainer> _containers = new List<IContainer>();
-        private Process _cloud;
+        private readonly HubStandIn _hub = new HubStandIn();
+        private StandInServer _cloud;
 
         public CloudHost()
         {
             Root = Path.Combine(Path.GetTempPath(), "CloudTests-" + Guid.NewGuid().ToString("N"));
-            HubRoot = Path.Combine(Root, "hub");
-            Directory.CreateDirectory(HubRoot);
-            Environment.SetEnvironmentVariable("GARLARIO_IOTHUB_ROOT", HubRoot);
+            Directory.CreateDirectory(Root);
         }
 
         public static string DataStoreFolder => Path.Combine(ProgramData, "Garlario", "DataStore", "IoT-Client");
@@ -54,7 +49,6 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
 
         private static IEnumerable<string> UsedPaths => new[]
         {
-            Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.Contracts"),
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.MessageHandlers"),
             Path.Combine(DataStoreFolder, "IoT.Client.CloudConnection.RemoteDeployment.Repositories"),
             Path.Combine(DataStoreFolder, "IoT.Client.IC.Manager"),
@@ -68,9 +62,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
 
         public string Root { get; }
 
-        public string HubRoot { get; }
+        public string HubRoot => _hub.Root;
 
-        public string DeviceFolder => Path.Combine(HubRoot, HubName, DeviceId);
+        public string DeviceFolder => _hub.DeviceFolder;
 
         public string CloudAddress { get; private set; }
 
@@ -85,7 +79,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         public IContainer CreateContainer(string dataStoreBaseDirectory, params string[] assemblyNames)
         {
             var registry = new MefRegistry();
-            registry.RegisterInstance<IDataStoreConfiguration>(new TestDataStoreConfiguration { BaseDirectory = dataStoreBaseDirectory });
+            registry.RegisterInstance<IDataStoreConfiguration>(dataStoreBaseDirectory == null ? new IoTClientDataStoreConfiguration() : (IDataStoreConfiguration)new TempDataStoreConfiguration(dataStoreBaseDirectory));
             registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
             registry.RegisterAssembly(typeof(FileDataStore).Assembly);
             foreach (var assemblyName in new[] { "Garlario.IoT.Client.ConfigurationManagement", "Garlario.IoT.Client.PipeService", "Garlario.IoT.Client.Parser", "Garlario.IoT.Client.IC.Manager", "Garlario.IoT.Client.IC.RemoteDeployment" }.Concat(assemblyNames))
@@ -125,31 +119,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         /// </summary>
         public string StartCloud()
         {
-            var dll = FindCloudStandIn();
-            var startInfo = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:0 --root \"{HubRoot}\" --hub {HubName}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            _cloud = Process.Start(startInfo);
-            var end = DateTime.UtcNow.AddSeconds(60);
-            while (DateTime.UtcNow < end)
-            {
-                var line = _cloud.StandardOutput.ReadLine();
-                if (line == null)
-                {
-                    break;
-                }
-
-                if (line.StartsWith("Listening on http://", StringComparison.Ordinal))
-                {
-                    CloudAddress = line.Substring("Listening on http://".Length).TrimEnd('/');
-                    return CloudAddress;
-                }
-            }
-
-            throw new InvalidOperationException("Cloud stand-in did not start: " + _cloud.StandardError.ReadToEnd());
+            _cloud = StandInServer.Start("CloudStandIn", $"--root \"{HubRoot}\" --hub {HubName}");
+            CloudAddress = _cloud.Address.Substring("http://".Length);
+            return CloudAddress;
         }
 
         public void WriteAlternateSettings(Dictionary<string, string> settings)
@@ -158,21 +130,9 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             File.WriteAllText(Path.Combine(ClientFolder, "AlternateSettings.json"), JsonConvert.SerializeObject(settings));
         }
 
-        public void DropIntoInbox(string name, string message)
-        {
-            var inbox = Path.Combine(DeviceFolder, "inbox");
-            Directory.CreateDirectory(inbox);
-            File.WriteAllText(Path.Combine(inbox, name + ".tmp"), message);
-            File.Move(Path.Combine(inbox, name + ".tmp"), Path.Combine(inbox, name));
-        }
+        public void DropIntoInbox(string name, string message) => _hub.DropIntoInbox(name, message);
 
-        public IEnumerable<string> SentMessages()
-        {
-            var sent = Path.Combine(DeviceFolder, "sent");
-            return Directory.Exists(sent)
-                ? Directory.GetFiles(sent, "*.json").OrderBy(x => x, StringComparer.Ordinal).Select(File.ReadAllText).ToList()
-                : new List<string>();
-        }
+        public IEnumerable<string> SentMessages() => _hub.SentMessages();
 
         public static bool WaitFor(Func<bool> condition, int seconds = 30)
         {
@@ -198,12 +158,8 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             }
 
             IcServer?.Dispose();
-            if (_cloud != null && !_cloud.HasExited)
-            {
-                _cloud.Kill();
-                _cloud.WaitForExit(5000);
-            }
-
+            _cloud?.Dispose();
+            _hub.Dispose();
             _usedPaths.Dispose();
 
             try
@@ -213,19 +169,6 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             catch (IOException)
             {
             }
-        }
-
-        private static string FindCloudStandIn()
-        {
-            var directory = new DirectoryInfo(Path.GetDirectoryName(typeof(CloudHost).Assembly.Location));
-            while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "stubs", "CloudStandIn")))
-            {
-                directory = directory.Parent;
-            }
-
-            var bin = Path.Combine(directory?.FullName ?? ".", "stubs", "CloudStandIn", "bin");
-            return Directory.GetFiles(bin, "CloudStandIn.dll", SearchOption.AllDirectories)
-                .OrderByDescending(File.GetLastWriteTimeUtc).First();
         }
     }
 }

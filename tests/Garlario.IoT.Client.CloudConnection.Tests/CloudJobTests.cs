@@ -34,23 +34,13 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         private const string Register = "Garlario.IoT.Client.CloudConnection.Register";
         private const string RegistryWrapper = "Garlario.IoT.Client.Common.RegistryWrapper";
 
-        private static IConnectionSettingsRepository ConnectToHubStandIn(IContainer container)
-        {
-            container.Resolve<IConfigurationManagementRepository>().InstrumentId = new InstrumentId { Type = "D300", SerialNumber = "1234", Size = 8 };
-            var settings = container.Resolve<IConnectionSettingsRepository>();
-            settings.Data.OrgManagementInstrumentConnectionString =
-                $"HostName={CloudHost.HubName};DeviceId={CloudHost.DeviceId};SharedAccessKey=c3RhbmQtaW4ta2V5";
-            Assert.True(settings.TrySaveChanges(1));
-            return settings;
-        }
-
         [Fact]
         public void EnqueuedMessage_ArrivesInTheHubFolder()
         {
             using (var host = new CloudHost())
             {
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers);
-                ConnectToHubStandIn(container);
+                HubStandIn.Connect(container);
                 var hub = container.Resolve<IIoTHub>();
 
                 hub.EnqueueMessageToSend(new { Name = "Volume", Value = "42" }, MessageType.HistoricalData);
@@ -126,7 +116,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 WriteRemoteDeploymentSettings(cloud);
                 host.StartIcServer();
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, PropertyUpdater, RemoteDeployment, RemoteUpdate, RestApiClient, RegistryWrapper);
-                var settings = ConnectToHubStandIn(container);
+                var settings = HubStandIn.Connect(container);
                 container.Resolve<IIoTHub>();
 
                 // Property update: the PropertyUpdater module keeps it and its handler sets the alias.
@@ -157,7 +147,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 WriteRemoteDeploymentSettings(cloud);
                 var ic = host.StartIcServer();
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RestApiClient, RegistryWrapper);
-                ConnectToHubStandIn(container);
+                HubStandIn.Connect(container);
                 container.Resolve<IIoTHub>();
                 var resourceId = (string)JObject.Parse(PublishPackage(cloud, "name=Tool&productGroup=D300&entryPoint=install.sh"))["Payload"]["ResourceId"];
                 Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Any()), "package not offered to the IC server");
@@ -201,7 +191,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 WriteRemoteDeploymentSettings(cloud);
                 var ic = host.StartIcServer();
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers, RemoteDeployment, RestApiClient, RegistryWrapper);
-                ConnectToHubStandIn(container);
+                HubStandIn.Connect(container);
                 container.Resolve<IIoTHub>();
                 var resourceId = (string)JObject.Parse(PublishPackage(cloud, "name=Tool&productGroup=D300&entryPoint=install.sh&validSeconds=-60"))["Payload"]["ResourceId"];
                 Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Any()));
@@ -225,7 +215,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
             {
                 var cloud = host.StartCloud();
                 var container = host.CreateContainer(null, Common, IoTHub, MessageHandlers);
-                var settings = ConnectToHubStandIn(container);
+                var settings = HubStandIn.Connect(container);
                 settings.Data.FileUploadHostName = cloud;
                 var file = Path.Combine(host.Root, "run-report.csv");
                 File.WriteAllText(file, "step;volume\n1;42\n");

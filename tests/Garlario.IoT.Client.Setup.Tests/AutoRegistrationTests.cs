@@ -8,6 +8,7 @@ using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.CloudConnection.Tests;
 using Garlario.IoT.Client.Common.Auth0;
 using Garlario.IoT.Client.Parser.Contracts;
+using Garlario.IoT.Client.Common.Configuration;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
 using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
@@ -75,7 +76,7 @@ namespace Garlario.IoT.Client.Setup.Tests
         private static IContainer ClientContainer()
         {
             var registry = new MefRegistry();
-            registry.RegisterInstance<IDataStoreConfiguration>(new TempDataStoreConfiguration { BaseDirectory = null });
+            registry.RegisterInstance<IDataStoreConfiguration>(new IoTClientDataStoreConfiguration());
             registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
             registry.RegisterAssembly(typeof(LoggingConfiguration).Assembly);
             registry.RegisterAssembly(System.Reflection.Assembly.Load("Garlario.IoT.Client.CloudConnection.Common"));

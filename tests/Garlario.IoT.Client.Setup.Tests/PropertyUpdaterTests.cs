@@ -10,6 +10,7 @@ using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.Logging;
+using Garlario.MAP.Tests;
 using Xunit;
 
 namespace Garlario.IoT.Client.Setup.Tests
@@ -36,10 +37,7 @@ namespace Garlario.IoT.Client.Setup.Tests
         public void Dispose()
         {
             _container.Dispose();
-            if (Directory.Exists(_dataStoreConfiguration.BaseDirectory))
-            {
-                Directory.Delete(_dataStoreConfiguration.BaseDirectory, true);
-            }
+            _dataStoreConfiguration.Dispose();
         }
 
         private IClientSettings ClientFor(string serverAddress)

@@ -8,6 +8,7 @@ using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.Logging;
+using Garlario.MAP.Tests;
 using Xunit;
 
 namespace Garlario.IoT.Client.Setup.Tests
@@ -45,7 +46,7 @@ namespace Garlario.IoT.Client.Setup.Tests
         public void Dispose()
         {
             _container.Dispose();
-            Directory.Delete(_dataStoreConfiguration.BaseDirectory, true);
+            _dataStoreConfiguration.Dispose();
         }
 
         private string Scan(string deviceType)

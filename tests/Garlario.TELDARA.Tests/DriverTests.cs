@@ -242,7 +242,7 @@ namespace Garlario.TELDARA.Tests
         {
             _fixture.Evoware.Send("beginrun Comment");
             _fixture.Evoware.Send("post RunnableComment <RunnableComment><Comment>Plate 3 read</Comment></RunnableComment>");
-            Message comment = _fixture.Subscriber.WaitFor<Message>(m => m.Severity == Message.SeverityType.Comment);
+            Message comment = _fixture.Subscriber.WaitFor<Message>(m => m.Severity == Message.SeverityType.Debug);
             Assert.NotNull(comment);
             Assert.Equal("Plate 3 read", comment.Content);
             _fixture.Evoware.Send("endrun");

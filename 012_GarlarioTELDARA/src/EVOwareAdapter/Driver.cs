@@ -523,7 +523,7 @@ namespace Garlario.TELDARA.EVOwareAdapter
                     // Defaults for a new command: no recipients, severity Info, channel EMAIL.
                     _recipients = new List<string>();
                     _messageText = String.Empty;
-                    _severity = "Info";
+                    _severity = "Information";
                     _channels = new List<string>();
                     _channels.Add("EMAIL");
                 }

@@ -6,17 +6,9 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
-using Garlario.MAP.Services.DataStore;
 
 namespace Garlario.IoT.Client.Setup.Tests
 {
-    internal sealed class TempDataStoreConfiguration : IDataStoreConfiguration
-    {
-        public string ApplicationName => "IoT-Client";
-
-        public string BaseDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "setup-tests-" + Guid.NewGuid().ToString("N"));
-    }
-
     /// <summary>
     /// A net10.0 stand-in server of stubs/ run with "dotnet &lt;dll&gt;" until disposed.
     /// </summary>
