@@ -81,7 +81,7 @@ namespace EvoInstrument
 
 		/// <summary>
 		/// Short form for a plain log entry; the error fields stay null, HelpId stays 0 and the
-		/// links keep their CONTENTID default.
+		/// links keep their NOLINK default.
 		/// </summary>
 		public ProtocolContent(string pModule, string pMacro, string pObject, string pMessage, 
 			ErrorState pStatus, string pProcessName, int pProcessId, string pMacroId)

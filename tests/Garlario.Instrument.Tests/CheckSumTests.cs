@@ -27,7 +27,8 @@ namespace Garlario.Instrument.Tests
                 File.Delete(file);
             }
         }
-            [Fact]
+
+        [Fact]
         public void GeminiChecksumFirstPatchVerifiesAndRepatchKeepsOneHeader()
         {
             string file = Path.GetTempFileName();

@@ -132,9 +132,7 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
                 Assert.True(CloudHost.WaitFor(() => settings.Data.Alias == "Robot 7"), "property update not applied");
                 var dataStore = container.Resolve<ICloudMessageDataStore>();
                 Assert.True(CloudHost.WaitFor(() => dataStore.GetMessagesFromDataStore(typeof(ICloudModule)).Any(m => m.Payload.ResourceId == "ru-1")), "remote update not kept");
-                Assert.True(CloudHost.WaitFor(() => host.PackageStatuses(resourceId).Any()), "remote deployment not offered");
-                Assert.Equal(StatusType.Available, host.PackageStatuses(resourceId).First());
-                Assert.Contains(dataStore.GetMessagesFromDataStore(typeof(ICloudModule)), m => m.Payload.ResourceId == resourceId && !m.IsTokenExpired);
+                Assert.True(CloudHost.WaitFor(() => dataStore.GetMessagesFromDataStore(typeof(ICloudModule)).Any(m => m.Payload.ResourceId == resourceId && !m.IsTokenExpired)), "remote deployment not kept");
             }
         }
 

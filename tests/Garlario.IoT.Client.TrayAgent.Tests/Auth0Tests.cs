@@ -9,6 +9,7 @@ using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.Logging;
+using Garlario.MAP.Tests;
 using Newtonsoft.Json;
 using Xunit;
 

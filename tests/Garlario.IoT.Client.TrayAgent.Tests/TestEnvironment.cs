@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using Garlario.MAP.Contracts.Services.Logging;
-using Garlario.MAP.Services.DataStore;
 
 namespace Garlario.IoT.Client.TrayAgent.Tests
 {
@@ -25,13 +24,6 @@ namespace Garlario.IoT.Client.TrayAgent.Tests
         public void LogException(Func<string> message, Exception exception) => Lines.Enqueue($"{message()} {exception.GetType().Name}");
 
         public bool WaitFor(string line, int seconds = 30) => TestEnvironment.WaitUntil(() => Lines.Contains(line), seconds);
-    }
-
-    internal sealed class TempDataStoreConfiguration : IDataStoreConfiguration
-    {
-        public string ApplicationName => "IoT-Client";
-
-        public string BaseDirectory { get; } = TestEnvironment.NewTempDirectory();
     }
 
     internal static class TestEnvironment
@@ -112,12 +104,7 @@ namespace Garlario.IoT.Client.TrayAgent.Tests
             return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
-        /// <summary>
-        /// The tray context as its constructor leaves it, without the steps that reach the WPF dialog
-        /// (the registration check shows a message box on failure, and under Mono a method naming WPF
-        /// types cannot be compiled). The field values are those of the field initializers and the
-        /// constructor; InitializeComponent creates the tray icon and sets it red.
-        /// </summary>
+        // A copy of TrayContext's constructor: the real one reaches a WPF dialog, which Mono cannot compile.
         public static TrayContext CreateTrayContext(ILoggingChannelFactory loggingFactory, object cleanupCallerClient, bool isAdministrator)
         {
             var trayContext = (TrayContext)FormatterServices.GetUninitializedObject(typeof(TrayContext));

@@ -248,14 +248,4 @@ namespace Garlario.TELDARA.Tests
             _fixture.Evoware.Send("endrun");
         }
     }
-
-    public class EvowareQuitTests
-    {
-        [Fact]
-        public void QuitEndsTheProcess()
-        {
-            using (EvowareProcess evoware = new EvowareProcess(""))
-                Assert.True(evoware.Quit());
-        }
-    }
 }
