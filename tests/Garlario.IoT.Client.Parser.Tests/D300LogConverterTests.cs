@@ -1,7 +1,7 @@
 using System;
 using System.IO;
+using Garlario.IoT.Client.Common.DependencyInjection;
 using Garlario.IoT.Client.LogFileConverter;
-using Garlario.MAP.Contracts.Services.Logging;
 using Xunit;
 
 namespace Garlario.IoT.Client.Parser.Tests
@@ -24,19 +24,13 @@ namespace Garlario.IoT.Client.Parser.Tests
  </Table></Worksheet>
 </Workbook>";
 
-        private sealed class TargetPathProvider : ID300TargetPathProvider
-        {
-            public string TargetPath { get; set; }
-        }
-
         [Fact]
         public void SpreadsheetProtocolConvertsToUlfLog()
         {
-            var host = new ParserHost(new ParserSettings());
-            try
+            using (var host = new ParserHost())
             {
                 File.WriteAllText(Path.Combine(host.LogDirectory, "Assay 2024-3-1 1000.xml"), PROTOCOL);
-                var converter = new D300LogConverter(host.Get<ILoggingChannelFactory>(), new TargetPathProvider { TargetPath = Path.Combine(host.BaseDirectory, "D300Converter") });
+                var converter = InstanceFactory.Instance().Get<ID300LogConverter>();
 
                 Assert.Equal("D3-1234", converter.GetSerialNumberOfD300Instrument(host.LogDirectory));
                 var protocols = converter.GetD300Protocols(new[] { host.LogDirectory, "" }, DateTime.MinValue);
@@ -52,10 +46,6 @@ namespace Garlario.IoT.Client.Parser.Tests
 
                 // Nothing is newer than the converted run.
                 Assert.Null(converter.GetD300Protocols(new[] { host.LogDirectory }, log.Timestamp.Value.AddMinutes(1)));
-            }
-            finally
-            {
-                host.Close();
             }
         }
     }

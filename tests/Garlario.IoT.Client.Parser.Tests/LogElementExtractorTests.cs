@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Garlario.IoT.Client.Common.DependencyInjection;
 using Garlario.IoT.Client.Parser.Contracts;
 using Xunit;
 
@@ -11,8 +12,7 @@ namespace Garlario.IoT.Client.Parser.Tests
         [Fact]
         public void CompressedLogIsReadUpToItsHalfWrittenLastLine()
         {
-            var host = new ParserHost(new ParserSettings());
-            try
+            using (var host = new ParserHost())
             {
                 var path = Path.Combine(host.LogDirectory, "Logfile 2024-03-01 10.00.00.zlf");
                 using (var archive = ZipFile.Open(path, ZipArchiveMode.Create))
@@ -23,13 +23,9 @@ namespace Garlario.IoT.Client.Parser.Tests
                     writer.Write(@"<Log MsgID=""3"" TimeSt");
                 }
 
-                var elements = host.Get<ILogElementExtractor>().GetLogElements(path).ToList();
+                var elements = InstanceFactory.Instance().Get<ILogElementExtractor>().GetLogElements(path).ToList();
 
                 Assert.Equal(new[] { "first", "second" }, elements.Select(e => (string)e.Attribute("Message")));
-            }
-            finally
-            {
-                host.Close();
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Garlario.IoT.Client.Common.DependencyInjection;
 using Garlario.IoT.Client.Parser.LogExtractors.Service;
 using Xunit;
 
@@ -10,10 +11,9 @@ namespace Garlario.IoT.Client.Parser.Tests
         [Fact]
         public void EvoAndFluentResolversMapCurrentLogToFinishedFile()
         {
-            var host = new ParserHost(new ParserSettings());
-            try
+            using (var host = new ParserHost())
             {
-                var resolvers = host.GetAll<ILogFileResolver>().ToList();
+                var resolvers = InstanceFactory.Instance().GetAll<ILogFileResolver>().ToList();
                 var evo = resolvers.Single(r => r.GetType().Name == "EvoFileResolver");
                 var fluent = resolvers.Single(r => r.GetType().Name == "FluentFileResolver");
 
@@ -27,10 +27,6 @@ namespace Garlario.IoT.Client.Parser.Tests
                 var compressed = host.WriteLog("Logfile 2024-03-02 10.00.00.zlf");
                 Assert.Equal(compressed, fluent.ResolvePath(Path.ChangeExtension(compressed, ".ulf")));
                 Assert.Equal(finished, fluent.ResolvePath(finished));
-            }
-            finally
-            {
-                host.Close();
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.IO.Pipes;
+using Garlario.IoT.Client.Common.DependencyInjection;
 using Garlario.IoT.Client.PipeService;
 using Xunit;
 
@@ -10,20 +11,15 @@ namespace Garlario.IoT.Client.Parser.Tests
         [Fact]
         public void PipeAnswersOkOnlyWhenHubIsConnectedAndRunDidNotFail()
         {
-            var host = new ParserHost(new ParserSettings());
-            try
+            using (new ParserHost())
             {
-                var pipe = host.Get<INamedPipeService>();
+                var pipe = InstanceFactory.Instance().Get<INamedPipeService>();
 
                 Assert.Equal("FAILED", Ask());
                 pipe.IoTHubIsConnected = true;
                 Assert.Equal("OK", Ask());
                 pipe.RunFailed = true;
                 Assert.Equal("FAILED", Ask());
-            }
-            finally
-            {
-                host.Close();
             }
         }
 

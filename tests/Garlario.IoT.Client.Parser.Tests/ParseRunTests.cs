@@ -1,24 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Threading;
 using Garlario.IoT.Client.Common.Contracts;
-using Newtonsoft.Json;
+using Garlario.IoT.Client.Common.DependencyInjection;
+using Garlario.IoT.Client.Parser.Contracts;
 using Xunit;
 
 namespace Garlario.IoT.Client.Parser.Tests
 {
     public class ParseRunTests
     {
-        private static readonly string CONFIGURATION_ENTRIES = Path.Combine("IoT.Client.Parser", "ConfigurationEntry");
-
         [Fact]
         public void ScheduledParseRunQueuesHistoricalDataAndRecordsLastParseAndParseErrors()
         {
-            var host = new ParserHost(new ParserSettings { InitialParseDelayMin = 0, LastParsedMessageID = -1, DeviceType = "Fluent" });
-            try
+            using (var host = new ParserHost(new ParserSettings { InitialParseDelayMin = 0, LastParsedMessageID = -1, DeviceType = "Fluent" }))
             {
                 host.WriteLog("Logfile 2024-03-01 10.00.00.000.ulf",
                               ParserHost.ReportLine(1, "2024-03-01 10:00:01.000", "IoT Data Reported: RunStatus=Processing"),
@@ -27,63 +22,54 @@ namespace Garlario.IoT.Client.Parser.Tests
 
                 // The client modules start; the parser module starts the scheduler, and the first
                 // run follows the (zero) initial delay.
-                Assert.Contains(host.GetAll<IClientModule>(), module => module is ParserModule);
-                var entries = WaitForEntries(host, e => e.ContainsKey("service_error"));
+                Assert.Contains(InstanceFactory.Instance().GetAll<IClientModule>(), module => module is ParserModule);
+                var entries = WaitForEntry(InstanceFactory.Instance().Get<IConfigurationFileRepository>(), "service_error");
 
-                var data = Assert.Single(host.IoTHub.HistoricalData);
-                Assert.Equal(("RunStatus", "Processing", "2024-03-01 10:00:03.00000"), (data.PropertyName, data.PropertyValue, data.DateTime));
+                Assert.Equal(new[] { ("RunStatus", "Processing", "2024-03-01 10:00:03.00000") }, host.SentHistoricalData());
                 Assert.Equal("1", entries["parse_errors"]);
                 Assert.Equal(string.Empty, entries["service_error"]);
                 Assert.True(DateTime.Now - DateTime.Parse(entries["last_parse"].TrimEnd('Z')) < TimeSpan.FromMinutes(1));
-            }
-            finally
-            {
-                host.Close();
             }
         }
 
         [Fact]
         public void ParserStatusSurvivesRestart()
         {
-            var first = new ParserHost(new ParserSettings { LastParsedMessageID = -1, DeviceType = "Fluent" });
-            try
+            using (var host = new ParserHost(new ParserSettings { LastParsedMessageID = -1, DeviceType = "Fluent" }))
             {
-                first.WriteLog("Logfile 2024-03-01 10.00.00.000.ulf", ParserHost.ReportLine(1, "2024-03-01 10:00:01.000", "IoT Data Reported: RunStatus=Processing"));
-                Assert.False(first.Get<ILogExtractionRunner>().RunWithConfig());
+                host.WriteLog("Logfile 2024-03-01 10.00.00.000.ulf", ParserHost.ReportLine(1, "2024-03-01 10:00:01.000", "IoT Data Reported: RunStatus=Processing"));
+                Assert.False(InstanceFactory.Instance().Get<ILogExtractionRunner>().RunWithConfig());
                 // The value is set, not flushed.
-                Assert.Empty(first.IoTHub.HistoricalData);
-            }
-            finally
-            {
-                first.Dispose();
-            }
+                Assert.Empty(host.SentHistoricalData());
 
-            var second = new ParserHost(null, first.BaseDirectory);
-            try
-            {
-                second.WriteLog("Logfile 2024-03-01 10.05.00.000.ulf", ParserHost.ReportLine(1, "2024-03-01 10:05:00.000", "Flush"));
-                Assert.False(second.Get<ILogExtractionRunner>().RunWithConfig());
+                host.Restart();
+                host.WriteLog("Logfile 2024-03-01 10.05.00.000.ulf", ParserHost.ReportLine(1, "2024-03-01 10:05:00.000", "Flush"));
+                Assert.False(InstanceFactory.Instance().Get<ILogExtractionRunner>().RunWithConfig());
 
                 // The restored value is sent at the last parsed line; the flush then finds it known.
-                var data = Assert.Single(second.IoTHub.HistoricalData);
-                Assert.Equal(("RunStatus", "Processing", "2024-03-01 10:00:01.00000"), (data.PropertyName, data.PropertyValue, data.DateTime));
-            }
-            finally
-            {
-                second.Close();
+                Assert.Equal(new[] { ("RunStatus", "Processing", "2024-03-01 10:00:01.00000") }, host.SentHistoricalData());
             }
         }
 
-        private static Dictionary<string, string> WaitForEntries(ParserHost host, Func<Dictionary<string, string>, bool> condition)
+        /// <summary>
+        /// Reads the entries as the configuration tool does, until the key is there; the scheduler
+        /// rewrites the file (empties it, then writes), and an entry being written is not there yet.
+        /// </summary>
+        private static Dictionary<string, string> WaitForEntry(IConfigurationFileRepository repository, string key)
         {
-            var stopwatch = Stopwatch.StartNew();
+            var end = DateTime.UtcNow.AddSeconds(30);
             while (true)
             {
-                var json = host.ReadStoreEntry(CONFIGURATION_ENTRIES, "ConfigurationTool_context");
-                var entries = json == null ? new Dictionary<string, string>() : JsonConvert.DeserializeObject<List<ConfigurationEntry>>(json).ToDictionary(e => e.Key, e => e.Value);
-                if (condition(entries) || stopwatch.Elapsed > TimeSpan.FromSeconds(30))
+                try
                 {
-                    return entries;
+                    var entries = repository.Get();
+                    if (entries.ContainsKey(key) || DateTime.UtcNow > end)
+                    {
+                        return entries;
+                    }
+                }
+                catch (Exception) when (DateTime.UtcNow < end)
+                {
                 }
 
                 Thread.Sleep(100);

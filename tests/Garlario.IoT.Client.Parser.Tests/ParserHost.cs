@@ -2,24 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Garlario.IoT.Client.CloudConnection.Contracts;
+using Garlario.IoT.Client.CloudConnection.Tests;
 using Garlario.IoT.Client.Common.DependencyInjection;
-using Garlario.IoT.Client.Common.HistoricalData;
-using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
-using Garlario.MAP.Contracts.Services.Logging;
-using Garlario.MAP.Services.DataStore;
-using Garlario.MAP.Services.DependencyInjection.MEF;
-using Garlario.MAP.Services.Logging;
-using Newtonsoft.Json;
+using Garlario.IoT.Client.Parser.Contracts;
+using Garlario.MAP.Contracts.Services.DataStore;
+using Newtonsoft.Json.Linq;
+using Xunit;
 
 namespace Garlario.IoT.Client.Parser.Tests
 {
     /// <summary>
-    /// The client host as the entry point builds it: the modules of the program folder, the host's
-    /// configuration instances, and the IoT hub (the cloud side) as an instance. Data store, logs and
-    /// rule sets live in a fresh temp folder.
+    /// The client as 081's InstanceFactory builds it: the modules beside the test assembly, the
+    /// client's data store under %ProgramData% (set aside meanwhile), connected to the hub
+    /// stand-in. The instrument's logs lie in a temp folder.
     /// </summary>
-    internal sealed class ParserHost : InstanceFactoryBase<ParserHost>, IDataStoreConfiguration
+    internal sealed class ParserHost : IDisposable
     {
         public const string REPORT_RULE_SET = @"<RuleSet xmlns=""http://schemas.garlario.net/iot-landscape/ParserConfiguration.xsd"" xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" Name=""Report"">
   <Property Name=""RunStatus"" Type=""String"" Default="""" Mode=""Normal""/>
@@ -34,62 +34,55 @@ namespace Garlario.IoT.Client.Parser.Tests
   </Rule>
 </RuleSet>";
 
-        /// <summary>
-        /// Given settings, a new store gets them and the report rule set; without, the host restarts
-        /// on the store of baseDirectory.
-        /// </summary>
-        public ParserHost(ParserSettings parserSettings, string baseDirectory = null)
-        {
-            BaseDirectory = baseDirectory ?? Path.Combine(Path.GetTempPath(), "Garlario.IoT.Client.Parser.Tests", Guid.NewGuid().ToString("N"));
-            LogDirectory = Directory.CreateDirectory(Path.Combine(BaseDirectory, "Logs of instrument")).FullName;
-            if (parserSettings != null)
-            {
-                parserSettings.HistoricalLogPath = LogDirectory;
-                WriteStoreEntry(Path.Combine("IoT.Client.Parser.Contracts", "IParserSettings"), "IParserSettings", JsonConvert.SerializeObject(parserSettings));
-                WriteStoreEntry(Path.Combine("IoT.Client.Parser.GenericParser", "RuleSet"), "Report.xml", REPORT_RULE_SET);
-            }
-
-            Registry = new MefRegistry();
-            Container = Registry.CreateContainer();
-            RegisterSharedModules(Path.GetDirectoryName(typeof(ParserHost).Assembly.Location));
-            Registry.RegisterInstance<IDataStoreConfiguration>(this);
-            Registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
-            Registry.RegisterInstance<IIoTHub>(IoTHub);
-        }
-
-        public string ApplicationName => "IoT-Client";
-
-        public string BaseDirectory { get; }
-
-        public string LogDirectory { get; }
-
-        public RecordingIoTHub IoTHub { get; } = new RecordingIoTHub();
+        private static readonly string GarlarioFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garlario");
+        private readonly PathsSetAside _clientPaths = new PathsSetAside(new[] { Path.Combine(GarlarioFolder, "DataStore", "IoT-Client"), Path.Combine(GarlarioFolder, "IoT Client", "Temp") });
+        private readonly HubStandIn _hub = new HubStandIn();
 
         /// <summary>
-        /// Disposes the container (and so the client modules) and deletes the temp folder; a
-        /// closing pipe may still be logging there.
+        /// Stores the settings and the report rule set through the client's repository and data store.
         /// </summary>
-        public void Close()
+        public ParserHost(ParserSettings parserSettings = null)
         {
-            Dispose();
-            for (var attempt = 0; ; attempt++)
+            Directory.CreateDirectory(LogDirectory);
+            var factory = InstanceFactory.Instance();
+            HubStandIn.Connect(factory.Container);
+            var settings = factory.Get<IParserSettingsRepository>();
+            settings.Data = parserSettings ?? new ParserSettings();
+            settings.Data.HistoricalLogPath = LogDirectory;
+            settings.SaveChanges();
+            using (var writer = new StreamWriter(factory.Get<IDataStore>().OpenToWrite("Report.xml", typeof(GenericParser.RuleSet))))
             {
-                try
-                {
-                    Directory.Delete(BaseDirectory, true);
-                    return;
-                }
-                catch (IOException) when (attempt < 20)
-                {
-                    System.Threading.Thread.Sleep(100);
-                }
+                writer.Write(REPORT_RULE_SET);
             }
         }
 
-        public string ReadStoreEntry(string ownerFolder, string name)
+        public string LogDirectory { get; } = Path.Combine(Path.GetTempPath(), "ParserTests-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// Stops the client (disposes the process-wide factory) and forgets it: the next
+        /// Instance() starts the client anew on the same store.
+        /// </summary>
+        public void Restart()
         {
-            var path = Path.Combine(BaseDirectory, ApplicationName, ownerFolder, name);
-            return File.Exists(path) ? File.ReadAllText(path) : null;
+            InstanceFactory.Instance().Dispose();
+            typeof(InstanceFactoryBase<InstanceFactory>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>
+        /// Name, value and time of the HistoricalData messages that reached the hub, once the
+        /// client's queue is sent.
+        /// </summary>
+        public List<(string, string, string)> SentHistoricalData()
+        {
+            var queue = InstanceFactory.Instance().Get<IRemainingCloudMessageRepository>().Data;
+            for (var end = DateTime.UtcNow.AddSeconds(30); !queue.IsEmpty && DateTime.UtcNow < end;)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.Empty(queue);
+            return _hub.SentMessages().Select(JObject.Parse).Where(m => (string)m["MessageType"] == "HistoricalData").Select(m => m["Payload"])
+                .Select(p => ((string)p["PropertyName"], (string)p["PropertyValue"], (string)p["DateTime"])).ToList();
         }
 
         public string WriteLog(string fileName, params string[] lines)
@@ -102,39 +95,12 @@ namespace Garlario.IoT.Client.Parser.Tests
         public static string ReportLine(int msgId, string timeStamp, string message) =>
             $@"<Log MsgID=""{msgId}"" TimeStamp=""{timeStamp}"" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""{message}"" />";
 
-        private void WriteStoreEntry(string ownerFolder, string name, string content)
-        {
-            var directory = Directory.CreateDirectory(Path.Combine(BaseDirectory, ApplicationName, ownerFolder));
-            File.WriteAllText(Path.Combine(directory.FullName, name), content);
-        }
-    }
-
-    /// <summary>
-    /// Test double of the cloud connection's hub: keeps the historical data the parser queues.
-    /// </summary>
-    internal sealed class RecordingIoTHub : IIoTHub
-    {
-        private readonly List<HistoricalData> _historicalData = new List<HistoricalData>();
-
-        public Dictionary<string, string> LastKnownPropertyValues { get; } = new Dictionary<string, string>();
-
-        public IReadOnlyList<HistoricalData> HistoricalData
-        {
-            get { lock (_historicalData) return _historicalData.ToList(); }
-        }
-
-        public void EnqueueMessageToSend(object message, MessageType messageType)
-        {
-            if (messageType == MessageType.HistoricalData)
-            {
-                lock (_historicalData) _historicalData.Add((HistoricalData)message);
-            }
-        }
-
-        public void EnqueueFileToUpload(string absoluteFilePath) => throw new NotSupportedException();
-
         public void Dispose()
         {
+            Restart();
+            _hub.Dispose();
+            _clientPaths.Dispose();
+            Directory.Delete(LogDirectory, true);
         }
     }
 }
