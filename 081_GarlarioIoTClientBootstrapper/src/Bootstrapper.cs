@@ -30,8 +30,6 @@ namespace Garlario.IoT.Client.Bootstrapper
         private InstanceFactory _instanceFactory;
         private ILoggingChannel _loggingChannel;
 
-        internal string PublicKey { get; set; } = PUBLIC_KEY;
-
         private static string ModulesFolder => Path.Combine(RootFolder, "Modules", "Active");
 
         private static string ModuleTempFolder => Path.Combine(RootFolder, "Modules", "ModuleTemp");
@@ -46,7 +44,7 @@ namespace Garlario.IoT.Client.Bootstrapper
         {
             try
             {
-                IntegrityChecker.CheckIntegrity(PackageDefinitionFile, PublicKey, ModulesFolder, new[] { ModulesFolder });
+                IntegrityChecker.CheckIntegrity(PackageDefinitionFile, PUBLIC_KEY, ModulesFolder, new[] { ModulesFolder });
             }
             catch (IntegrityCheckFailedException integrityCheckFailedException)
             {

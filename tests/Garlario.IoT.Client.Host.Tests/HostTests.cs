@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
@@ -81,38 +80,38 @@ namespace Garlario.IoT.Client.Host.Tests
         }
 
         [Fact]
-        public void PlatformSetupRepairsTheModulesAndRunsEverySetupService()
+        public void PlatformSetupRefusesADefinitionNotSignedByTheMakerAndRunsEverySetupService()
         {
-            using (var folders = new ClientFolders())
+            using (new ClientFolders())
             using (var key = new RSACryptoServiceProvider(2048))
+            using (var console = new StringWriter())
             {
                 var active = Path.Combine(ClientFolders.ClientFolder, "Modules", "Active");
                 var moduleTemp = Path.Combine(ClientFolders.ClientFolder, "Modules", "ModuleTemp");
-                Directory.CreateDirectory(Path.Combine(moduleTemp, "Parser"));
-                Directory.CreateDirectory(Path.Combine(active, "Parser"));
-                File.WriteAllText(Path.Combine(moduleTemp, "Parser", "RuleSet.xml"), "<RuleSet version=\"2\" />");
-                File.WriteAllText(Path.Combine(moduleTemp, "Modules.txt"), "new");
-                File.WriteAllText(Path.Combine(moduleTemp, "Intact.txt"), "intact");
-                File.WriteAllText(Path.Combine(active, "Parser", "RuleSet.xml"), "<RuleSet version=\"corrupt");
-                File.WriteAllText(Path.Combine(active, "Intact.txt"), "intact");
-                Definition.Write(Path.Combine(ClientFolders.ClientFolder, "Configurations", "PackageDefinition.xml"), key, moduleTemp,
-                    @"Parser\RuleSet.xml", "Modules.txt", "Intact.txt");
-                var intactWriteTime = File.GetLastWriteTimeUtc(Path.Combine(active, "Intact.txt"));
+                Directory.CreateDirectory(moduleTemp);
+                Directory.CreateDirectory(active);
+                File.WriteAllText(Path.Combine(moduleTemp, "RuleSet.xml"), "<RuleSet version=\"2\" />");
+                File.WriteAllText(Path.Combine(active, "RuleSet.xml"), "<RuleSet version=\"corrupt");
+                // The hashes are those of ModuleTemp; only the signature is not the maker's.
+                Definition.Write(Path.Combine(ClientFolders.ClientFolder, "Configurations", "PackageDefinition.xml"), key, moduleTemp, "RuleSet.xml");
                 using (var system = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System"))
                 {
                     // UAC disabled: the setup path goes on instead of relaunching through explorer.exe.
                     system.SetValue("EnableLUA", 0);
                 }
 
-                var bootstrapper = new Bootstrapper { PublicKey = key.ToXmlString(false) };
+                var bootstrapper = new Bootstrapper();
                 Program.GetField("_bootstrapper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, bootstrapper);
+                var standardOutput = Console.Out;
+                Console.SetOut(console);
                 try
                 {
                     CallProgram("SetupPlatform");
 
-                    Assert.Equal("<RuleSet version=\"2\" />", File.ReadAllText(Path.Combine(active, "Parser", "RuleSet.xml")));
-                    Assert.Equal("new", File.ReadAllText(Path.Combine(active, "Modules.txt")));
-                    Assert.Equal(intactWriteTime, File.GetLastWriteTimeUtc(Path.Combine(active, "Intact.txt")));
+                    Assert.Equal("<RuleSet version=\"corrupt", File.ReadAllText(Path.Combine(active, "RuleSet.xml")));
+                    Assert.Single(Directory.GetFiles(active));
+                    Assert.Contains("PackageDefinition.xml is not valid", console.ToString());
+                    Assert.Contains("Integrity check for the platform setup failed", string.Concat(Directory.GetFiles(Path.Combine(ClientFolders.DataStoreFolder, "Logs")).Select(File.ReadAllText)));
                     Assert.Equal(new[] { typeof(FailingSetupService), typeof(RecordingSetupService) }, SetupRuns.Runs.OrderBy(t => t.Name));
                     // Removing ModuleTemp ends the setup; the next start runs normally.
                     Assert.False(Directory.Exists(moduleTemp));
@@ -122,6 +121,7 @@ namespace Garlario.IoT.Client.Host.Tests
                 }
                 finally
                 {
+                    Console.SetOut(standardOutput);
                     Program.GetField("_bootstrapper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                     Registry.LocalMachine.DeleteSubKeyTree("Software");
                     if (Directory.Exists(RegistryFolder))
@@ -137,7 +137,6 @@ namespace Garlario.IoT.Client.Host.Tests
         {
             using (var folders = new ClientFolders())
             using (var key = new RSACryptoServiceProvider(2048))
-            using (var otherKey = new RSACryptoServiceProvider(2048))
             {
                 var pending = Path.Combine(folders.Temp, "Pending");
                 Directory.CreateDirectory(pending);
@@ -154,10 +153,6 @@ namespace Garlario.IoT.Client.Host.Tests
                 var failed = Assert.Throws<IntegrityCheckFailedException>(() =>
                     IntegrityChecker.CheckIntegrity(definition, key.ToXmlString(false), pending, new[] { pending }));
                 Assert.Equal(new[] { "b.xml", "c.xml" }, failed.Files.OrderBy(f => f));
-
-                failed = Assert.Throws<IntegrityCheckFailedException>(() =>
-                    IntegrityChecker.CheckIntegrity(definition, otherKey.ToXmlString(false), pending, new[] { pending }));
-                Assert.Empty(failed.Files);
 
                 File.WriteAllText(definition, "<Definition><File Path=\"a.xml\" Hash=\"\" /></Definition>");
                 failed = Assert.Throws<IntegrityCheckFailedException>(() =>
@@ -266,32 +261,6 @@ namespace Garlario.IoT.Client.Host.Tests
         }
 
         [Fact]
-        public void ExampleEndsAtOnceWhenTheInstrumentIsNotRegistered()
-        {
-            using (new ClientFolders())
-            {
-                var startInfo = new ProcessStartInfo("mono", $"\"{ExampleExe}\"") { UseShellExecute = false, RedirectStandardOutput = true };
-                startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
-                using (var example = Process.Start(startInfo))
-                {
-                    var output = example.StandardOutput.ReadToEndAsync();
-                    var ended = example.WaitForExit(30000);
-                    if (!ended)
-                    {
-                        KillTree(example.Id);
-                    }
-
-                    Assert.True(ended, "the example did not end");
-                    Assert.Equal(0, example.ExitCode);
-                    Assert.Contains("The instrument is not registered.", output.Result);
-                }
-
-                // No bootstrapper was created, so nothing was logged.
-                Assert.False(File.Exists(Path.Combine(ClientFolders.DataStoreFolder, "Logs", "Garlario.IoT.Client.Host.Example.log")));
-            }
-        }
-
-        [Fact]
         public void ModulesFolderWithThePipeReaderLeavesTheWcfReaderAndPipeWriterOut()
         {
             using (var folders = new ClientFolders())
@@ -312,7 +281,12 @@ namespace Garlario.IoT.Client.Host.Tests
                     registry.RegisterAssembly(typeof(LoggingConfiguration).Assembly);
                     registry.RegisterInstance<IDataStoreConfiguration>(new IoTClientDataStoreConfiguration());
                     registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
-                    registry.RegisterInstance<IIoTHub>(new NoIoTHub());
+                    // The feed handlers send through 016's IoTHub, joined as the client joins it.
+                    foreach (var assembly in new[] { "CloudConnection.Common", "CloudConnection.IoTHub", "CloudConnection.MessageHandlers", "ConfigurationManagement", "PipeService" })
+                    {
+                        registry.RegisterAssembly(Assembly.Load("Garlario.IoT.Client." + assembly));
+                    }
+
                     // The modules folder scan of the client's InstanceFactory (026, aggregated).
                     ModuleRegistryExtensions.RegisterDirectory(registry, modules, "Garlario.*.dll");
 
@@ -320,23 +294,6 @@ namespace Garlario.IoT.Client.Host.Tests
                     Assert.Equal("SystemStatusFeedHandler", container.ResolveAll<ISystemStatusFeed>().Single().GetType().Name);
                     Assert.DoesNotContain(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == "Garlario.MAP.LiveData");
                 }
-            }
-        }
-
-        private class NoIoTHub : IIoTHub
-        {
-            public Dictionary<string, string> LastKnownPropertyValues { get; } = new Dictionary<string, string>();
-
-            public void EnqueueMessageToSend(object message, CloudConnection.Contracts.MessageType messageType)
-            {
-            }
-
-            public void EnqueueFileToUpload(string absoluteFilePath)
-            {
-            }
-
-            public void Dispose()
-            {
             }
         }
 

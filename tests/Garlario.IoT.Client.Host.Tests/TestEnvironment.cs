@@ -6,32 +6,23 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using Garlario.IoT.Client.CloudConnection.Tests;
 using Garlario.IoT.Client.PlatformSetup;
 using Garlario.MAP.Contracts.Services.DependencyInjection;
 
 namespace Garlario.IoT.Client.Host.Tests
 {
     /// <summary>
-    /// The client keeps its files at fixed places under %ProgramData% (on Mono /usr/share): the data
-    /// store and the IoT Client folder. They are moved aside and put back at the end; everything
-    /// else lives in a temp folder.
+    /// The client's data store and IoT Client folder under %ProgramData% (on Mono /usr/share) are set
+    /// aside; everything else lives in a temp folder.
     /// </summary>
     internal sealed class ClientFolders : IDisposable
     {
         private static readonly string GarlarioFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garlario");
-        private readonly string _suffix = ".hosttests-" + Guid.NewGuid().ToString("N");
-        private readonly bool _garlarioFolderExisted = Directory.Exists(GarlarioFolder);
+        private readonly PathsSetAside _setAside = new PathsSetAside(new[] { DataStoreFolder, ClientFolder });
 
         public ClientFolders()
         {
-            foreach (var folder in new[] { DataStoreFolder, ClientFolder })
-            {
-                if (Directory.Exists(folder))
-                {
-                    Directory.Move(folder, folder + _suffix);
-                }
-            }
-
             Directory.CreateDirectory(Temp);
         }
 
@@ -43,29 +34,7 @@ namespace Garlario.IoT.Client.Host.Tests
 
         public void Dispose()
         {
-            foreach (var folder in new[] { DataStoreFolder, ClientFolder })
-            {
-                try
-                {
-                    if (Directory.Exists(folder))
-                    {
-                        Directory.Delete(folder, true);
-                    }
-                }
-                finally
-                {
-                    if (Directory.Exists(folder + _suffix))
-                    {
-                        Directory.Move(folder + _suffix, folder);
-                    }
-                }
-            }
-
-            if (!_garlarioFolderExisted && Directory.Exists(GarlarioFolder))
-            {
-                Directory.Delete(GarlarioFolder, true);
-            }
-
+            _setAside.Dispose();
             Directory.Delete(Temp, true);
         }
 
