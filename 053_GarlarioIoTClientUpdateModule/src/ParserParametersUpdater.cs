@@ -30,8 +30,6 @@ namespace Garlario.IoT.Client.UpdateModule
             "<RSAKeyValue><Modulus>3faRH+JjyTEgdY/PpSy3/iTVmYEz0Us7Ic67FcaYLR/wde61CO0idS+S3+PV6UPvG3QJY05JTLdOhTMRkKP9kPJt" +
             "rD+zcC7NdA2hG/nib+glmC/df0m+/O2gnQf0OjeEtDyU5efVDuf8eaPD41p5fwDjWWRIpp2t1uqtyIcUua0=</Modulus><Exponent" +
             ">AQAB</Exponent></RSAKeyValue>";
-
-        internal string PublicKey { get; set; } = PUBLIC_KEY;
         private const string BACKUP_ZIP_FILE_NAME = "Backup.zip";
         private string PendingFolder => Path.Combine(RootFolder, "Pending");
         private readonly FileProcessor _fileProcessor;
@@ -98,7 +96,7 @@ namespace Garlario.IoT.Client.UpdateModule
                 // Checks the pending definition file and the pending folder with the public key; a
                 // failure throws IntegrityCheckFailedException before any active file is touched.
                 IntegrityChecker.CheckIntegrity(Path.Combine(PendingFolder, "ParserParametersDefinition.xml"),
-                    PublicKey,
+                    PUBLIC_KEY,
                     PendingFolder,
                     new[] { PendingFolder });
             }

@@ -7,6 +7,7 @@ using updater::Garlario.IoT.Client.Updater;
 using Garlario.IoT.Client.Updater.Contracts;
 using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.IoT.Client.CloudConnection.Contracts;
+using Garlario.MAP.Tests;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -15,12 +16,12 @@ namespace Garlario.IoT.Client.Update.Tests
 {
     public class UpdaterProgramTests
     {
-        private static readonly string Updates = Path.Combine(ProgramDataScope.IoTClient, "Updates");
+        private static readonly string Updates = Path.Combine(UpdateTestHost.IoTClient, "Updates");
 
-        private static readonly string QcDataFolder = Path.Combine(ProgramDataScope.DataStore,
+        private static readonly string QcDataFolder = Path.Combine(UpdateTestHost.DataStore,
             "IoT.Client.ConfigurationManagement.Contracts", "IConfigurationManagementRepository");
 
-        private static readonly string UpdaterLog = Path.Combine(ProgramDataScope.DataStore, "Logs", "Garlario.IoT.Client.Updater.log");
+        private static readonly string UpdaterLog = Path.Combine(UpdateTestHost.DataStore, "Logs", "Garlario.IoT.Client.Updater.log");
 
         /// <summary>
         /// FixForVersion of each version fix, as the fixes declare it.
@@ -34,7 +35,7 @@ namespace Garlario.IoT.Client.Update.Tests
             ["InstrumentRegistrationViaOrgManagementFix"] = new System.Version(2, 7, 5)
         };
 
-        private static readonly string Configurations = Path.Combine(ProgramDataScope.IoTClient, "Configurations");
+        private static readonly string Configurations = Path.Combine(UpdateTestHost.IoTClient, "Configurations");
 
         private static string WriteFile(string path, string text)
         {
@@ -45,15 +46,15 @@ namespace Garlario.IoT.Client.Update.Tests
 
         private static void WritePendingUpdate(params Package[] packages)
         {
-            WriteFile(ProgramDataScope.PendingUpdatesFile,
+            WriteFile(UpdateTestHost.PendingUpdatesFile,
                 JsonConvert.SerializeObject(new UpdateInfo { Name = "IoT Client", Version = "2.8.0", Packages = packages }));
-            WriteFile(Path.Combine(ProgramDataScope.DataStore, "IoT.Client.ConfigurationManagement", "NotificationMessageRepository", "NotificationMessages.json"),
+            WriteFile(Path.Combine(UpdateTestHost.DataStore, "IoT.Client.ConfigurationManagement", "NotificationMessageRepository", "NotificationMessages.json"),
                 "[{\"Id\":\"msg-7\",\"Type\":\"UPDATE_SOFTWARE\",\"Payload\":{\"URL\":\"https://cloud.example/updates/IoTClient-2.8.0.zip\"}}]");
         }
 
-        private static Package ProgramDataPackage(string scopeName, string name)
+        private static Package ProgramDataPackage(string name)
         {
-            return new Package { Name = name, InstallPath = new[] { "Garlario", "IoT Client", scopeName, name }, TargetPathType = TargetPathType.ProgramData };
+            return new Package { Name = name, InstallPath = new[] { "Garlario", "IoT Client", name }, TargetPathType = TargetPathType.ProgramData };
         }
 
         /// <summary>
@@ -64,7 +65,7 @@ namespace Garlario.IoT.Client.Update.Tests
         private static void PrepareVersionFixes(string sha512DefinitionFolder)
         {
             // a registered client has its sign-in options; the org-management fix logs their domain
-            WriteFile(Path.Combine(ProgramDataScope.DataStore, "IoT.Client.Common.Auth0", "IAuth0Options", "IAuth0Options"),
+            WriteFile(Path.Combine(UpdateTestHost.DataStore, "IoT.Client.Common.Auth0", "IAuth0Options", "IAuth0Options"),
                 "{\"Scheme\":\"https\",\"Domain\":\"login.example\",\"ClientId\":\"client\"}");
             WriteFile(Path.Combine(QcDataFolder, "QcDataRepository"), "qc paths");
             WriteFile(Path.Combine(sha512DefinitionFolder, "PackageDefinition_SHA512.xml"), "<PackageDefinition Hash=\"SHA512\" />");
@@ -78,46 +79,45 @@ namespace Garlario.IoT.Client.Update.Tests
 
         private static List<string> StatusMessages()
         {
-            return JArray.Parse(File.ReadAllText(ProgramDataScope.StatusMessagesFile))
+            return JArray.Parse(File.ReadAllText(UpdateTestHost.StatusMessagesFile))
                 .Select(m => (string)m["status"] + "|" + (string)m["id"]).ToList();
         }
 
         [Fact]
         public void Updater_applies_the_prepared_update_and_restarts_the_apps()
         {
-            using (var scope = new ProgramDataScope())
+            using (UpdateTestHost.SetPathsAside())
+            using (var workingDirectory = new UpdaterWorkingDirectory())
             {
-                var name = Path.GetFileName(scope.Temp);
-                var target = Path.Combine(ProgramDataScope.IoTClient, name, "ClientApp");
+                var target = Path.Combine(UpdateTestHost.IoTClient, "ClientApp");
                 WriteFile(Path.Combine(target, "Garlario.IoT.Client.EntryPoint.exe"), "version 2.7.0");
                 WriteFile(Path.Combine(target, "Removed.dll"), "version 2.7.0");
                 WriteFile(Path.Combine(Updates, "ClientApp", "Garlario.IoT.Client.EntryPoint.exe"), "version 2.8.0");
                 WriteFile(Path.Combine(Updates, "Updater", "Garlario.IoT.Client.Updater.exe"), "updater 2.8.0");
                 WriteFile(Path.Combine(Configurations, "PackageDefinition.xml"), "<old />");
-                File.Delete(Path.Combine(Updates, "Updater_ReadyForUpdate.txt"));
-                WritePendingUpdate(ProgramDataPackage(name, "ClientApp"),
+                WritePendingUpdate(ProgramDataPackage("ClientApp"),
                     new Package { Name = "Updater", InstallPath = new[] { "Garlario", "IoT Client", "Updater" }, TargetPathType = TargetPathType.ProgramFiles });
                 PrepareVersionFixes(Updates);
-                var entryPointStarted = UpdateTestHost.CreateStartableApp(Path.Combine(scope.Temp, "Garlario", "IoT Client", "ClientApp"), "Garlario.IoT.Client.EntryPoint");
-                var trayAgentStarted = UpdateTestHost.CreateStartableApp(Path.Combine(scope.Temp, "Garlario", "IoT Client", "TrayAgent"), "Garlario.IoT.Client.TrayAgent");
+                var entryPointStarted = UpdateTestHost.CreateStartableApp(Path.Combine(workingDirectory.Folder, "Garlario", "IoT Client", "ClientApp"), "Garlario.IoT.Client.EntryPoint");
+                var trayAgentStarted = UpdateTestHost.CreateStartableApp(Path.Combine(workingDirectory.Folder, "Garlario", "IoT Client", "TrayAgent"), "Garlario.IoT.Client.TrayAgent");
                 var entryPointRunning = UpdateTestHost.IsRunning("Garlario.IoT.Client.EntryPoint");
                 var trayAgentRunning = UpdateTestHost.IsRunning("Garlario.IoT.Client.TrayAgent");
 
-                var (exitCode, output) = UpdateTestHost.RunUpdater(scope.Temp);
+                var (exitCode, output) = UpdateTestHost.RunUpdater(workingDirectory.Folder);
 
                 Assert.True(exitCode == 0, output);
                 Assert.Equal("version 2.8.0", File.ReadAllText(Path.Combine(target, "Garlario.IoT.Client.EntryPoint.exe")));
                 Assert.False(File.Exists(Path.Combine(target, "Removed.dll")));
-                var backups = Path.Combine(ProgramDataScope.IoTClient, "Backups");
+                var backups = Path.Combine(UpdateTestHost.IoTClient, "Backups");
                 Assert.Equal("version 2.7.0", File.ReadAllText(Path.Combine(backups, "ClientApp", "Removed.dll")));
                 Assert.True(File.Exists(Path.Combine(backups, "Configurations.zip")));
                 // the new definition was moved to the configurations before the version fixes made it the default
                 Assert.Equal("<PackageDefinition Hash=\"SHA512\" />", File.ReadAllText(Path.Combine(Configurations, "PackageDefinition.xml")));
                 Assert.True(File.Exists(Path.Combine(QcDataFolder, "Backup_QcDataRepository")));
                 Assert.Equal("msg-7", File.ReadAllText(Path.Combine(Updates, "Updater_ReadyForUpdate.txt")));
-                Assert.Equal(new[] { "Backup Successfully|msg-7", "Completed|msg-7" }, StatusMessages().Skip(StatusMessages().Count - 2));
+                Assert.Equal(new[] { "Backup Successfully|msg-7", "Completed|msg-7" }, StatusMessages());
                 // the updater package is still to be applied, silently
-                Assert.False(JsonConvert.DeserializeObject<UpdateInfo>(File.ReadAllText(ProgramDataScope.PendingUpdatesFile)).ShowNotification);
+                Assert.False(JsonConvert.DeserializeObject<UpdateInfo>(File.ReadAllText(UpdateTestHost.PendingUpdatesFile)).ShowNotification);
                 Assert.False(Directory.Exists(Path.Combine(Updates, "ClientApp")));
                 Assert.True(Directory.Exists(Path.Combine(Updates, "Updater")));
                 AssertStarted(entryPointStarted, entryPointRunning, output);
@@ -134,19 +134,18 @@ namespace Garlario.IoT.Client.Update.Tests
         [Fact]
         public void Failed_update_restores_the_backup()
         {
-            using (var scope = new ProgramDataScope())
-            using (var container = UpdateTestHost.CreateContainer(scope.Temp, "Garlario.IoT.Client.CloudConnection.Common"))
+            using (UpdateTestHost.SetPathsAside())
+            using (var dataStore = new TempDataStoreConfiguration())
+            using (var container = UpdateTestHost.CreateContainer(dataStore, "Garlario.IoT.Client.CloudConnection.Common"))
             {
-                var name = Path.GetFileName(scope.Temp);
-                var root = Path.Combine(scope.Temp, "root");
-                var clientApp = WriteFile(Path.Combine(ProgramDataScope.IoTClient, name, "ClientApp", "Garlario.IoT.Client.EntryPoint.exe"), "version 2.7.0");
-                var trayAgent = WriteFile(Path.Combine(ProgramDataScope.IoTClient, name, "TrayAgent", "Garlario.IoT.Client.TrayAgent.exe"), "version 2.7.0");
-                WriteFile(Path.Combine(root, "Garlario", "IoT Client", "Updates", "ClientApp", "Garlario.IoT.Client.EntryPoint.exe"), "version 2.8.0");
-                var definition = WriteFile(Path.Combine(root, "Garlario", "IoT Client", "Configurations", "PackageDefinition.xml"), "<old />");
-                WriteFile(Path.Combine(root, @"Garlario\DataStore\IoT-Client\IoT.Client.ConfigurationManagement.Contracts\IUpdateManager\PendingUpdates.json"),
-                    JsonConvert.SerializeObject(new UpdateInfo { Packages = new[] { ProgramDataPackage(name, "ClientApp"), ProgramDataPackage(name, "TrayAgent") } }));
+                var clientApp = WriteFile(Path.Combine(UpdateTestHost.IoTClient, "ClientApp", "Garlario.IoT.Client.EntryPoint.exe"), "version 2.7.0");
+                var trayAgent = WriteFile(Path.Combine(UpdateTestHost.IoTClient, "TrayAgent", "Garlario.IoT.Client.TrayAgent.exe"), "version 2.7.0");
+                WriteFile(Path.Combine(Updates, "ClientApp", "Garlario.IoT.Client.EntryPoint.exe"), "version 2.8.0");
+                var definition = WriteFile(Path.Combine(Configurations, "PackageDefinition.xml"), "<old />");
+                WriteFile(UpdateTestHost.PendingUpdatesFile,
+                    JsonConvert.SerializeObject(new UpdateInfo { Packages = new[] { ProgramDataPackage("ClientApp"), ProgramDataPackage("TrayAgent") } }));
                 var loggingChannelFactory = container.Resolve<ILoggingChannelFactory>();
-                var updateManager = new UpdateManager(loggingChannelFactory, container.Resolve<IZipFileUtility>(), new FileProcessor(loggingChannelFactory), root);
+                var updateManager = new UpdateManager(loggingChannelFactory, container.Resolve<IZipFileUtility>(), new FileProcessor(loggingChannelFactory));
 
                 Assert.True(updateManager.AreTherePendingUpdates());
                 Assert.True(updateManager.IsReadyForUpdate());
@@ -163,13 +162,13 @@ namespace Garlario.IoT.Client.Update.Tests
         [Fact]
         public void Versionfix_argument_runs_the_matching_version_fixes_in_version_order()
         {
-            using (var scope = new ProgramDataScope())
+            using (UpdateTestHost.SetPathsAside())
+            using (var workingDirectory = new UpdaterWorkingDirectory())
             {
                 PrepareVersionFixes(Configurations);
-                Directory.CreateDirectory(Path.Combine(ProgramDataScope.Garlario, "IoT Client_Backup"));
-                File.Delete(Path.Combine(ProgramDataScope.Garlario, "IoT Client_Backup", "VersionFixed.txt"));
+                Directory.CreateDirectory(Path.Combine(UpdateTestHost.Garlario, "IoT Client_Backup"));
 
-                var (exitCode, output) = UpdateTestHost.RunUpdater(scope.Temp, "versionfix");
+                var (exitCode, output) = UpdateTestHost.RunUpdater(workingDirectory.Folder, "versionfix");
 
                 Assert.True(exitCode == 0, output);
                 var executed = output.Split('\n').Where(l => l.StartsWith("Executing the version fix"))
@@ -184,34 +183,34 @@ namespace Garlario.IoT.Client.Update.Tests
                 Assert.Equal("qc paths", File.ReadAllText(Path.Combine(QcDataFolder, "Backup_QcDataRepository")));
                 Assert.False(File.Exists(Path.Combine(QcDataFolder, "QcDataRepository")));
                 Assert.Equal("<PackageDefinition Hash=\"SHA512\" />", File.ReadAllText(Path.Combine(Configurations, "PackageDefinition.xml")));
-                Assert.Equal("Successful", File.ReadAllText(Path.Combine(ProgramDataScope.Garlario, "IoT Client_Backup", "VersionFixed.txt")));
+                Assert.Equal("Successful", File.ReadAllText(Path.Combine(UpdateTestHost.Garlario, "IoT Client_Backup", "VersionFixed.txt")));
             }
         }
 
         [Fact]
         public void Updateupdaterappfolder_argument_replaces_the_updater_and_marks_it_completed()
         {
-            using (var scope = new ProgramDataScope())
+            using (UpdateTestHost.SetPathsAside())
+            using (var workingDirectory = new UpdaterWorkingDirectory())
             {
                 // Program Files is empty under Mono, so the installed updater folder is the relative
                 // Windows path below the working directory (Mono maps it when the folder exists)
-                var installed = Directory.CreateDirectory(Path.Combine(scope.Temp, "Garlario", "IoT Client", "Updater")).FullName;
+                var installed = Directory.CreateDirectory(Path.Combine(workingDirectory.Folder, "Garlario", "IoT Client", "Updater")).FullName;
                 WriteFile(Path.Combine(Updates, "Updater", "Garlario.IoT.Client.Updater.exe"), "updater 2.8.0");
-                File.Delete(Path.Combine(Updates, "Updater_UpdateCompleted.txt"));
                 WriteFile(Path.Combine(Updates, "Updater_ReadyForUpdate.txt"), "msg-9");
                 WritePendingUpdate(new Package { Name = "Updater", InstallPath = new[] { "Garlario", "IoT Client", "Updater" }, TargetPathType = TargetPathType.ProgramFiles });
-                var entryPointStarted = UpdateTestHost.CreateStartableApp(Path.Combine(scope.Temp, "Garlario", "IoT Client", "ClientApp"), "Garlario.IoT.Client.EntryPoint");
-                var trayAgentStarted = UpdateTestHost.CreateStartableApp(Path.Combine(scope.Temp, "Garlario", "IoT Client", "TrayAgent"), "Garlario.IoT.Client.TrayAgent");
+                var entryPointStarted = UpdateTestHost.CreateStartableApp(Path.Combine(workingDirectory.Folder, "Garlario", "IoT Client", "ClientApp"), "Garlario.IoT.Client.EntryPoint");
+                var trayAgentStarted = UpdateTestHost.CreateStartableApp(Path.Combine(workingDirectory.Folder, "Garlario", "IoT Client", "TrayAgent"), "Garlario.IoT.Client.TrayAgent");
                 var entryPointRunning = UpdateTestHost.IsRunning("Garlario.IoT.Client.EntryPoint");
                 var trayAgentRunning = UpdateTestHost.IsRunning("Garlario.IoT.Client.TrayAgent");
 
-                var (exitCode, output) = UpdateTestHost.RunUpdater(scope.Temp, "updateupdaterappfolder");
+                var (exitCode, output) = UpdateTestHost.RunUpdater(workingDirectory.Folder, "updateupdaterappfolder");
 
                 Assert.True(exitCode == 0, output);
                 Assert.Equal("updater 2.8.0", File.ReadAllText(Path.Combine(installed, "Garlario.IoT.Client.Updater.exe")));
                 Assert.False(File.Exists(Path.Combine(Updates, "Updater_ReadyForUpdate.txt")));
                 Assert.Equal("msg-9", File.ReadAllText(Path.Combine(Updates, "Updater_UpdateCompleted.txt")));
-                Assert.False(File.Exists(ProgramDataScope.PendingUpdatesFile));
+                Assert.False(File.Exists(UpdateTestHost.PendingUpdatesFile));
                 Assert.Equal("Completed|msg-9", StatusMessages().Last());
                 AssertStarted(entryPointStarted, entryPointRunning, output);
                 AssertStarted(trayAgentStarted, trayAgentRunning, output);
