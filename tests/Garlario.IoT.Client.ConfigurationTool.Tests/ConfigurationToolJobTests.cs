@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using Auth0StandIn;
 using Garlario.IoT.Client.CloudConnection.Contracts;
@@ -15,8 +14,7 @@ using Garlario.IoT.Client.ConfigurationTool.Model;
 using Garlario.IoT.Client.ConfigurationTool.Services;
 using Garlario.IoT.Client.ConfigurationTool.ViewModel;
 using Garlario.IoT.Client.Parser.Contracts;
-using Garlario.MAP.Contracts.Services.DependencyInjection;
-using Garlario.MAP.Contracts.Services.Logging;
+using Garlario.IoT.Client.Setup.Tests;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -28,14 +26,9 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
     /// </summary>
     public class ConfigurationToolJobTests
     {
-        private static readonly string ProgramData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-
         private static TokenEndpoint StartSignIn(ToolHost host)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = StandInServer.FreeLoopbackPort();
             host.WriteEntry(Path.Combine("IoT.Client.Common.Auth0", "IAuth0Options"), "IAuth0Options", JsonConvert.SerializeObject(
                 new Auth0Options { Scheme = "http", Domain = $"127.0.0.1:{port}", ClientId = "instrument", ClientSecret = "secret", Audience = "https://orgmanagement" }));
             return new TokenEndpoint($"http://127.0.0.1:{port}/", "instrument", "secret");
@@ -44,10 +37,10 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         /// <summary>
         /// The settings tab as an operator fills it in for a D300 pointed at the cloud stand-in.
         /// </summary>
-        private static ToolParts PrepareRegistration(ToolHost host, string serialNumber)
+        private static IMainModel PrepareRegistration(ToolHost host, string serialNumber)
         {
             // The software version is read from the installed package definitions (none here).
-            host.UseFixedFolder("IoT Client", "Configurations");
+            Directory.CreateDirectory(host.SetAside("IoT Client", "Configurations"));
             var cloud = new Uri(host.StartServer("CloudStandIn"));
             var container = host.CreateContainer();
             var connection = container.Resolve<IConnectionSettingsRepository>();
@@ -56,15 +49,14 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
             Assert.True(connection.TrySaveChanges());
             container.Resolve<IConfigurationManagementRepository>().InstrumentId.Type = "D300";
 
-            var tool = new ToolParts(container);
-            var settings = tool.SettingsModel;
+            var settings = container.Resolve<ISettingsModel>();
             settings.InstrumentId = container.Resolve<IConfigurationManagementRepository>().InstrumentId;
             settings.SerialNumber = serialNumber;
             settings.SelectedInstrumentSize = "8";
             settings.LogFilePath = "/logs/history";
             settings.Alias = "Robot";
             settings.Location = "Lab 2";
-            return tool;
+            return container.Resolve<IMainModel>();
         }
 
         [Fact]
@@ -73,9 +65,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
             using (var host = new ToolHost())
             using (StartSignIn(host))
             {
-                var tool = PrepareRegistration(host, "1234");
-
-                Assert.True(await tool.MainModel.RegisterInstrumentAsync());
+                Assert.True(await PrepareRegistration(host, "1234").RegisterInstrumentAsync());
 
                 var stored = host.CreateContainer();
                 var connection = stored.Resolve<IConnectionSettingsRepository>().Data;
@@ -95,9 +85,9 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
             using (StartSignIn(host))
             {
                 // The cloud refuses an empty serial number with applicationErrorCode 1.
-                var tool = PrepareRegistration(host, string.Empty);
+                var model = PrepareRegistration(host, string.Empty);
 
-                var exception = await Assert.ThrowsAsync<CommunicationException>(() => tool.MainModel.RegisterInstrumentAsync());
+                var exception = await Assert.ThrowsAsync<CommunicationException>(() => model.RegisterInstrumentAsync());
 
                 Assert.Equal("Instrument Registration Failed", exception.Title);
                 Assert.StartsWith("The selected platform is not compatible with instrument registration.", exception.Message);
@@ -110,9 +100,9 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var tool = PrepareRegistration(host, "1234");
+                var model = PrepareRegistration(host, "1234");
 
-                var exception = await Assert.ThrowsAsync<CommunicationException>(() => tool.MainModel.RegisterInstrumentAsync());
+                var exception = await Assert.ThrowsAsync<CommunicationException>(() => model.RegisterInstrumentAsync());
 
                 Assert.Equal("Failed to register an instrument", exception.Message);
             }
@@ -128,7 +118,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                     JsonConvert.SerializeObject(new { ServerAddress = updater }));
                 var container = host.CreateContainer();
                 container.Resolve<IConfigurationManagementRepository>().InstrumentId.Type = "D300";
-                var settings = new ToolParts(container).SettingsModel;
+                var settings = container.Resolve<ISettingsModel>();
                 Assert.True(await settings.RetrieveInstrumentSettingsAsync());
                 Assert.Equal(string.Empty, settings.Alias);
 
@@ -140,7 +130,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 settings.SelectedInstrumentSize = "8";
                 Assert.True(await settings.SaveInstrumentSettingsAsync());
 
-                var reloaded = new ToolParts(host.CreateContainer()).SettingsModel;
+                var reloaded = host.CreateContainer().Resolve<ISettingsModel>();
                 Assert.True(await reloaded.RetrieveInstrumentSettingsAsync());
                 Assert.Equal(("/logs/evo", "4711", "Pipetting robot", "Lab 3", "http://camera.local/stream"),
                     (reloaded.LogFilePath, reloaded.SerialNumber, reloaded.Alias, reloaded.Location, reloaded.WebCamUrl.OriginalString));
@@ -154,13 +144,9 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
                 host.WriteEntry(Path.Combine("IoTClient.PropertyUpdaterClient", "PropertyUpdaterClientConfiguration"), "PropertyUpdaterClientConfiguration",
-                    JsonConvert.SerializeObject(new { ServerAddress = $"http://127.0.0.1:{closedPort}" }));
-                var settings = new ToolParts(host.CreateContainer()).SettingsModel;
+                    JsonConvert.SerializeObject(new { ServerAddress = $"http://127.0.0.1:{StandInServer.FreeLoopbackPort()}" }));
+                var settings = host.CreateContainer().Resolve<ISettingsModel>();
                 Assert.True(await settings.RetrieveInstrumentSettingsAsync());
                 Assert.Equal(string.Empty, settings.Alias);
 
@@ -175,8 +161,8 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var tool = new ToolParts(host.CreateContainer());
-                var viewModel = tool.CreateCommunicationSettingsViewModel();
+                var tool = host.CreateContainer();
+                var viewModel = tool.Resolve<CommunicationSettingsViewModel>();
                 viewModel.RetrieveCommunicationSettings();
                 Assert.False(viewModel.UseProxyServer);
 
@@ -188,18 +174,18 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 viewModel.ProxyPassword = "s3cret";
                 viewModel.ConnectionTimeOutInSeconds = "45";
                 viewModel.ParseInterval = 30;
-                Assert.True(tool.MainViewModel.OkButtonIsEnabled);
-                Assert.True(tool.MainModel.IsProxySettingsChanged);
-                Assert.True(tool.CommunicationSettingsModel.SaveCommunicationSettings());
+                Assert.True(tool.Resolve<MainViewModel>().OkButtonIsEnabled);
+                Assert.True(tool.Resolve<IMainModel>().IsProxySettingsChanged);
+                Assert.True(tool.Resolve<ICommunicationSettingsModel>().SaveCommunicationSettings());
 
-                var reloaded = new ToolParts(host.CreateContainer()).CommunicationSettingsModel;
+                var reloaded = host.CreateContainer().Resolve<ICommunicationSettingsModel>();
                 Assert.True(reloaded.RetrieveCommunicationSettings());
                 Assert.Equal(("proxy.lab.example", "3128", "operator", "s3cret", "45", 30),
                     (reloaded.ProxyAddress, reloaded.ProxyPort, reloaded.ProxyUsername, reloaded.ProxyPassword, reloaded.ConnectionTimeOutInSeconds, reloaded.ParseInterval));
 
                 // Switching the proxy off clears what belongs to it.
                 viewModel.UseProxyServer = false;
-                Assert.True(tool.CommunicationSettingsModel.SaveCommunicationSettings());
+                Assert.True(tool.Resolve<ICommunicationSettingsModel>().SaveCommunicationSettings());
                 var cleared = host.CreateContainer().Resolve<IConnectionSettingsRepository>().Data;
                 Assert.Equal((string.Empty, string.Empty, string.Empty, string.Empty), (cleared.ProxyHostName, cleared.ProxyPort, cleared.ProxyUsername, cleared.ProxyPassword));
             }
@@ -212,25 +198,18 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
             {
                 var certificate = Path.Combine(host.Root, "ca-" + Guid.NewGuid().ToString("N") + ".pem");
                 File.WriteAllText(certificate, "certificate");
-                var imported = Path.Combine(ProgramData, "Garlario", "IoT Client", "Misc", Path.GetFileName(certificate));
-                try
-                {
-                    var tool = new ToolParts(host.CreateContainer());
-                    var model = tool.CommunicationSettingsModel;
-                    model.RetrieveCommunicationSettings();
-                    model.UseCustomSsl = true;
-                    model.CustomSsl = certificate;
+                var imported = host.SetAside("IoT Client", "Misc", Path.GetFileName(certificate));
+                var tool = host.CreateContainer();
+                var model = tool.Resolve<ICommunicationSettingsModel>();
+                model.RetrieveCommunicationSettings();
+                model.UseCustomSsl = true;
+                model.CustomSsl = certificate;
 
-                    Assert.True(tool.CommunicationSettingsService.SaveCommunicationSettings(model));
+                Assert.True(tool.Resolve<ICommunicationSettingsService>().SaveCommunicationSettings(model));
 
-                    Assert.Equal("certificate", File.ReadAllText(imported));
-                    Assert.Equal(imported, model.CustomSsl);
-                    Assert.Equal(imported, new ToolParts(host.CreateContainer()).CommunicationSettingsService.RetrieveCustomSslCertificate());
-                }
-                finally
-                {
-                    File.Delete(imported);
-                }
+                Assert.Equal("certificate", File.ReadAllText(imported));
+                Assert.Equal(imported, model.CustomSsl);
+                Assert.Equal(imported, host.CreateContainer().Resolve<ICommunicationSettingsService>().RetrieveCustomSslCertificate());
             }
         }
 
@@ -241,7 +220,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
             {
                 var certificate = Path.Combine(host.Root, "broken-" + Guid.NewGuid().ToString("N") + ".pem");
                 File.WriteAllText(certificate, "no certificate");
-                var model = new ToolParts(host.CreateContainer()).CommunicationSettingsModel;
+                var model = host.CreateContainer().Resolve<ICommunicationSettingsModel>();
                 model.RetrieveCommunicationSettings();
                 model.UseCustomSsl = true;
                 model.CustomSsl = certificate;
@@ -250,7 +229,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 var exception = Assert.Throws<FailedToImportSslCertificateException>(() => model.SaveCommunicationSettings());
 
                 Assert.StartsWith("Selected custom SSL certificate is invalid.", exception.Message);
-                Assert.False(File.Exists(Path.Combine(ProgramData, "Garlario", "IoT Client", "Misc", Path.GetFileName(certificate))));
+                Assert.False(File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garlario", "IoT Client", "Misc", Path.GetFileName(certificate))));
                 Assert.Equal("15", host.CreateContainer().Resolve<IConnectionSettingsRepository>().Data.ConnectionTimeoutInSeconds);
             }
         }
@@ -260,8 +239,8 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var tool = new ToolParts(host.CreateContainer());
-                var obfuscation = tool.CreateObfuscationViewModel();
+                var tool = host.CreateContainer();
+                var obfuscation = tool.Resolve<ObfuscationViewModel>();
                 Assert.False(obfuscation.IsObfuscationEnabled);
 
                 obfuscation.IsObfuscationEnabled = true;
@@ -269,12 +248,12 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 user.IsObfuscationSelected = true;
                 user.ObfuscationMode = ObfuscationModes.Mask;
                 user.Mask = "U-XX";
-                Assert.True(tool.MainViewModel.OkButtonIsEnabled);
-                Assert.True(await tool.MainModel.SaveConfigurationAsync());
+                Assert.True(tool.Resolve<MainViewModel>().OkButtonIsEnabled);
+                Assert.True(await tool.Resolve<IMainModel>().SaveConfigurationAsync());
 
                 var stored = host.CreateContainer();
                 Assert.True(stored.Resolve<IObfuscationConfigurationRepository>().Data.IsObfuscationEnabled);
-                var reloaded = new ToolParts(stored).CreateObfuscationViewModel();
+                var reloaded = stored.Resolve<ObfuscationViewModel>();
                 Assert.True(reloaded.IsObfuscationEnabled);
                 Assert.Equal((true, ObfuscationModes.Mask, "U-XX"),
                     (reloaded.ViewModels["User"].IsObfuscationSelected, reloaded.ViewModels["User"].ObfuscationMode, reloaded.ViewModels["User"].Mask));
@@ -287,7 +266,8 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var container = host.CreateContainer();
+                var verifier = new TableUrlConnectionVerifier { Reachable = { "ping login.garlario.com" } };
+                var container = host.CreateContainer(verifier);
                 var configurationFile = container.Resolve<IConfigurationFileRepository>();
                 configurationFile.AddOrUpdateKeyValuePair("last_parse", "2024-05-03T14:07:00Z");
                 configurationFile.IncrementKeyValuePair("parse_errors");
@@ -300,8 +280,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 connection.Data.SerialNumber = "1234";
                 Assert.True(connection.TrySaveChanges());
 
-                var verifier = new TableUrlConnectionVerifier { Reachable = { "ping login.garlario.com" } };
-                var model = new ToolParts(container, urlConnectionVerifier: verifier).StatusModel;
+                var model = container.Resolve<IStatusModel>();
                 var urlStatus = new TaskCompletionSource<Dictionary<string, bool>>();
                 model.UrlStatusRetrievedAction += results => urlStatus.TrySetResult(results);
 
@@ -324,9 +303,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var container = host.CreateContainer();
-
-                var status = new ToolParts(container).StatusService.RetrieveStatus();
+                var status = host.CreateContainer().Resolve<IStatusService>().RetrieveStatus();
 
                 Assert.Equal(new[] { ("last parse", ""), ("parse errors", ""), ("service error", ""), ("serial number", (string)null) },
                     status.Select(pair => (pair.Key, pair.Value)));
@@ -337,7 +314,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         public async Task Reachability_IsTheAnswerOfTheAddress()
         {
             var listener = new HttpListener();
-            var port = FreePort();
+            var port = StandInServer.FreeLoopbackPort();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
             var serving = Task.Run(() =>
@@ -349,18 +326,15 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                     context.Response.Close();
                 }
             });
-            try
+            using (var host = new ToolHost())
+            using (listener)
             {
-                var verifier = new UrlConnectionVerifier(new ToolHostLogging());
+                var verifier = host.CreateContainer().Resolve<IUrlConnectionVerifier>();
 
                 Assert.True(await verifier.VerifyConnectionViaHttpsRequestAsync(new Uri($"http://127.0.0.1:{port}/up")));
                 Assert.False(await verifier.VerifyConnectionViaHttpsRequestAsync(new Uri($"http://127.0.0.1:{port}/down")));
-                Assert.False(await verifier.VerifyConnectionViaHttpsRequestAsync(new Uri($"http://127.0.0.1:{FreePort()}/")));
+                Assert.False(await verifier.VerifyConnectionViaHttpsRequestAsync(new Uri($"http://127.0.0.1:{StandInServer.FreeLoopbackPort()}/")));
                 await serving;
-            }
-            finally
-            {
-                listener.Close();
             }
         }
 
@@ -369,21 +343,21 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var statusContext = Path.Combine(host.UseFixedFolder("DataStore", "IoT-Client", "IoT.Client.Parser.GenericParser", "ParserStatus"), "ParserStatusContext");
+                var statusContext = Path.Combine(Directory.CreateDirectory(host.SetAside("DataStore", "IoT-Client", "IoT.Client.Parser.GenericParser", "ParserStatus")).FullName, "ParserStatusContext");
                 File.WriteAllText(statusContext, "parsed up to 2024-05-03");
                 // The cloud message repositories keep their archives beside their data store entries.
-                host.UseFixedFolder("DataStore", "IoT-Client", "IoT.Client.CloudConnection.Contracts", "IRemainingCloudMessageRepository");
-                host.UseFixedFolder("DataStore", "IoT-Client", "IoT.Client.CloudConnection.Contracts", "ILiveDataCloudMessageRepository");
-                var container = host.CreateContainer();
+                Directory.CreateDirectory(host.SetAside("DataStore", "IoT-Client", "IoT.Client.CloudConnection.Contracts", "IRemainingCloudMessageRepository"));
+                Directory.CreateDirectory(host.SetAside("DataStore", "IoT-Client", "IoT.Client.CloudConnection.Contracts", "ILiveDataCloudMessageRepository"));
+                var restarter = new RecordingRestarter();
+                var container = host.CreateContainer(restarter);
                 container.Resolve<IConfigurationFileRepository>().AddOrUpdateKeyValuePair("last_parse", "2024-05-03T14:07:00Z");
                 var parserSettings = container.Resolve<IParserSettingsRepository>();
                 parserSettings.Data.LastParsedMessageID = 42;
                 parserSettings.Data.LastParsedTimestamp = new DateTime(2024, 5, 3);
                 parserSettings.SaveChanges();
                 container.Resolve<IRemainingCloudMessageRepository>().EnqueueSave("{\"MessageType\":\"HistoricalData\"}");
-                var restarter = new RecordingRestarter();
 
-                var status = await new ToolParts(container, restarter).MainViewModel.ResetParserContextFileAsync();
+                var status = await container.Resolve<MainViewModel>().ResetParserContextFileAsync();
 
                 Assert.Equal(MainViewModel.ResetParsingStatusFlags.AllStepsSuccessful, status);
                 Assert.False(RestartState.IsRestarting);
@@ -396,15 +370,6 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 // The outbox holds only the notice that it was reset.
                 Assert.Contains("ResetToCloud", Assert.Single(stored.Resolve<IRemainingCloudMessageRepository>().Data));
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using Garlario.IoT.Client.CloudConnection.Contracts;
+using Garlario.IoT.Client.ConfigurationTool.Model;
+using Garlario.IoT.Client.Setup.Tests;
 using Xunit;
 
 namespace Garlario.IoT.Client.ConfigurationTool.Tests
@@ -17,20 +17,16 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
         {
             using (var host = new ToolHost())
             {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
                 var container = host.CreateContainer();
                 var connection = container.Resolve<IConnectionSettingsRepository>().Data;
                 connection.ServiceScheme = "http";
-                connection.HostName = $"127.0.0.1:{closedPort}";
-                var tool = new ToolParts(container);
+                connection.HostName = $"127.0.0.1:{StandInServer.FreeLoopbackPort()}";
+                var model = container.Resolve<IMainModel>();
 
-                Assert.False(tool.MainModel.CheckIpConnection());
+                Assert.False(model.CheckIpConnection());
 
                 connection.HostName = new Uri(host.StartServer("CloudStandIn")).Authority;
-                Assert.True(tool.MainModel.CheckIpConnection());
+                Assert.True(model.CheckIpConnection());
             }
         }
     }
