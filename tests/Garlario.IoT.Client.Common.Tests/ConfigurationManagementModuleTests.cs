@@ -3,12 +3,10 @@ using System.IO;
 using System.Linq;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.Common.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Xunit;
-using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.Common.Tests
 {
@@ -74,30 +72,28 @@ namespace Garlario.IoT.Client.Common.Tests
                 host.WriteEntry("QcDataRepository", typeof(IConfigurationManagementRepository),
                     new JObject { ["sourcePaths"] = new JArray(source), ["archivePath"] = archive }.ToString());
 
-                var container = host.CreateContainer(
+                var container = host.CreateClient(
                     "Garlario.IoT.Client.Common.RegistryWrapper",
                     "Garlario.IoT.Client.ConfigurationManagement",
                     "Garlario.IoT.Client.ConfigurationManagement.D300");
 
-                var module = Assert.Single(container.ResolveAll<IClientModule>());
-                Assert.IsType<ConfigurationManagementModule>(module);
+                Assert.IsType<ConfigurationManagementModule>(Assert.Single(container.ResolveAll<IClientModule>()));
 
-                Assert.Equal(new[] { MessageType.Software, MessageType.QcData, MessageType.OsData }.ToList(), host.Hub.Messages.Select(m => m.Key).ToList());
+                var sent = host.Sent();
+                Assert.Equal(new[] { "Software", "QcData", "OsData" }, sent.Select(m => (string)m["MessageType"]));
 
-                var softwareInfo = Assert.IsAssignableFrom<ISoftwareInfo>(host.Hub.Messages[0].Value);
-                var package = Assert.Single(softwareInfo.SoftwarePackages);
-                Assert.Equal("Freedom EVOware", package.Name);
-                Assert.Equal("2.8.1", package.Version);
+                var package = Assert.Single(sent[0]["Payload"]["SoftwarePackages"]);
+                Assert.Equal("Freedom EVOware", (string)package["Name"]);
+                Assert.Equal("2.8.1", (string)package["Version"]);
                 // Mono's file-based registry gives key names back in lower case.
-                Assert.Equal("{6A1F0C2E-5B7D-4C3A-9E8F-0123456789AB}", package.ProductCode, ignoreCase: true);
+                Assert.Equal("{6A1F0C2E-5B7D-4C3A-9E8F-0123456789AB}", (string)package["ProductCode"], ignoreCase: true);
                 Assert.True(host.DataStore.DoesNameExist("SoftwareInfo", typeof(IConfigurationManagementRepository)));
 
-                Assert.Equal("<Statistic>1</Statistic>", host.Hub.Messages[1].Value);
+                Assert.Equal("<Statistic>1</Statistic>", (string)sent[1]["Payload"]);
                 Assert.True(File.Exists(Path.Combine(archive, "StatisticInfo_1.xml")));
 
-                var osData = JObject.FromObject(host.Hub.Messages[2].Value);
-                Assert.Equal("Windows 10 Enterprise", (string)osData["OsData"]);
-                Assert.Equal("22H2", (string)osData["BuildVersion"]);
+                Assert.Equal("Windows 10 Enterprise", (string)sent[2]["Payload"]["OsData"]);
+                Assert.Equal("22H2", (string)sent[2]["Payload"]["BuildVersion"]);
             }
         }
 
@@ -108,11 +104,11 @@ namespace Garlario.IoT.Client.Common.Tests
 
             using (var host = new TestHost())
             {
-                var container = host.CreateContainer("Garlario.IoT.Client.Common.RegistryWrapper", "Garlario.IoT.Client.ConfigurationManagement");
+                var container = host.CreateClient("Garlario.IoT.Client.Common.RegistryWrapper", "Garlario.IoT.Client.ConfigurationManagement");
 
                 container.Resolve<IOperatingSystemDataSender>().SendOsDataToIoTHub();
 
-                Assert.Empty(host.Hub.Messages);
+                Assert.Empty(host.Sent());
             }
         }
     }

@@ -1,21 +1,22 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Garlario.IoT.Client.ConfigurationManagement.Contracts;
 using Garlario.IoT.Client.ConfigurationManagement.QcData;
 using Xunit;
-using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.Common.Tests
 {
     public class QcDataServiceTests
     {
-        private static IQcDataService CreateService(TestHost host, string archive, params string[] sources)
+        private static List<JObject> Send(TestHost host, string archive, params string[] sources)
         {
             host.WriteEntry("QcDataRepository", typeof(IConfigurationManagementRepository),
                 new JObject { ["sourcePaths"] = new JArray(sources), ["archivePath"] = archive }.ToString());
-            return host.CreateContainer("Garlario.IoT.Client.ConfigurationManagement", "Garlario.IoT.Client.ConfigurationManagement.D300")
-                .Resolve<IQcDataService>();
+            host.CreateClient("Garlario.IoT.Client.ConfigurationManagement", "Garlario.IoT.Client.ConfigurationManagement.D300")
+                .Resolve<IQcDataService>().Send();
+            return host.Sent();
         }
 
         [Fact]
@@ -30,10 +31,10 @@ namespace Garlario.IoT.Client.Common.Tests
                 File.WriteAllText(Path.Combine(source, "Notes.xml"), "not QC data");
                 File.WriteAllText(Path.Combine(archive, "StatisticInfo_1.xml"), "archived before");
 
-                CreateService(host, archive, source).Send();
+                var sent = Send(host, archive, source);
 
-                Assert.All(host.Hub.Messages, m => Assert.Equal(MessageType.QcData, m.Key));
-                Assert.Equal(new object[] { "one", "two" }, host.Hub.Messages.Select(m => m.Value).OrderBy(v => v));
+                Assert.All(sent, m => Assert.Equal("QcData", (string)m["MessageType"]));
+                Assert.Equal(new[] { "one", "two" }, sent.Select(m => (string)m["Payload"]).OrderBy(v => v));
                 Assert.Equal(new[] { "Notes.xml" }, Directory.GetFiles(source).Select(Path.GetFileName));
                 Assert.Equal("archived before", File.ReadAllText(Path.Combine(archive, "StatisticInfo_1.xml")));
                 Assert.Equal("two", File.ReadAllText(Path.Combine(archive, "StatisticInfo_2.xml")));
@@ -52,9 +53,7 @@ namespace Garlario.IoT.Client.Common.Tests
                 var archive = Path.Combine(host.Root, "Archive");
                 File.WriteAllText(Path.Combine(source, "StatisticInfo_1.xml"), "one");
 
-                CreateService(host, archive, missing, source).Send();
-
-                Assert.Equal("one", Assert.Single(host.Hub.Messages).Value);
+                Assert.Equal("one", (string)Assert.Single(Send(host, archive, missing, source))["Payload"]);
                 Assert.True(File.Exists(Path.Combine(archive, "StatisticInfo_1.xml")));
             }
         }

@@ -18,8 +18,7 @@ namespace Garlario.IoT.Client.Common.Tests
 
                 Assert.True(manager.SavePendingUpdates(new UpdateInfo { Name = "IoT Client", Version = "2.5.0", Identifier = "update-1" }));
                 // 052 and 054 read this file by its literal data store path.
-                Assert.True(File.Exists(Path.Combine(host.DataStoreConfiguration.BaseDirectory, "IoT-Client",
-                    "IoT.Client.ConfigurationManagement.Contracts", "IUpdateManager", "PendingUpdates.json")));
+                Assert.True(File.Exists(Path.Combine(TestHost.DataStoreFolder, "IoT.Client.ConfigurationManagement.Contracts", "IUpdateManager", "PendingUpdates.json")));
                 Assert.True(new UpdateManager(host.DataStore).ShowNotification());
 
                 manager.Dismiss();

@@ -1,84 +1,96 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.Common.Contracts;
+using Garlario.IoT.Client.Common.Tests;
 using Garlario.IoT.Client.LiveData.Contracts;
 using Garlario.IoT.Client.LiveData.Core;
-using Garlario.IoT.Client.LiveData.FeedHandler;
 using Garlario.IoT.Client.LiveData.WcfReader;
 using Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter;
 using Message = Garlario.IoT.Client.LiveData.WcfReader.SystemAdapter.Message;
 using SystemState = Garlario.MAP.Contracts.Application.LiveData.SystemState;
 using Garlario.MAP.Contracts.Application.LiveData;
 using Garlario.MAP.Contracts.Instrument;
+using Garlario.MAP.Contracts.Services.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using Xunit;
-using MessageType = Garlario.IoT.Client.CloudConnection.Contracts.MessageType;
 
 namespace Garlario.IoT.Client.LiveData.Tests
 {
     public class LiveDataTests
     {
-        private static readonly Type[] ClientPlugins =
-        {
-            typeof(LiveDataModule), typeof(MessageFeedHandler), typeof(PipeReader.PipeReader)
-        };
+        private static readonly string[] ClientPlugins =
+            { "Garlario.IoT.Client.LiveData.Core", "Garlario.IoT.Client.LiveData.FeedHandler", "Garlario.IoT.Client.LiveData.PipeReader", "Garlario.IoT.Client.LiveData.Contracts" };
 
-        private static readonly Type[] ProxyPlugins =
-        {
-            typeof(WcfReader.Messages.IWCFLiveMessage), typeof(MAP.LiveData.Properties.DiModule)
-        };
+        private static readonly string[] ProxyPlugins = { "Garlario.IoT.Client.LiveData.WcfReader", "Garlario.MAP.LiveData" };
 
-        private static LiveDataHost StartClient(RecordingIoTHub hub, string instrumentId)
+        private static void StartClient(TestHost host, string instrumentId)
         {
-            var client = new LiveDataHost(ClientPlugins, r =>
-            {
-                r.RegisterInstance<IIoTHub>(hub);
-                r.RegisterInstance<ILiveDataSettings>(new Settings { InstrumentId = instrumentId });
-            });
+            var client = host.CreateClient(ClientPlugins);
+            // What 076's LiveDataSettings reads.
+            var settings = client.Resolve<IConnectionSettingsRepository>().Data;
+            settings.SerialNumber = instrumentId;
+            settings.ControllingApplication = "EVOware";
+            settings.Alias = "Bench 3";
+            settings.WebcamUrl = "http://localhost/cam";
             // As the client host starts its modules.
-            Assert.Single(client.GetAll<IClientModule>());
-            return client;
+            Assert.IsType<LiveDataModule>(Assert.Single(client.ResolveAll<IClientModule>()));
+        }
+
+        /// <summary>
+        /// The live data the hub stand-in received, in order, once a payload matches (at most 30 s).
+        /// </summary>
+        private static List<LiveRunInfo> Payloads(TestHost host, Predicate<LiveRunInfo> match)
+        {
+            Func<List<JObject>, List<LiveRunInfo>> liveData = sent => sent.Where(m => (string)m["MessageType"] == "LiveData").SelectMany(m => m["Payload"].ToObject<LiveRunInfo[]>()).ToList();
+            var received = host.SentUntil(s => liveData(s).Exists(match));
+            // After the connection notice, all went out as live data.
+            Assert.All(received.Skip(1), m => Assert.Equal("LiveData", (string)m["MessageType"]));
+            var payloads = liveData(received);
+            Assert.Contains(payloads, match);
+            return payloads;
         }
 
         [Fact]
         public void LiveDataModuleSendsTheMetadataAtStart()
         {
-            var hub = new RecordingIoTHub();
-            using (StartClient(hub, "Lab," + Guid.NewGuid().ToString("N")))
+            using (var host = new TestHost())
             {
-                var first = hub.Sent.First();
-                Assert.Equal(MessageType.LiveData, first.Item2);
+                StartClient(host, Guid.NewGuid().ToString("N"));
+
                 Assert.Equal(
                     new[] { "ControlApplicationName:EVOware", "InstrumentName:Bench 3", "Webcam:http://localhost/cam" },
-                    hub.Payloads.Take(3).Select(p => p.MessageType + ":" + p.Content));
+                    Payloads(host, p => p.MessageType == "Webcam").Take(3).Select(p => p.MessageType + ":" + p.Content));
             }
         }
 
         [Fact]
         public void SilentFeedIsPublishedAsStopped()
         {
-            var hub = new RecordingIoTHub();
-            using (StartClient(hub, "Lab," + Guid.NewGuid().ToString("N")))
+            using (var host = new TestHost())
             {
+                StartClient(host, "Lab," + Guid.NewGuid().ToString("N"));
+
                 // Nothing has ever come through the pipe, so the first heartbeat (5 s) finds it silent.
-                Assert.NotNull(hub.WaitFor(p => p.MessageType == "InstrumentState" && p.Content == "Stopped", 10000));
-                Assert.Single(hub.Payloads, p => p.MessageType == "InstrumentState");
+                var payloads = Payloads(host, p => p.MessageType == "InstrumentState");
+                Assert.Equal("Stopped", Assert.Single(payloads, p => p.MessageType == "InstrumentState").Content);
             }
         }
 
         [Fact]
         public void WhatThePipeWriterWritesEndsOnTheHub()
         {
-            var hub = new RecordingIoTHub();
             var serial = Guid.NewGuid().ToString("N").Substring(0, 12);
-            using (var proxy = new LiveDataHost(ProxyPlugins, r => { }))
-            using (StartClient(hub, "Lab," + serial))
+            using (var host = new TestHost())
             {
+                var proxy = host.CreateContainer(ProxyPlugins);
+                StartClient(host, "Lab," + serial);
                 // The WCF reader marks the instrument connected once its session is open.
-                ((InstrumentConnection)proxy.Get<IInstrumentConnection>()).Connect(new InstrumentId("EVO," + serial));
-                var status = proxy.Get<ISystemStatusFeed>();
-                var messages = proxy.Get<IMessageFeed>();
-                var info = proxy.Get<IInstrumentInfoFeed>();
+                ((InstrumentConnection)proxy.Resolve<IInstrumentConnection>()).Connect(new InstrumentId("EVO," + serial));
+                var status = proxy.Resolve<ISystemStatusFeed>();
+                var messages = proxy.Resolve<IMessageFeed>();
+                var info = proxy.Resolve<IInstrumentInfoFeed>();
 
                 var start = DateTime.Now.AddMinutes(-30);
                 status.PublishSystemState(SystemState.Running);
@@ -90,10 +102,9 @@ namespace Garlario.IoT.Client.LiveData.Tests
                 info.SetInstrumentAlias("Bench 3b");
                 info.SetWebcamUri(new Uri("http://localhost:8081/cam"));
 
-                Assert.NotNull(hub.WaitFor(p => p.MessageType == "WebcamUrl"));
-                var payloads = hub.Payloads;
+                var payloads = Payloads(host, p => p.MessageType == "WebcamUrl" && p.Content == "http://localhost:8081/cam");
                 Assert.Contains(payloads, p => p.MessageType == "InstrumentState" && p.Content == "Running");
-                var run = payloads.OfType<LiveRunInfo>().Single(p => p.MessageType == "RunName");
+                var run = payloads.Single(p => p.MessageType == "RunName");
                 Assert.Equal("Assay 7", run.Content);
                 Assert.InRange(run.ProgressBarPercentage, 49, 51);
                 Assert.Contains(payloads, p => p.MessageType == "RunInfo" && p.Content == "Running");
@@ -102,30 +113,27 @@ namespace Garlario.IoT.Client.LiveData.Tests
                 Assert.Contains(payloads, p => p.MessageType == "Custom" && p.MessageSeverity == "Error" && p.Content == "Door open");
                 Assert.Contains(payloads, p => p.MessageType == "NewLot" && p.MessageSeverity == "Information" && p.Content == "Lot 17 loaded");
                 Assert.Contains(payloads, p => p.MessageType == "InstrumentName" && p.Content == "Bench 3b");
-                Assert.Contains(payloads, p => p.MessageType == "WebcamUrl" && p.Content == "http://localhost:8081/cam");
-                Assert.All(hub.Sent, s => Assert.Equal(MessageType.LiveData, s.Item2));
             }
         }
+
         [Fact]
         public void WcfCallbacksReachTheHubThroughThePipe()
         {
-            var hub = new RecordingIoTHub();
             var serial = Guid.NewGuid().ToString("N").Substring(0, 12);
-            using (var proxy = new LiveDataHost(ProxyPlugins, r => { }))
-            using (StartClient(hub, serial))
+            using (var host = new TestHost())
             {
-                var reader = proxy.Get<IFeedReader>();
-                ((InstrumentConnection)proxy.Get<IInstrumentConnection>()).Connect(new InstrumentId(serial));
+                var proxy = host.CreateContainer(ProxyPlugins);
+                StartClient(host, serial);
+                ((InstrumentConnection)proxy.Resolve<IInstrumentConnection>()).Connect(new InstrumentId(serial));
                 // The calls the TELDARA driver makes on the session's callback channel.
-                var events = (WcfReader.SystemAdapter.ISystemAdapterEventsCallback)reader;
+                var events = (ISystemAdapterEventsCallback)proxy.Resolve<IFeedReader>();
                 var start = DateTime.Now.AddMinutes(-5);
                 events.PublishRun(new Run { Name = "Assay 7", StartTime = start, EndTime = start.AddMinutes(10), ActualSystemState = WcfReader.SystemAdapter.SystemState.Paused });
                 events.PublishJob(new Job { Name = "Job A", StartTime = start, EndTime = start, ActualJobState = Job.JobState.Running });
                 events.PublishMessage(new Message { MessageType = Message.EventType.RunStart, Severity = Message.SeverityType.Info, Content = "Run started" });
                 events.PublishTELDARAMessage(new TELDARAMessage { Severity = Message.SeverityType.Comment, Content = "Check tips", RecipientUserNames = new[] { "anna" } });
 
-                Assert.NotNull(hub.WaitFor(p => p.MessageType == "Custom" && p.MessageSeverity == "Comment" && p.Content == "Check tips"));
-                var payloads = hub.Payloads;
+                var payloads = Payloads(host, p => p.MessageType == "Custom" && p.MessageSeverity == "Comment" && p.Content == "Check tips");
                 Assert.Contains(payloads, p => p.MessageType == "InstrumentState" && p.Content == "Paused");
                 // Runs of EVOware come as jobs; a job ending at its start is given one second.
                 Assert.Equal(new[] { "Job A" }, payloads.Where(p => p.MessageType == "RunName").Select(p => p.Content));
