@@ -13,6 +13,7 @@ using Garlario.MAP.Contracts.Services.Logging;
 using Garlario.MAP.Services.DataStore;
 using Garlario.MAP.Services.DependencyInjection.MEF;
 using Garlario.MAP.Services.Logging;
+using Garlario.MAP.Tests;
 using InterProcessCommunicator.Common;
 using Xunit;
 using DownloadMode = Garlario.MAP.Contracts.Application.Deployment.DownloadMode;
@@ -20,15 +21,12 @@ using RemoteDeploymentPackage = InterProcessCommunicator.Common.RemoteDeployment
 
 namespace Garlario.IoT.Client.IC.Tests
 {
-    public class IcTests : IDisposable, IDataStoreConfiguration
+    public class IcTests : IDisposable
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
         private readonly BlockingCollection<EventArgs> _events = new BlockingCollection<EventArgs>();
         private readonly IContainer _container;
-
-        public string ApplicationName => "IoT-Client";
-
-        public string BaseDirectory { get; } = Path.Combine(Path.GetTempPath(), "ic-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly TempDataStoreConfiguration _dataStore = new TempDataStoreConfiguration();
 
         /// <summary>
         /// 035 and 036 composed from their DiModules, as the client host does.
@@ -36,7 +34,7 @@ namespace Garlario.IoT.Client.IC.Tests
         public IcTests()
         {
             var registry = new MefRegistry();
-            registry.RegisterInstance<IDataStoreConfiguration>(this);
+            registry.RegisterInstance<IDataStoreConfiguration>(_dataStore);
             registry.RegisterInstance(new LoggingConfiguration(Severity.Debug));
             registry.RegisterAssembly(typeof(LoggingConfiguration).Assembly);
             registry.RegisterAssembly(typeof(RemoteDeploymentClientConfiguration).Assembly);
@@ -47,10 +45,7 @@ namespace Garlario.IoT.Client.IC.Tests
         public void Dispose()
         {
             _container.Dispose();
-            if (Directory.Exists(BaseDirectory))
-            {
-                Directory.Delete(BaseDirectory, true);
-            }
+            _dataStore.Dispose();
         }
 
         /// <summary>
@@ -148,7 +143,7 @@ namespace Garlario.IoT.Client.IC.Tests
         {
             // The server folder is under %ProgramFiles(x86)%, which Mono gives as "" (the current folder).
             Assert.Equal("", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86));
-            var installRoot = Path.Combine(BaseDirectory, "ProgramFilesX86");
+            var installRoot = Path.Combine(_dataStore.BaseDirectory, "ProgramFilesX86");
             Directory.CreateDirectory(Path.Combine(installRoot, "Garlario", "IoT Client"));
             Process.Start("ln", $"-s \"{IcServer.OutputDirectory}\" \"{Path.Combine(installRoot, "Garlario", "IoT Client", "InterprocessCommunicationServer")}\"").WaitForExit();
             ConfigureServerAddress(IcServer.FreeLoopbackAddress());
