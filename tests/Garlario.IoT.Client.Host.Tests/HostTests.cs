@@ -3,9 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -13,6 +11,7 @@ using Garlario.IoT.Client.CloudConnection.Contracts;
 using Garlario.IoT.Client.Common.DependencyInjection;
 using Garlario.IoT.Client.Common.IntegrityCheckService;
 using Garlario.IoT.Client.IC.Manager;
+using Garlario.IoT.Client.IC.Tests;
 using Garlario.IoT.Client.Common.Configuration;
 using Garlario.IoT.Client.LiveData.Contracts;
 using Garlario.MAP.Contracts.Application.LiveData;
@@ -176,7 +175,7 @@ namespace Garlario.IoT.Client.Host.Tests
 
                 // The IC server stand-in: IcManager starts "%ProgramFiles(x86)%\...\Garlario.IoT.Client.IC.Server.exe",
                 // and Mono gives %ProgramFiles(x86)% as "" (the working folder).
-                var icAddress = FreeLoopbackAddress();
+                var icAddress = IcServer.FreeLoopbackAddress();
                 using (var writer = new StreamWriter(InstanceFactory.Instance().Get<IDataStore>().OpenToWrite(nameof(RemoteDeploymentClientConfiguration), typeof(RemoteDeploymentClientConfiguration))))
                 {
                     writer.Write($"{{ \"ServerAddress\": \"{icAddress}\" }}");
@@ -184,7 +183,7 @@ namespace Garlario.IoT.Client.Host.Tests
 
                 var installRoot = Path.Combine(folders.Temp, "ProgramFilesX86");
                 Directory.CreateDirectory(Path.Combine(installRoot, "Garlario", "IoT Client"));
-                Process.Start("ln", $"-s \"{IcServerOutput()}\" \"{Path.Combine(installRoot, "Garlario", "IoT Client", "InterprocessCommunicationServer")}\"").WaitForExit();
+                Process.Start("ln", $"-s \"{IcServer.OutputDirectory}\" \"{Path.Combine(installRoot, "Garlario", "IoT Client", "InterprocessCommunicationServer")}\"").WaitForExit();
 
                 // Mono handles Ctrl+C only on a terminal: script gives the example one.
                 var startInfo = new ProcessStartInfo("script", $"-qfc \"mono '{ExampleExe}'\" /dev/null")
@@ -346,24 +345,6 @@ namespace Garlario.IoT.Client.Host.Tests
             {
                 return -1;
             }
-        }
-
-        private static Uri FreeLoopbackAddress()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return new Uri($"http://127.0.0.1:{port}");
-        }
-
-        private static string IcServerOutput()
-        {
-            return new DirectoryInfo(Path.Combine(ClientFolders.RepositoryRoot, "stubs", "Garlario.IoT.Client.IC.Server", "bin"))
-                .GetFiles("Garlario.IoT.Client.IC.Server.dll", SearchOption.AllDirectories)
-                .Where(f => File.Exists(Path.ChangeExtension(f.FullName, ".runtimeconfig.json")))
-                .OrderByDescending(f => f.LastWriteTimeUtc)
-                .First().DirectoryName;
         }
     }
 }
