@@ -71,7 +71,7 @@ namespace Garlario.Utils.CheckSums
 			FileStream stFile=null;
 			try
 			{
-				stFile = new FileStream(szFilename,FileMode.Open);
+				stFile = new FileStream(szFilename,FileMode.Open,FileAccess.Read);
 				return FileChecksum(stFile,out originalChecksum);
 			}
 			catch
@@ -175,8 +175,8 @@ namespace Garlario.Utils.CheckSums
 				while (sw.Peek() > -1)
 				{
 					ln = sw.ReadLine();
-					// Only the first ':' line is dropped; later ones are kept as data and summed.
-					if ((ln.StartsWith(":")) && (originalChecksum == uint.MaxValue))
+					// Every ':' line is dropped and not summed, matching verification.
+					if (ln.StartsWith(":"))
 					{
 						originalChecksum = Convert.ToUInt32(ln.Substring(1));// "12345";
 					}
