@@ -202,8 +202,8 @@ namespace EVOApiErrorMsg
             long TimeOut, 
             long Priority) 
         {
-            // Zero is returned when posting fails, since the exception is reported through
-            // OnErrorsEvent and not rethrown.
+            // Zero is returned when posting fails and the exception is reported through
+            // OnErrorsEvent; with no subscriber the exception is rethrown.
             int returnValue = 0;	
             try
             {
@@ -222,6 +222,8 @@ namespace EVOApiErrorMsg
             }
             catch(Exception excep)
             {
+                if (OnErrorsEvent == null)
+                    throw;
                 Fire_OnErrorsEvent(excep.Message);
             }
             return returnValue;
@@ -314,8 +316,8 @@ namespace EVOApiErrorMsg
             int msgID = 0;
             try
             {
-                 // PostXmlMessage reports server failures by event and returns zero, so this catch
-                 // only sees failures such as a null xmlMsg.
+                 // PostXmlMessage reports server failures by event and returns zero when a subscriber
+                 // exists; otherwise this catch also sees server failures.
                  msgID = this.PostXmlMessage(
                      ClientID, 
                      msgReceiver, 
@@ -373,10 +375,14 @@ namespace EVOApiErrorMsg
 					false, 
 					timeOut, 
 					0);
+				// Zero means the post failed and was reported through OnErrorsEvent; no reply comes.
+				if (aMsg.MsgID == 0)
+					throw new EvoDriverException("Failed to send Xml Message.");
 				Monitor.Exit(SynWaitingMsgList);
 			}
 			catch (Exception receivingExp)
 			{
+				SynWaitingMsgList.Remove(aMsg);
 				Monitor.Exit(SynWaitingMsgList);
 				throw receivingExp;
 			}
@@ -389,9 +395,8 @@ namespace EVOApiErrorMsg
 			DateTime startTime = DateTime.Now;
 			while(true)
 			{
-				// WaitOne without a timeout blocks until Set, so it always returns true and the
-				// elapsed-time check below never runs.
-				success = aMsg.Event.WaitOne();  // returns true if autoEvent.set() is called.
+				// A positive timeout bounds each wait; zero or less blocks until Set.
+				success = (timeOut > 0) ? aMsg.Event.WaitOne(timeOut, false) : aMsg.Event.WaitOne();  // returns true if autoEvent.set() is called.
 				if(success == true) // Message response received
 					break;
 				
@@ -458,8 +463,8 @@ namespace EVOApiErrorMsg
 			DateTime startTime = DateTime.Now;
 			while(true)
 			{
-				// Blocks until OnMsg sets the event; the timeout check after it is never reached.
-				success = aMsg.Event.WaitOne();  // returns true if autoEvent.set() is called.
+				// A positive timeout bounds each wait; zero or less blocks until OnMsg sets the event.
+				success = (timeOut > 0) ? aMsg.Event.WaitOne(timeOut, false) : aMsg.Event.WaitOne();  // returns true if autoEvent.set() is called.
 				if(success == true) // Message response received
 					break;
 				TimeSpan diffTime = DateTime.Now - startTime;
