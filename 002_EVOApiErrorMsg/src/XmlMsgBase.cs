@@ -195,7 +195,7 @@ namespace EVOApiErrorMsg
 			string strValue = "";
             GetElement(ElementTag,ref strValue);
             try
-            { iValue = double.Parse(strValue);
+            { iValue = double.Parse(strValue, culture);
             }
             catch(Exception exp)
             {
