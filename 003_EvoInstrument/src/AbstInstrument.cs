@@ -260,9 +260,14 @@ namespace EvoInstrument
 					{
 						if(waitingMsg !=null)
 						{
-							// Each waiter's result object is overwritten with this reply and
-							// parsed in turn until one has a matching ID. Waiters checked before
-							// the match are left holding this reply's content.
+							// A waiter that already holds its own reply is skipped. Every other
+							// waiter's result object is overwritten with this reply and parsed in
+							// turn until one has a matching ID. Waiters checked before the match
+							// are left holding this reply's content.
+							if(waitingMsg.MsgResult.IsValid && waitingMsg.MsgResult.MsgId == waitingMsg.MsgID)
+							{
+								continue;
+							}
 							waitingMsg.MsgResult.Content = MsgValue;
 							
 							try
@@ -316,7 +321,7 @@ namespace EvoInstrument
 		/// <summary>
 		/// The blocking request runs on a worker thread while this thread pumps Windows messages
 		/// every 50 ms, so the UI stays responsive during a wait with no time limit. An exception
-		/// on the worker thread is not caught here.
+		/// on the worker thread is rethrown on this thread.
 		/// </summary>
 		public bool OpenParameterWindowAsThread(string p_parent, ref string p_macroName, ref string p_parameter, ref long p_duration)
 		{
@@ -329,6 +334,10 @@ namespace EvoInstrument
                 Thread.Sleep(50);
             }
             while ( t.ThreadState != ThreadState.Stopped );
+			if(parameters.Error != null)
+			{
+				throw parameters.Error;
+			}
 			return parameters.GetResult(ref p_macroName, ref p_parameter, ref p_duration);
 		}
 		private class OpenParameterWindowParams
@@ -338,6 +347,7 @@ namespace EvoInstrument
 			public string Parameter;  
 			public long Duration;  
 			public bool Result; 
+			public Exception Error;
 			public OpenParameterWindowParams(string p_parent, string p_macroName, string p_parameter, long p_duration)
 			{
 				Parent = p_parent;
@@ -357,7 +367,14 @@ namespace EvoInstrument
 		private void OpenParameterWindow(object p_parameters)
 		{
 			OpenParameterWindowParams parameters = (OpenParameterWindowParams) p_parameters;
-			parameters.Result = OpenParameterWindow(parameters.Parent, ref parameters.MacroName, ref parameters.Parameter, ref parameters.Duration);
+			try
+			{
+				parameters.Result = OpenParameterWindow(parameters.Parent, ref parameters.MacroName, ref parameters.Parameter, ref parameters.Duration);
+			}
+			catch(Exception ex)
+			{
+				parameters.Error = ex;
+			}
 		}
 		
 		public bool OpenParameterWindow(string parent, ref string macroName, ref string parameter, ref long duration)
