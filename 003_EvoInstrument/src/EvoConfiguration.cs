@@ -223,8 +223,9 @@ namespace EvoInstrument
                     macro = allmacros.GetMacro(macroName);
                 if (macro != null)
                 {
-                    // Script macros always supply their duration here, whatever ignoreTime says.
-                    duration = macro.Duration;
+                    // When ignoreTime is false, the script macro's duration replaces the current
+                    // one.
+                    if (!ignoreTime) duration = macro.Duration;
                     foreach (ConfParameter p in macro.Parameters)
                     {
                         // Null entries in the script macro's parameter list are skipped, so the
