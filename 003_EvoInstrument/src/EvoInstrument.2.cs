@@ -52,7 +52,7 @@ namespace EvoInstrument
             // An empty Parameter is written raw so the reply holds an explicit open and close tag
             // pair, not the self-closing form WriteElementString produces for an empty value.
             if (Parameter == "") xtw.WriteRaw("\n  <Parameter></Parameter>");
-            else xtw.WriteElementString("Parameter", XmlMsgBase.ConvertStringToParameterString(Parameter));
+            else xtw.WriteElementString("Parameter", Parameter);
             // Same rule for ErrorText: an empty message still yields an explicit
             // <ErrorText></ErrorText> pair.
             if (Message == "") xtw.WriteRaw("\n  <ErrorText></ErrorText>");
@@ -260,7 +260,7 @@ namespace EvoInstrument
             xtw.WriteElementString("Result", (Result == true) ? "1" : "0");
             xtw.WriteElementString("Macro", MacroName);
             if (Parameter == "") xtw.WriteRaw("\n  <Parameter></Parameter>");
-            else xtw.WriteElementString("Parameter", XmlMsgBase.ConvertStringToParameterString(Parameter));
+            else xtw.WriteElementString("Parameter", Parameter);
             if (Message == "") xtw.WriteRaw("\n  <ErrorText></ErrorText>");
             else xtw.WriteElementString("ErrorText", Message);
             xtw.WriteRaw("\n");
@@ -416,7 +416,7 @@ namespace EvoInstrument
             xtw.WriteElementString("Result", (Result == true) ? "1" : "0");
             xtw.WriteElementString("Macro", MacroName);
             if (Parameter == "") xtw.WriteRaw("\n  <Parameter></Parameter>");
-            else xtw.WriteElementString("Parameter", XmlMsgBase.ConvertStringToParameterString(Parameter));
+            else xtw.WriteElementString("Parameter", Parameter);
             if (Message == "") xtw.WriteRaw("\n  <ErrorText></ErrorText>");
             else xtw.WriteElementString("ErrorText", Message);
             xtw.WriteRaw("\n");
