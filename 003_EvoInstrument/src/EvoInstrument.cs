@@ -183,9 +183,8 @@ namespace EvoInstrument
             GetElement( ElementTag, ref value );
             try
             {
-                // The current culture decides the decimal separator, so "1.5" can fail or parse
-                // wrongly on a machine using a comma.
-                iValue = double.Parse( value );
+                // Parsed with the fixed en-US culture, so the decimal point is always '.'.
+                iValue = double.Parse( value, culture );
             }
             catch(Exception e)
             {
