@@ -251,7 +251,7 @@ namespace EvoInstrument
             {
                 // IsInitialized is read inside the try. Any exception there, or in building or
                 // posting the result, means no reply is sent and Execute still returns true.
-                XmlMsgInitializeResult msg = new XmlMsgInitializeResult(MsgId, Sender, Instr.IsInitialized());
+                XmlMsgInitializeResult msg = new XmlMsgInitializeResult(MsgId, Sender, (Instr != null) && Instr.IsInitialized());
                 if (mcs2Instr != null)
                 {
                     mcs2Instr.PostXMLMessage(msg);
@@ -285,7 +285,7 @@ namespace EvoInstrument
 			// Reports initialized only when the ini settings are valid and the module is
 			// initialized. A module initialized under settings that are now invalid reads as
 			// false.
-			XmlMsgIsInitializedResult msg = new XmlMsgIsInitializedResult(MsgId, Sender, (Instr.IsIniValid() && Instr.IsInitialized()));
+			XmlMsgIsInitializedResult msg = new XmlMsgIsInitializedResult(MsgId, Sender, ((Instr != null) && Instr.IsIniValid() && Instr.IsInitialized()));
             try
             {
                 if (mcs2Instr != null)
@@ -326,7 +326,7 @@ namespace EvoInstrument
 
 			// The reply carries the state read after ShutdownModule returns, not whether the call
 			// itself succeeded.
-			XmlMsgShutdownResult msg = new XmlMsgShutdownResult(MsgId, Sender, Instr.IsShutdown());
+			XmlMsgShutdownResult msg = new XmlMsgShutdownResult(MsgId, Sender, (Instr != null) && Instr.IsShutdown());
             try
             {
                 if (mcs2Instr != null)
@@ -359,7 +359,7 @@ namespace EvoInstrument
 
 		public override bool Execute() 
 		{
-			XmlMsgIsShutdownResult msg = new XmlMsgIsShutdownResult(MsgId, Sender, Instr.IsShutdown());
+			XmlMsgIsShutdownResult msg = new XmlMsgIsShutdownResult(MsgId, Sender, (Instr != null) && Instr.IsShutdown());
             try
             {
                 if (mcs2Instr != null)
