@@ -605,8 +605,8 @@ namespace EvoInstrument
         }
 
         /// <summary>
-        /// Builds the outgoing message immediately. Parameter is written as given, with no
-        /// ConvertStringToParameterString call, unlike the result classes.
+        /// Builds the outgoing message immediately. Parameter is stored as given and converted
+        /// with ConvertStringToParameterString when the XML is written.
         /// </summary>
         public XmlMsgOpenParamWnd(string parent, string macroName, string parameter, long duration)
         {
@@ -630,12 +630,12 @@ namespace EvoInstrument
 
             TextWriter.WriteElementString("Parent", Parent);
             TextWriter.WriteElementString("Macro", MacroName);
-            // An empty Parameter is written as an explicit tag pair. Any other value is escaped
-            // normally. Null does not match "" and goes to WriteElementString.
+            // An empty Parameter is written as an explicit tag pair. Any other value is converted
+            // and escaped normally. Null does not match "" and goes to WriteElementString.
             if (Parameter == "")
                 TextWriter.WriteRaw("<Parameter></Parameter>");
             else
-                TextWriter.WriteElementString("Parameter", Parameter);
+                TextWriter.WriteElementString("Parameter", XmlMsgBase.ConvertStringToParameterString(Parameter));
             // Duration is written as a decimal long and read back by Parse through GetElement into
             // a long.
             TextWriter.WriteElementString("Duration", Duration.ToString());
