@@ -388,6 +388,10 @@ namespace EvoInstrument
 						{
 							try
 							{
+								if (textEdit.Text.Trim().IndexOf(',') >= 0)
+								{
+									throw new FormatException();
+								}
 								Double d = Convert.ToDouble(textEdit.Text.Trim());
 								// Low and High are inclusive. The trimmed text, not the parsed
 								// number, is what gets appended.
