@@ -100,8 +100,10 @@ namespace EvoInstrument
 			{
 				throw;
 			}
-
-			Monitor.Exit(this);
+			finally
+			{
+				Monitor.Exit(this);
+			}
 		}
 
 		public void WriteToReportFile(string text)
