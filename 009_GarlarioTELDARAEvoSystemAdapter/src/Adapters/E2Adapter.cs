@@ -103,8 +103,8 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Adapters
                 // "login" cannot be null, otherwise exception!
                 string login = string.Empty;
                 MembershipUser user = Membership.TakeOverLogin("DepositLoginEvoware", false);
-                // login is still empty here, so this branch is never entered.
-                if (login.Length > 0)
+                // Enter this branch when no user could be taken over.
+                if (user == null)
                 {
                     resultCode = EvoConstants.TestResultType.UnableToExecute;
                     string errMsg = string.Format((string)LanguageDependantStrings_Posix.EVO_ESA_001_002, "GetCurrentUser()");
@@ -122,8 +122,8 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Adapters
                     }
                 }
 
-                // Throws if TakeOverLogin returned no user.
-                login = user.UserName;
+                // Stays empty if TakeOverLogin returned no user.
+                login = user != null ? user.UserName : login;
                 result = new StringParameter(resultCode, loginName, strResult, additionalErrorInformation, login);
             }
 
