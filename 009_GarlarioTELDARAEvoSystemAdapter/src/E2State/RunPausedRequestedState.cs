@@ -31,9 +31,9 @@ namespace Garlario.TELDARA.EvoSystemAdapter.E2State
         {
             _allowedStateNames.Add("PlusRunTime_PausedRequest");
 
-            // The type is RunPaused, not RunPausedRequested, so this state reports itself as
-            // paused.
-            _type = E2UiStateType.RunPaused;
+            // The type is RunPausedRequested, so this state reports a pending pause request
+            // rather than a completed pause.
+            _type = E2UiStateType.RunPausedRequested;
         }
 
         #endregion
