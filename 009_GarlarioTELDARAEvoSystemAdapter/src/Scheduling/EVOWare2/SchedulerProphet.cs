@@ -211,22 +211,22 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2
         IntPtr resHandle = IntPtr.Zero;
         IntPtr belHandle = IntPtr.Zero;
 
-        System.Runtime.InteropServices.Marshal.StructureToPtr(resources, resHandle, true);
-        while(resources.Next != IntPtr.Zero)
+        // The head record is a copy without a native handle; records reached through Next are released by handle.
+        do
         {
           IntPtr nextResHandle = resources.Next;
-          SCHEDULERLib.tagComSResources nextResources = (SCHEDULERLib.tagComSResources)System.Runtime.InteropServices.Marshal.PtrToStructure(resHandle, typeof(SCHEDULERLib.tagComSResources));
+          SCHEDULERLib.tagComSResources nextResources = (nextResHandle != IntPtr.Zero) ? (SCHEDULERLib.tagComSResources)System.Runtime.InteropServices.Marshal.PtrToStructure(nextResHandle, typeof(SCHEDULERLib.tagComSResources)) : resources;
 
           belHandle = resources.Belegung;
-          SCHEDULERLib.tagComSBelegung belegung = (SCHEDULERLib.tagComSBelegung)System.Runtime.InteropServices.Marshal.PtrToStructure(belHandle, typeof(SCHEDULERLib.tagComSBelegung));
-          while(belegung.Next != IntPtr.Zero)
+          SCHEDULERLib.tagComSBelegung belegung = (belHandle != IntPtr.Zero) ? (SCHEDULERLib.tagComSBelegung)System.Runtime.InteropServices.Marshal.PtrToStructure(belHandle, typeof(SCHEDULERLib.tagComSBelegung)) : default(SCHEDULERLib.tagComSBelegung);
+          while(belHandle != IntPtr.Zero)
           {
             var nextBelHandle = belegung.Next;
-            SCHEDULERLib.tagComSBelegung nextBelegung = (SCHEDULERLib.tagComSBelegung)System.Runtime.InteropServices.Marshal.PtrToStructure(belHandle, typeof(SCHEDULERLib.tagComSBelegung));
+            SCHEDULERLib.tagComSBelegung nextBelegung = (nextBelHandle != IntPtr.Zero) ? (SCHEDULERLib.tagComSBelegung)System.Runtime.InteropServices.Marshal.PtrToStructure(nextBelHandle, typeof(SCHEDULERLib.tagComSBelegung)) : belegung;
 
             if (belegung.Eintrag != String.Empty)
             {
-              System.Runtime.InteropServices.Marshal.FreeBSTR(System.Runtime.InteropServices.Marshal.StringToBSTR(belegung.Eintrag));
+              System.Runtime.InteropServices.Marshal.FreeBSTR(System.Runtime.InteropServices.Marshal.ReadIntPtr(belHandle, (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(SCHEDULERLib.tagComSBelegung), "Eintrag")));
               Log.LogDebug("Free Eintrag");
             }
 
@@ -237,14 +237,14 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2
             belegung = nextBelegung;
           }
 
-          if (resources.Name != String.Empty)
+          if (resHandle != IntPtr.Zero && resources.Name != String.Empty)
           {
-            System.Runtime.InteropServices.Marshal.FreeBSTR(System.Runtime.InteropServices.Marshal.StringToBSTR(resources.Name));
+            System.Runtime.InteropServices.Marshal.FreeBSTR(System.Runtime.InteropServices.Marshal.ReadIntPtr(resHandle, (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(SCHEDULERLib.tagComSResources), "Name")));
             Log.LogDebug("Free Name");
           }
-          if (resources.CallName != String.Empty)
+          if (resHandle != IntPtr.Zero && resources.CallName != String.Empty)
           {
-            System.Runtime.InteropServices.Marshal.FreeBSTR(System.Runtime.InteropServices.Marshal.StringToBSTR(resources.CallName));
+            System.Runtime.InteropServices.Marshal.FreeBSTR(System.Runtime.InteropServices.Marshal.ReadIntPtr(resHandle, (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(SCHEDULERLib.tagComSResources), "CallName")));
             Log.LogDebug("Free CallName");
           }
 
@@ -257,7 +257,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2
           resHandle = nextResHandle;
           resources = nextResources;
 
-        }
+        } while(resHandle != IntPtr.Zero);
       }
       catch(Exception x)
       {
