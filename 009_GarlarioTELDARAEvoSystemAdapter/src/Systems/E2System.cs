@@ -697,9 +697,9 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
                             }
                             else if (scriptState == EvoConstants.SC_ScriptStatus.PIPETTING)
                             {
-                                // PIPETTING maps to SC_STOP here, but to SC_MEASUREMENT_RUNNING in
-                                // the second query, so both flags can end up set.
-                                outState = outState | EvoConstants.SC_Status.SC_STOP;
+                                // PIPETTING maps to SC_MEASUREMENT_RUNNING here, as in the second
+                                // query.
+                                outState = outState | EvoConstants.SC_Status.SC_MEASUREMENT_RUNNING;
                             }
                             else if (scriptState == EvoConstants.SC_ScriptStatus.ERROR)
                             {
