@@ -95,7 +95,7 @@ namespace Garlario.TELDARA.Shared.Parameters
 		public string SplitToMaxLength(uint maxLength)
 		{
 			if (maxLength < 30)
-				maxLength = 0; // User wants complete text
+				maxLength = uint.MaxValue; // User wants complete text
 
 			string			result = null;
 			string			newLine = Environment.NewLine;
