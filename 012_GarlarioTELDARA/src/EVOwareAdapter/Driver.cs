@@ -197,11 +197,11 @@ namespace Garlario.TELDARA.EVOwareAdapter
                 // Replaces ~name~ pairs one at a time, left to right. For "Run ~A~ done" with A =
                 // 5, the result is "Run 5 done". The loop stops at the first unmatched '~', an
                 // empty value or a pipe error, so later variables stay unreplaced. A '~' at index
-                // 0 is not seen as a start, because start must be greater than 0.
+                // 0 is also seen as a start.
                 while (true)
                 {
                     int start = _messageText.IndexOf(varDelim);
-                    if (start > 0)
+                    if (start >= 0)
                     {
                         int next = _messageText.IndexOf(varDelim, start + 1);
                         if (next > 0)
