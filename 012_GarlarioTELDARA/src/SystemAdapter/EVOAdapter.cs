@@ -91,7 +91,7 @@ namespace Garlario.TELDARA.SystemAdapter
 
         public EVOAdapter()
         {
-            _actualRun = new Run()
+            _actualRun = _actualRun ?? new Run()
             {
                 ActualSystemState = SystemState.INDEFINITE,
                 Name = string.Empty,
@@ -236,8 +236,8 @@ namespace Garlario.TELDARA.SystemAdapter
             Log.LogDebug("Starting WCF servers");
             try
             {
-                // The host is created for this type, so WCF creates a new EVOAdapter per session
-                // and each construction resets the shared _actualRun.
+                // The host is created for this type, so WCF creates a new EVOAdapter per session;
+                // only the first construction creates the shared _actualRun.
                 serviceHost = new ServiceHost(typeof(EVOAdapter));
                 serviceHost.Open();
 
@@ -362,14 +362,14 @@ namespace Garlario.TELDARA.SystemAdapter
             bool result = false;
             string retPipe = EVOwareNamedPipeWrapper.ContactNamedPipe("GetSystemInfo;");
             Log.LogDebug("retPipe:" + retPipe);
-            // The reply needs at least eight fields, because indexes 5 and 7 are read before the
-            // length check; a shorter reply throws IndexOutOfRangeException here.
+            // The reply needs at least eight fields, because indexes 5 and 7 are read; a
+            // shorter reply counts as not usable.
             string[] retPipeSplitted = retPipe.Split(';');
-            Log.LogDebug("retPipeSplitted0:" + retPipeSplitted[0]);
-            Log.LogDebug("retPipeSplitted5:" + retPipeSplitted[5]);
-            Log.LogDebug("retPipeSplitted7:" + retPipeSplitted[7]);
-            if (retPipeSplitted.Length > 0)
+            if (retPipeSplitted.Length > 7)
             {
+                Log.LogDebug("retPipeSplitted0:" + retPipeSplitted[0]);
+                Log.LogDebug("retPipeSplitted5:" + retPipeSplitted[5]);
+                Log.LogDebug("retPipeSplitted7:" + retPipeSplitted[7]);
                 if (retPipeSplitted[0] == "0") //EVOware response is alive
                 {
                     //5 = means "Standby"
