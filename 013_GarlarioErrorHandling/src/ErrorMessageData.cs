@@ -375,15 +375,31 @@ namespace Garlario.ErrorHandling
             get
             {
                 // With no image set, there is no icon. Otherwise a new bitmap and icon handle are
-                // created on each access.
+                // created and released on each access.
                 if (Icon == null)
                 {
                     return null;
                 }
-                Bitmap iconAsBitmap = new Bitmap(Icon);
-                return System.Drawing.Icon.FromHandle(iconAsBitmap.GetHicon());
+                using (Bitmap iconAsBitmap = new Bitmap(Icon))
+                {
+                    IntPtr iconHandle = iconAsBitmap.GetHicon();
+                    try
+                    {
+                        using (System.Drawing.Icon handleIcon = System.Drawing.Icon.FromHandle(iconHandle))
+                        {
+                            return (System.Drawing.Icon)handleIcon.Clone();
+                        }
+                    }
+                    finally
+                    {
+                        if (Environment.OSVersion.Platform == PlatformID.Win32NT) DestroyIcon(iconHandle);
+                    }
+                }
             }
         }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         /// <summary>
         /// Gets or sets the name or path of the icon. Once you define this property, make sure to also define the <see cref="Icon"/>
