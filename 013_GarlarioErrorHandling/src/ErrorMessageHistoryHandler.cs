@@ -90,6 +90,7 @@ namespace Garlario.ErrorHandling
         public static void ShowHistory()
         {
             XmlDocument doc = OpenHistoryFile();
+            if (doc == null) return;
             List<HistoryItem> historyItemList = GetAllHistoryItems(doc);
 
             // Newest first, so the dialog lists the most recent error at the top.
