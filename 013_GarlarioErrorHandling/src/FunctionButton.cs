@@ -351,10 +351,8 @@ namespace Garlario.ErrorHandling
 		private void FunctionButton_EnabledChanged(object sender, System.EventArgs e)
 		{
 			SetDefaultImage();
-			// Sets the field, not the property, so the caption on screen is not rewritten. From
-			// then on LabelText assignments show up, while LabelTextAlternate ones are only
-			// stored.
-			this._usePrimaryLabelText = true;
+			// Keeps the current caption mode and rewrites the label from the stored texts.
+			this.UsePrimaryLabelText = this._usePrimaryLabelText;
 		}
 
 		#endregion
