@@ -29,11 +29,11 @@ namespace Garlario.ErrorHandling
                AssemblyName sGarlarioLoggerAssembly = null;
                 for(int i = 0 ; i < rgsAssemblies.Length ; i++)
                 {
-                    sGarlarioLoggerAssembly = (AssemblyName)rgsAssemblies.GetValue(i);
+                    AssemblyName sCandidate = (AssemblyName)rgsAssemblies.GetValue(i);
                     // The name is upper-cased first, so the prefix match ignores case. For
                     // example, "Garlario.Logger, Version=..." matches.
-                    if(sGarlarioLoggerAssembly.FullName.ToString().ToUpper().StartsWith("GARLARIO.LOGGER"))
-                    {break;}
+                    if(sCandidate.FullName.ToString().ToUpper().StartsWith("GARLARIO.LOGGER"))
+                    {sGarlarioLoggerAssembly = sCandidate; break;}
                 }
                 if(sGarlarioLoggerAssembly == null)
                 {
