@@ -52,8 +52,8 @@ namespace Garlario.ErrorHandling.Utils.CheckSums
                 multiplier++;
                 if (multiplier > 10) multiplier = 1;
                 currentChecksum += (uint)charValue;
-                // ReadLine removes the newline, so here a line usually ends at its last character.
-                // PatchFile adds "\n", so both branches finish a line exactly once.
+                // ReadLine removes the newline; FileChecksum and PatchFile add "\n" back, so a line
+                // ends at that character, and both branches finish a line exactly once.
                 if (line[i] == '\n' || i == lineLength - 1)
                 {
                     // Multiplying by 1.5 goes through double, and the cast back to uint cuts off
@@ -79,7 +79,7 @@ namespace Garlario.ErrorHandling.Utils.CheckSums
             System.IO.FileStream stFile = null;
             try
             {
-                stFile = new FileStream(szFilename, FileMode.Open);
+                stFile = new FileStream(szFilename, FileMode.Open, FileAccess.Read);
                 return FileChecksum(stFile, out originalChecksum);
 
             }
@@ -125,7 +125,7 @@ namespace Garlario.ErrorHandling.Utils.CheckSums
                     }
                     else
                     {
-                        checksumResult = GetNextChecksum(line, checksumResult); //übergebe der letzte CRC und nochmal alle Zeilen benötigt!
+                        checksumResult = GetNextChecksum(line + "\n", checksumResult); //übergebe der letzte CRC und nochmal alle Zeilen benötigt!
                     }
                 }
             }
@@ -181,17 +181,17 @@ namespace Garlario.ErrorHandling.Utils.CheckSums
 
             try
             {
-                // The file is read as ASCII unless it starts with a byte order mark; the encoding
+                // The file is read as UTF-8 unless it starts with a byte order mark; the encoding
                 // detected this way is reused when writing.
-                srFile = new StreamReader(m_fileName, System.Text.Encoding.ASCII, true);
+                srFile = new StreamReader(m_fileName, new System.Text.UTF8Encoding(false), true);
                 originalChecksum = uint.MaxValue;
 
                 while (srFile.Peek() > -1)
                 {
                     string line = srFile.ReadLine();
 
-                    //Die erste Zeile mit ":" ist die bisherige Checksumme und wird nicht mitberechnet
-                    if (line.StartsWith(":") && originalChecksum == uint.MaxValue)
+                    //Jede Zeile mit ":" ist eine bisherige Checksumme und wird nicht mitberechnet
+                    if (line.StartsWith(":"))
                     {
                         originalChecksum = Convert.ToUInt32(line.Substring(1));
                     }
