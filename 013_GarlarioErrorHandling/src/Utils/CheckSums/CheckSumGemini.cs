@@ -128,7 +128,7 @@ namespace Garlario.ErrorHandling.Utils.CheckSums
             System.IO.FileStream stFile = null;
             try
             {
-                stFile = new FileStream(szFilename, FileMode.Open);
+                stFile = new FileStream(szFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 return (FileChecksum(stFile, ref dwCrc32, lStart));
             }
             catch
@@ -214,32 +214,31 @@ namespace Garlario.ErrorHandling.Utils.CheckSums
 
             bool bRet = false;
             StreamReader srFile = null;
-            StreamWriter swFile = null;
             try
             {
                 // An existing 8-digit header followed by CRLF is overwritten in place; otherwise a
                 // new header line is added in front.
                 Regex r = new Regex("^[0-9A-F]{8}\r\n", RegexOptions.Compiled | RegexOptions.Singleline);
-                srFile = new StreamReader(m_fileName);
+                srFile = new StreamReader(m_fileName, System.Text.Encoding.Default);
                 string strContents = srFile.ReadToEnd();
                 srFile.Close();
                 string strWrite;
                 if (r.IsMatch(strContents))
                     strWrite = strCrc + strContents.Substring(strCrc.Length);
                 else
-                    strWrite = strCrc + "\r\n" + strContents;
+                {
+                    uint nCrc;
+                    StringChecksum(strContents, out nCrc, 0);
+                    strWrite = string.Format("{0:X8}", nCrc) + "\r\n" + strContents;
+                }
 
-                swFile = new StreamWriter(m_fileName, false);
-                swFile.Write(strWrite);
-                swFile.Close();
+                File.WriteAllBytes(m_fileName, System.Text.Encoding.Default.GetBytes(strWrite));
                 bRet = true;
             }
             finally
             {
                 if (srFile != null)
                     srFile.Close();
-                if (swFile != null)
-                    swFile.Close();
             }
             return (bRet);
         }
