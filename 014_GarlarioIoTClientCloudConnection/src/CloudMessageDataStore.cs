@@ -72,33 +72,38 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         {
             try
             {
-                // The lock is re-entrant, so callers that already hold it, such as Add and Update,
-                // can call this without deadlocking.
-                lock (_dataStoreLockObject)
-                {
-                    if (!_dataStore.DoesNameExist(type.Name, type))
-                    {
-                        return new List<InternalMessage>();
-                    }
-
-                    using (var readStream = _dataStore.OpenToRead(type.Name, type))
-                    using (StreamReader reader = new StreamReader(readStream))
-                    {
-                        var fileData = reader.ReadToEnd();
-
-                        if (string.IsNullOrWhiteSpace(fileData))
-                        {
-                            return new List<InternalMessage>();
-                        }
-
-                        return DeserializeObject<List<InternalMessage>>(fileData);
-                    }
-                }
+                return ReadMessagesFromDataStore(type);
             }
             catch (Exception e)
             {
                 _loggingChannel.LogException(() => "Error while trying to get messages", e);
                 return new List<InternalMessage>();
+            }
+        }
+
+        private List<InternalMessage> ReadMessagesFromDataStore(Type type)
+        {
+            // The lock is re-entrant, so callers that already hold it, such as Add and Update,
+            // can call this without deadlocking.
+            lock (_dataStoreLockObject)
+            {
+                if (!_dataStore.DoesNameExist(type.Name, type))
+                {
+                    return new List<InternalMessage>();
+                }
+
+                using (var readStream = _dataStore.OpenToRead(type.Name, type))
+                using (StreamReader reader = new StreamReader(readStream))
+                {
+                    var fileData = reader.ReadToEnd();
+
+                    if (string.IsNullOrWhiteSpace(fileData))
+                    {
+                        return new List<InternalMessage>();
+                    }
+
+                    return DeserializeObject<List<InternalMessage>>(fileData);
+                }
             }
         }
 
@@ -110,14 +115,14 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         {
             lock (_dataStoreLockObject)
             {
-                var messagesFromDataStore = GetMessagesFromDataStore(type);
-                if (messagesFromDataStore == null)
-                {
-                    return false;
-                }
-
                 try
                 {
+                    var messagesFromDataStore = ReadMessagesFromDataStore(type);
+                    if (messagesFromDataStore == null)
+                    {
+                        return false;
+                    }
+
                     // SingleOrDefault throws if two stored messages share the ResourceId. The
                     // catch below turns that into false.
                     var messageToOverwrite =
@@ -215,11 +220,13 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         }
 
         /// <summary>
-        /// Removes every stored entry that has this ResourceId. Unlike the other operations, the
-        /// read and the write here are not wrapped in a single lock.
+        /// Removes every stored entry that has this ResourceId. Like the other operations, the
+        /// read and the write here are wrapped in a single lock.
         /// </summary>
         public bool DeleteMessageFromDataStore(InternalMessage message, Type type)
         {
+            lock (_dataStoreLockObject)
+            {
             var doesMessageExist = CheckIfMessageExistInDataStore(message, type, out var currentlyAvailableData);
 
             if (!doesMessageExist)
@@ -232,6 +239,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
             ClearDataStoreFile(type);
             SaveMessageToDataStore(currentlyAvailableData, type);
             return true;
+            }
         }
 
         private void SaveMessageToDataStore(List<InternalMessage> messages, Type type)
@@ -266,7 +274,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         /// </summary>
         private bool CheckIfMessageExistInDataStore(InternalMessage message, Type type, out List<InternalMessage> currentlyAvailableData)
         {
-            currentlyAvailableData = GetMessagesFromDataStore(type);
+            currentlyAvailableData = ReadMessagesFromDataStore(type);
             if (currentlyAvailableData != null)
             {
                 return currentlyAvailableData.Any(x => x.Payload.ResourceId.Equals(message.Payload.ResourceId));
