@@ -50,12 +50,18 @@ namespace Garlario.IoT.Client.CloudConnection.Common
                     Severity.Warning
                 );
                 // A start value of 10 means the loop in TrySetDataFromDataStore runs only once, so
-                // there is just one read attempt.
-                TrySetDataFromDataStore(10);
+                // there is just one read attempt; if it fails, the defaults are kept.
+                if (!TrySetDataFromDataStore(10))
+                {
+                    Data = GetDefault();
+                }
                 return;
             }
 
-            TrySetDataFromDataStore(10);
+            if (!TrySetDataFromDataStore(1))
+            {
+                Data = GetDefault();
+            }
 
             // Settings written without a timeout get "15" and are saved again.
             if (string.IsNullOrWhiteSpace(Data.ConnectionTimeoutInSeconds))
