@@ -230,6 +230,12 @@ namespace Garlario.IoT.Client.CloudConnection.Common
                         System.IO.Directory.CreateDirectory(entryDir);
                     }
 
+                    // directory entries have no file name and only need the directory created above
+                    if (string.IsNullOrEmpty(entry.Name))
+                    {
+                        continue;
+                    }
+
                     // extracting to file
                     entry.ExtractToFile(fullyqualifiedPathToBeExtracted);
                 }
