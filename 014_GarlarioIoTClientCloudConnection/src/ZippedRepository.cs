@@ -225,6 +225,10 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         {
             var queue = new ConcurrentQueue<string>();
             queue.Enqueue(telemetryDataString);
+            if (_dataStore.DoesNameExist(typeof(T).Name, typeof(T)))
+            {
+                _dataStore.Delete(typeof(T).Name, typeof(T));
+            }
             using (var streamOut = _dataStore.OpenToWrite(typeof(T).Name, typeof(T)))
             using (var stringWriter = new StreamWriter(streamOut))
             {
