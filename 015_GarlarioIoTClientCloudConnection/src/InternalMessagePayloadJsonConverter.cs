@@ -55,6 +55,11 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
             reader.DateParseHandling = DateParseHandling.None;
             serializer.DateParseHandling = DateParseHandling.None;
 
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
+
             JObject jo = JObject.Load(reader);
             var messageType = jo["UniqueClassName"]?.Value<string>();
 
