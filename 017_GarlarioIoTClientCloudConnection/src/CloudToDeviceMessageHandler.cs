@@ -129,18 +129,25 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers
 					continue;
 				}
 
-				var messages = GetRemoteDeploymentMessagesFromDataStore();
-				if (messages == null || !messages.Any())
+				try
 				{
-					continue;
+					var messages = GetRemoteDeploymentMessagesFromDataStore();
+					if (messages == null || !messages.Any())
+					{
+						continue;
+					}
+
+					var listOfAllProcessableMessages = CreateListOfProcessableMessages(messages);
+
+					// Purging runs before delivery and only on messages that are not processable, so a
+					// message that is about to be delivered is never aged out here.
+					DeleteMessagesWhichPassLifeTime(messages, listOfAllProcessableMessages);
+					PersistMessagesInModulesAndDeleteIfPersisted(listOfAllProcessableMessages);
 				}
-
-				var listOfAllProcessableMessages = CreateListOfProcessableMessages(messages);
-
-				// Purging runs before delivery and only on messages that are not processable, so a
-				// message that is about to be delivered is never aged out here.
-				DeleteMessagesWhichPassLifeTime(messages, listOfAllProcessableMessages);
-				PersistMessagesInModulesAndDeleteIfPersisted(listOfAllProcessableMessages);
+				catch (Exception ex)
+				{
+					_loggingChannel.Log(() => $"Providing messages to modules failed: {ex}");
+				}
 			}
 		}
 
@@ -197,10 +204,10 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers
 
 			var candidateMessages = ordered.Where(x => x.Payload.NumberOfMessages == highestNumberOfMessagesValue).ToList();
 
-			// A multi-part set is released only when exactly as many parts are stored as each part
-			// declares, e.g. three messages each with NumberOfMessages 3; with two of them the set
+			// A multi-part set is released only when the stored parts are a whole multiple of the count
+			// each part declares, e.g. three messages each with NumberOfMessages 3; with two of them the set
 			// keeps waiting for the third.
-			if (candidateMessages.Count == highestNumberOfMessagesValue)
+			if (candidateMessages.Count % highestNumberOfMessagesValue == 0)
 			{
 				var listOfMessagesWithTheirDependencies = ReturnListOfMessagesWithTheirDependencies(candidateMessages);
 				allProcessableMessages.AddRange(listOfMessagesWithTheirDependencies);
@@ -252,11 +259,11 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers
 
 				if (dependencyToCheck is not null)
 				{
-					// The visited list is shared across all branches, so any message reached a
-					// second time ends the whole check with false.
+					// Each branch gets its own copy of the visited path, so only a message reached
+					// again along the same path ends the whole check with false.
 					if (!allVisitedMessages.Contains(dependencyToCheck))
 					{
-						dependencyTreeIsComplete = DependencyTreeIsComplete(dependencyToCheck, allMessages, allVisitedMessages);
+						dependencyTreeIsComplete = DependencyTreeIsComplete(dependencyToCheck, allMessages, new List<InternalMessage>(allVisitedMessages));
 					}
 					else
 					{
