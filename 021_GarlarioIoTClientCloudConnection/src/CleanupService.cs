@@ -25,19 +25,20 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
 
         /// <summary>
         /// Returns true when nothing is on disk, so a package that was never extracted counts as
-        /// already cleaned up; in that case the stored message is left in place.
+        /// already cleaned up; in that case the archive and stored message are still removed.
         /// </summary>
         public bool Delete(InternalMessage internalMessage)
         {
             var packageFolderPath = Path.Combine(_downloadPath, internalMessage.Payload.ResourceId);
-            if (!Directory.Exists(packageFolderPath))
-                return true;
             try
             {
-                Directory.Delete(packageFolderPath, true);
+                if (Directory.Exists(packageFolderPath))
+                    Directory.Delete(packageFolderPath, true);
                 // The folder is deleted before the archive; if the folder delete throws, the
                 // ".ddp" file and the stored message both stay, so a later Cleanup pass retries.
-                File.Delete(Path.Combine(_downloadPath, internalMessage.Payload.ResourceId + ".ddp"));
+                var archivePath = Path.Combine(_downloadPath, internalMessage.Payload.ResourceId + ".ddp");
+                if (File.Exists(archivePath))
+                    File.Delete(archivePath);
                 _logging.Log(() => $"Downloaded package folder has been deleted {packageFolderPath}",
                     Severity.Debug);
                 _cloudMessageDataStore.DeleteMessageFromDataStore(internalMessage, typeof(ICloudModule));
