@@ -258,7 +258,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
         private IEnumerable<InternalMessage> GetInternalMessagesForPackage(InternalMessage currentInternalMessage, List<InternalMessage> allMessages)
         {
             var allDependenciesForCurrentPackage = new List<InternalMessage>();
-            foreach (var dependency in currentInternalMessage.Payload.Manifest.Dependencies)
+            foreach (var dependency in currentInternalMessage.Payload.Manifest.Dependencies ?? Enumerable.Empty<Dependency>())
             {
                 allDependenciesForCurrentPackage.AddRange(GetListOfAllChildren(allMessages, dependency));
             }
@@ -275,7 +275,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
             {
                 // When the child has dependencies, the recursive call already ends with the child
                 // itself, so the add below repeats it. The Distinct calls drop the repeat.
-                if (childMessage.Payload.Manifest.Dependencies.Any())
+                if (childMessage.Payload.Manifest.Dependencies != null && childMessage.Payload.Manifest.Dependencies.Any())
                 {
                     messages.AddRange(GetInternalMessagesForPackage(childMessage, allMessages));
                 }
