@@ -24,7 +24,10 @@ namespace Garlario.IoT.Client.Common.DependencyInjection
             var executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             var knownAssemblies = Directory.EnumerateFiles(executablePath, filter, SearchOption.AllDirectories)
-                .ToDictionary(f => AssemblyName.GetAssemblyName(f).FullName);
+                .Select(f => new { File = f, Name = TryGetAssemblyFullName(f) })
+                .Where(x => x.Name != null)
+                .GroupBy(x => x.Name)
+                .ToDictionary(g => g.Key, g => g.First().File);
 
             var files = Directory.EnumerateFiles(path, filter, SearchOption.AllDirectories).ToList();
             // With the pipe reader present this process reads live data from the pipe; the WCF reader
@@ -48,6 +51,18 @@ namespace Garlario.IoT.Client.Common.DependencyInjection
                 {
                     continue;
                 }
+            }
+        }
+
+        private static string TryGetAssemblyFullName(string file)
+        {
+            try
+            {
+                return AssemblyName.GetAssemblyName(file).FullName;
+            }
+            catch (BadImageFormatException)
+            {
+                return null;
             }
         }
     }
