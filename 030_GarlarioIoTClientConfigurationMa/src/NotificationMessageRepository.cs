@@ -106,15 +106,14 @@ namespace Garlario.IoT.Client.ConfigurationManagement
 
         public string GetMessageByTypeAndField(string type, string field)
         {
-            // Ids are compared as strings, so "9" sorts above "10" when picking the latest.
-            var message = Messages.OrderByDescending(d => d.Id).FirstOrDefault(d => d.Type == type && d.Payload.ContainsKey(field));
+            var message = Messages.OrderByDescending(d => long.TryParse(d.Id, out long n) ? n : long.MinValue).ThenByDescending(d => d.Id).FirstOrDefault(d => d.Type == type && d.Payload.ContainsKey(field));
 
             return message?.Payload.FirstOrDefault(f => f.Key == field).Value;
         }
 
         public string GetLastMessageIdForType(MessageType type)
         {
-            var message = Messages.OrderByDescending(d => d.Id).FirstOrDefault(d => d.Type == type.ToString());
+            var message = Messages.OrderByDescending(d => long.TryParse(d.Id, out long n) ? n : long.MinValue).ThenByDescending(d => d.Id).FirstOrDefault(d => d.Type == type.ToString());
 
             return message?.Id;
         }
