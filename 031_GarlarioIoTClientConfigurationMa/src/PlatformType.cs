@@ -24,10 +24,5 @@ namespace Garlario.IoT.Client.ConfigurationManagement.Contracts
         /// Defines the Universal.
         /// </summary>
         Universal,
-
-        /// <summary>
-        /// Defines the Freedom.
-        /// </summary>
-        Freedom,
     }
 }

@@ -37,7 +37,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement.D300
         public void Send()
         {
             var packages = new List<ISoftwarePackage>();
-            var softwarePackages = _softwareFinder.Get(PlatformType.Freedom);
+            var softwarePackages = _softwareFinder.Get(PlatformType.D300);
 
             // A null or empty result still produces a message with an empty package list rather
             // than skipping the send.

@@ -55,7 +55,7 @@ namespace Garlario.IoT.Client.Common.Tests
             }
             using (var key = Registry.LocalMachine.CreateSubKey(UNINSTALL + "{6A1F0C2E-5B7D-4C3A-9E8F-0123456789AB}"))
             {
-                key.SetValue("DisplayName", "Freedom EVOware");
+                key.SetValue("DisplayName", "D300e Control");
                 key.SetValue("DisplayVersion", "2.8.1");
                 key.SetValue("InstallDate", "20240131");
             }
@@ -83,7 +83,7 @@ namespace Garlario.IoT.Client.Common.Tests
                 Assert.Equal(new[] { "Software", "QcData", "OsData" }, sent.Select(m => (string)m["MessageType"]));
 
                 var package = Assert.Single(sent[0]["Payload"]["SoftwarePackages"]);
-                Assert.Equal("Freedom EVOware", (string)package["Name"]);
+                Assert.Equal("D300e Control", (string)package["Name"]);
                 Assert.Equal("2.8.1", (string)package["Version"]);
                 // Mono's file-based registry gives key names back in lower case.
                 Assert.Equal("{6A1F0C2E-5B7D-4C3A-9E8F-0123456789AB}", (string)package["ProductCode"], ignoreCase: true);
