@@ -120,14 +120,15 @@ namespace Garlario.IoT.Client.ConfigurationTool.Model
                 return false;
             }
 
-            // DefaultSerializedValue is not refreshed here, so IsDataChange stays true after a
-            // successful save.
+            // DefaultSerializedValue is refreshed after a successful save, so IsDataChange reports
+            // no change for the saved state.
             CurrentSerialNumberAndSize = SerialNumber + SelectedInstrumentSize;
             UpdateValue(ParameterNames.LOGFILE_PATH, LogFilePath);
             UpdateValue(ParameterNames.SERIAL_NUMBER, SerialNumber);
             UpdateValue(ParameterNames.ALIAS, Alias);
             UpdateValue(ParameterNames.LOCATION, Location);
             UpdateValue(ParameterNames.WEBCAM, WebCamUrl.OriginalString);
+            DefaultSerializedValue = Serialize();
             _loggingChannel.Log(() => "Successfully saved instrument settings status.");
             return true;
         }
