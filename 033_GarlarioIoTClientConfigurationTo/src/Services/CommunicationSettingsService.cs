@@ -326,7 +326,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Services
                 Directory.CreateDirectory(location);
             }
 
-            if (!string.IsNullOrWhiteSpace(model.CustomSsl))
+            if (model.UseCustomSsl && !string.IsNullOrWhiteSpace(model.CustomSsl))
             {
                 // Only the file name is kept, e.g. "D:\certs\ca.pem" becomes "Misc\ca.pem", so
                 // certificates with the same name from different folders replace each other.
