@@ -208,7 +208,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
                                 {
                                     SerialNumber = serialNr;
 
-                                    _loggingChannel.Log(() => $"Successfully scanned serial number {serialNr}.",
+                                    _loggingChannel?.Log(() => $"Successfully scanned serial number {serialNr}.",
                                         Severity.Information);
                                 }
 
@@ -285,7 +285,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
             _settingsModel.DefaultSerializedValue = _settingsModel.Serialize();
             HasChanges = false;
 
-            _loggingChannel.Log(() => "Successfully serialized instrument settings values.",
+            _loggingChannel?.Log(() => "Successfully serialized instrument settings values.",
                 Severity.Information);
         }
 
@@ -316,7 +316,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
             WebCamUrl = _settingsModel.WebCamUrl.OriginalString;
             SelectedInstrumentSize = _settingsModel.SelectedInstrumentSize;
 
-            _loggingChannel.Log(() => "Successfully updated instrument settings UI components.",
+            _loggingChannel?.Log(() => "Successfully updated instrument settings UI components.",
                 Severity.Information);
         }
 
