@@ -125,7 +125,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
             {
                 UpdateViewData();
 
-                _loggingChannel.Log(() => "Successfully retrieved status list.", Severity.Information);
+                _loggingChannel?.Log(() => "Successfully retrieved status list.", Severity.Information);
             }
         }
 
