@@ -90,7 +90,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
                             // line after it may run during shutdown.
                             _updateModel.Update();
                             Application.Current.Shutdown();
-                            _loggingChannel.Log(()=>"Successfully updated the packages.", Severity.Information);
+                            _loggingChannel?.Log(()=>"Successfully updated the packages.", Severity.Information);
                         },
                         p => true);
                 }
@@ -113,7 +113,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
                             // user away from the update tab.
                             _mainViewModel.SelectedTabIndex = 0;
 
-                            _loggingChannel.Log(()=>"Successfully dismissed.", Severity.Information);
+                            _loggingChannel?.Log(()=>"Successfully dismissed.", Severity.Information);
                         },
                         p => true);
                 }
@@ -134,7 +134,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
                             _updateModel.UpdateLater();
                             _mainViewModel.SelectedTabIndex = 0;
 
-                            _loggingChannel.Log(() => "Successfully selected remind me later.", Severity.Information);
+                            _loggingChannel?.Log(() => "Successfully selected remind me later.", Severity.Information);
                         },
                         p => true);
                 }
@@ -192,7 +192,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
             {
                 UpdateGridSize = new GridLength(_updateModel.GridSize);
             }
-            _loggingChannel.Log(()=> "Successfully initialized pending updates.", Severity.Information);
+            _loggingChannel?.Log(()=> "Successfully initialized pending updates.", Severity.Information);
         }
     }
 }
