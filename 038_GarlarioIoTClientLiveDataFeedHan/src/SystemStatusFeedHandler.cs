@@ -217,8 +217,7 @@ namespace Garlario.IoT.Client.LiveData.FeedHandler
             _loggingChannel.Log(() => $"{nameof(SendSystemMessage)}( Text: {message}, Type: {messageType} ), Severity: {messageSeverity}");
             
             if (messageType == Garlario.MAP.Contracts.Application.LiveData.MessageType.UserAborted ||
-                messageType == Garlario.MAP.Contracts.Application.LiveData.MessageType.InstrumentError ||
-                messageType == Garlario.MAP.Contracts.Application.LiveData.MessageType.InstrumentState)
+                messageType == Garlario.MAP.Contracts.Application.LiveData.MessageType.InstrumentError)
             {
                 _isRunCompleted = true;
             }
