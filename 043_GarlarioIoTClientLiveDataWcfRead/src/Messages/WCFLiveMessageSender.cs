@@ -67,9 +67,10 @@ namespace Garlario.IoT.Client.LiveData.WcfReader.Messages
 
             // Waits at most two seconds; a message still sending may outlast this, and messages
             // still queued are dropped.
-            _readingTask.Wait(2000);
-
-            _readingTask?.Dispose();
+            if (_readingTask.Wait(2000))
+            {
+                _readingTask.Dispose();
+            }
             _cancellationTokenSource?.Dispose();
         }
     }
