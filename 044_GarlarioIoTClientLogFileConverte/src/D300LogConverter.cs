@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Garlario.IoT.Client.Parser.Contracts;
@@ -326,6 +327,13 @@ namespace Garlario.IoT.Client.LogFileConverter
             for (var i = 0; i < allOrderedRelevantFiles.Count; i++)
             {
                 var fullFilePath = Path.Combine(tempPath, allOrderedRelevantFiles[i].Name);
+                if (File.Exists(fullFilePath))
+                {
+                    var uniqueSubPath = Path.Combine(tempPath, Path.GetRandomFileName());
+                    Directory.CreateDirectory(uniqueSubPath);
+                    fullFilePath = Path.Combine(uniqueSubPath, allOrderedRelevantFiles[i].Name);
+                }
+
                 try
                 {
                     File.Copy(allOrderedRelevantFiles[i].FullName, fullFilePath);
@@ -403,13 +411,13 @@ namespace Garlario.IoT.Client.LogFileConverter
                                                                       ? _extractedSummaryValues["Started"]
                                                                       : _extractedSummaryValues["Simulated"]);
 
-            var nameOfProtocol = Path.GetFileNameWithoutExtension(_extractedSummaryValues["Protocol"]);
+            var nameOfProtocol = SecurityElement.Escape(Path.GetFileNameWithoutExtension(_extractedSummaryValues["Protocol"]));
             entriesOfLogFile.Add(@"<Log MsgID=""1"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: InstrumentStatus=Processing"" />");
             entriesOfLogFile.Add(@"<Log MsgID=""2"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: RunStatus=Processing"" />");
             // "Software Version", "User" and "Protocol" are required keys, so a missing one throws
             // KeyNotFoundException.
-            entriesOfLogFile.Add(@"<Log MsgID=""3"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: SoftwareName=D300eControl " + _extractedSummaryValues["Software Version"] + @""" />");
-            entriesOfLogFile.Add(@"<Log MsgID=""4"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: UserName=" + _extractedSummaryValues["User"] + @""" />");
+            entriesOfLogFile.Add(@"<Log MsgID=""3"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: SoftwareName=D300eControl " + SecurityElement.Escape(_extractedSummaryValues["Software Version"]) + @""" />");
+            entriesOfLogFile.Add(@"<Log MsgID=""4"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: UserName=" + SecurityElement.Escape(_extractedSummaryValues["User"]) + @""" />");
             entriesOfLogFile.Add(@"<Log MsgID=""5"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: RunName=" + nameOfProtocol + @""" />");
             entriesOfLogFile.Add(@"<Log MsgID=""6"" TimeStamp=""" + timestamp + @""" Channel=""Garlario/MAP/Services/Logging/Client/IoT/ReportChannel"" Message=""IoT Data Reported: MethodName=" + nameOfProtocol + @""" />");
             // The dispense head figure counts distinct fluid names from the Events sheet, not
