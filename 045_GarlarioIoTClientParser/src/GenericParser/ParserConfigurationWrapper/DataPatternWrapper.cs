@@ -21,16 +21,16 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
         public bool ApplyPattern(XElement logLine, IVariableHandlingRule rule)
         {
             var isAttribute = logLine.Attributes().Any(a => a.Name.ToString().Equals(Key));
-            var isElement = logLine.Descendants().Any(d => d.Name.ToString().Equals(Key));
+            var isElement = logLine.Descendants().Any(d => d.Name.ToString().Equals(Key) || d.Name.LocalName.Equals(Key));
             // When the key names both an attribute and an element, the element takes precedence.
             if (isAttribute && !isElement)
             {
                 return Pattern.IsMatch(logLine.Attribute(Key)?.Value, rule);
             }
 
-            // Names are compared in full for the existence check but by local name here. Stops at
+            // Names are compared in full or by local name, as in the existence check. Stops at
             // the first matching descendant.
-            return isElement && logLine.Descendants().Any(descendant => descendant.Name.LocalName.Equals(Key) && Pattern.IsMatch(descendant.Value, rule));
+            return isElement && logLine.Descendants().Any(descendant => (descendant.Name.ToString().Equals(Key) || descendant.Name.LocalName.Equals(Key)) && Pattern.IsMatch(descendant.Value, rule));
         }
     }
 }
