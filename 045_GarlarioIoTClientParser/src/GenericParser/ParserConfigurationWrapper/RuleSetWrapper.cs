@@ -405,7 +405,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
             // Aggregated entries here are spaced one millisecond apart from timeStamp onward, so a
             // property with 3 sub entries is sent at +0, +1 and +2 ms. The offset restarts at zero
             // for each property, so two properties can share timestamps.
-            foreach (var aggregatedVariable in AggregatedProperties.Where(x => Property.First(y => y.Name.Equals(x.Property, StringComparison.InvariantCulture)).Mode.Equals(PropertyMode.Aggregated)).ToList())
+            foreach (var aggregatedVariable in AggregatedProperties.Where(x => Property.FirstOrDefault(y => y.Name.Equals(x.Property, StringComparison.InvariantCulture))?.Mode.Equals(PropertyMode.Aggregated) == true).ToList())
             {
                 // This is the same dictionary, not a copy, so changing it during the loop would
                 // throw.
@@ -438,10 +438,10 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
         public void ClearAggregatedPropertiesInDictionary()
         {
             // Only pure Aggregated entries are cleared. InternalAggregated entries keep their
-            // values. Property.First throws if an aggregated entry has no definition, for example
-            // one that was restored from an old status.
+            // values. An aggregated entry with no definition, for example one that was restored
+            // from an old status, is skipped.
             foreach (var aggregatedVariable in AggregatedProperties.Where(x =>
-                Property.First(y => y.Name.Equals(x.Property, StringComparison.InvariantCulture)).Mode.Equals(PropertyMode.Aggregated)).ToList())
+                Property.FirstOrDefault(y => y.Name.Equals(x.Property, StringComparison.InvariantCulture))?.Mode.Equals(PropertyMode.Aggregated) == true).ToList())
             {
                 aggregatedVariable.SubEntries = new SerializableDictionary<string, long>();
             }
@@ -450,7 +450,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
         public void ClearTypInAggregatedPropertyDictionary(PropertyMode mode)
         {
             foreach (var aggregatedVariable in AggregatedProperties.Where(x =>
-                Property.First(y => y.Name.Equals(x.Property, StringComparison.InvariantCulture)).Mode.Equals(mode)).ToList())
+                Property.FirstOrDefault(y => y.Name.Equals(x.Property, StringComparison.InvariantCulture))?.Mode.Equals(mode) == true).ToList())
             {
                 aggregatedVariable.SubEntries = new SerializableDictionary<string, long>();
                 SetCurrentParsingStatus = true;
@@ -567,7 +567,7 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
 
         private void FlushAggregatedPropertiesAtMethodEnd(DateTime timeStamp)
         {
-            var aggregatedPropertiesToUpload = AggregatedProperties.Where(x => Property.First(y => y.Name.Equals(x.Property)).Mode.Equals(PropertyMode.Aggregated)).ToList();
+            var aggregatedPropertiesToUpload = AggregatedProperties.Where(x => Property.FirstOrDefault(y => y.Name.Equals(x.Property))?.Mode.Equals(PropertyMode.Aggregated) == true).ToList();
             var numberOfTimeStampsToStart = 0;
             foreach (var aggregatedVariable in aggregatedPropertiesToUpload)
             {
