@@ -45,10 +45,17 @@ namespace Garlario.IoT.Client.Setup
             _tokenSourceForConnectingLabel = new CancellationTokenSource();
             ProgressMessage = "Instrument registration is in progress";
             InitializeProgressUpdate();
-            RegistrationResponse = await _setupHelper.RegisterInstrumentAsync(_registrationRequestModel);
-            // Cleared before Close() so that Window_Closing does not cancel this window's own
-            // close.
-            _isRegistrationInProgress = false;
+            try
+            {
+                RegistrationResponse = await _setupHelper.RegisterInstrumentAsync(_registrationRequestModel);
+            }
+            finally
+            {
+                // Cleared before Close() so that Window_Closing does not cancel this window's own
+                // close.
+                _isRegistrationInProgress = false;
+                _tokenSourceForConnectingLabel.Cancel();
+            }
             Close();
         }
 
@@ -60,9 +67,10 @@ namespace Garlario.IoT.Client.Setup
                 return;
             }
 
+            var token = _tokenSourceForConnectingLabel.Token;
             _ = Task.Run(() =>
               {
-                  while (!_tokenSourceForConnectingLabel.Token.IsCancellationRequested)
+                  while (!token.IsCancellationRequested)
                   {
                       // Each round restarts from the plain message and adds one dot per step up to
                       // five, so one round takes 5 × 500 ms = 2.5 s.
@@ -81,7 +89,7 @@ namespace Garlario.IoT.Client.Setup
                           Thread.Sleep(ProgressMessageUpdateDelayTimeout);
                       }
                   }
-              }, _tokenSourceForConnectingLabel.Token);
+              }, token);
         }
 
         public void Dispose()
