@@ -176,6 +176,7 @@ namespace Garlario.IoT.Client.UpdateModule
                             WindowStyle = ProcessWindowStyle.Hidden,
                             FileName = "C:\\Windows\\System32\\cmd.exe",
                             Verb = "runas",
+                            UseShellExecute = true,
                             Arguments = "/C taskkill /F /IM \"" + process.ProcessName + ".exe\""
                         }
                     };
