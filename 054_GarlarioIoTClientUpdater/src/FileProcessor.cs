@@ -137,6 +137,9 @@ namespace Garlario.IoT.Client.Updater
                 Directory.CreateDirectory(targetPath);
             }
 
+            // With continueOnError set, the copy goes on after a failure but the result turns false.
+            var success = true;
+
             //copy files
             foreach (var file in Directory.GetFiles(sourcePath).Select(e => new FileInfo(e)))
             {
@@ -153,6 +156,8 @@ namespace Garlario.IoT.Client.Updater
                     {
                         return false;
                     }
+
+                    success = false;
                 }
             }
 
@@ -160,11 +165,20 @@ namespace Garlario.IoT.Client.Updater
             foreach (var folder in Directory.GetDirectories(sourcePath).Select(d => new DirectoryInfo(d)))
             {
                 // Subfolders are copied with the default overwrite true and continueOnError false,
-                // and their result is ignored, so the caller's flags apply only to the top level.
-                CopyFiles(folder.FullName, Path.Combine(targetPath, folder.Name));
+                // so the caller's flags apply only to the top level; a failed subfolder makes the
+                // result false and ends the copy unless continueOnError is set.
+                if (!CopyFiles(folder.FullName, Path.Combine(targetPath, folder.Name)))
+                {
+                    if (!continueOnError)
+                    {
+                        return false;
+                    }
+
+                    success = false;
+                }
             }
 
-            return true;
+            return success;
         }
 
         /// <summary>
