@@ -40,9 +40,13 @@ namespace Garlario.IoT.Client.Updater
             // Searches every subfolder of the updater's own folder, not only the top level.
             var files = Directory.EnumerateFiles(Path.GetDirectoryName(typeof(Updater).Assembly.Location)!, "Garlario.*.dll",
                 SearchOption.AllDirectories);
-            // Keyed by assembly full name, so two copies of one assembly in different subfolders
-            // make ToDictionary throw. A native file also throws here, before the try below.
-            var assemblies = files.ToDictionary(f => AssemblyName.GetAssemblyName(f).FullName);
+            // Keyed by assembly full name; only the first copy of one assembly in different subfolders
+            // is kept, and native files are skipped here.
+            var assemblies = files
+                .Select(f => (File: f, Name: TryGetAssemblyFullName(f)))
+                .Where(x => x.Name != null)
+                .GroupBy(x => x.Name!)
+                .ToDictionary(g => g.Key, g => g.First().File);
             foreach (var assembly in assemblies)
             {
                 try
@@ -54,6 +58,19 @@ namespace Garlario.IoT.Client.Updater
                 {
                     // ignore if it is no managed library e.g. x64 / x86 native wrapped in garlario dll
                 }
+            }
+        }
+
+        private static string? TryGetAssemblyFullName(string file)
+        {
+            try
+            {
+                return AssemblyName.GetAssemblyName(file).FullName;
+            }
+            catch (BadImageFormatException)
+            {
+                // no managed library e.g. x64 / x86 native wrapped in garlario dll
+                return null;
             }
         }
 
