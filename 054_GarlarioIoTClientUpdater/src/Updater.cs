@@ -205,10 +205,12 @@ namespace Garlario.IoT.Client.Updater
                         _loggingChannel.Log(() => $"Executing the version fix: {fix}");
                         Console.WriteLine($"Executing the version fix :{fix}");
                         // The fix is recorded before Execute so a fix that throws halfway is still
-                        // undone. The bool Execute returns is not checked; only an exception
-                        // counts as failure.
+                        // undone. A false result from Execute counts as failure like an exception.
                         startedVersionFixes.Add(fix);
-                        fix.Execute();
+                        if (!fix.Execute())
+                        {
+                            throw new InvalidOperationException($"Version fix {fix} failed");
+                        }
                         fix.SetPermissionAfterExecute();
                         _loggingChannel.Log(() => $"Version fix: {fix} completed");
                     }
@@ -261,6 +263,7 @@ namespace Garlario.IoT.Client.Updater
                 return false;
             }
 
+            var restored = true;
             // Contains is used here, while the other loops compare the name exactly, so any
             // package whose name includes "Updater" is skipped.
             foreach (var package in _packages.Where(d => !d.Name.Contains("Updater")))
@@ -273,9 +276,12 @@ namespace Garlario.IoT.Client.Updater
                 }
 
                 var backupFolder = Path.Combine(BackupFolder,package.Name);
-                // The result of the cleanup and copy is only logged; Restore returns true even
-                // when a package could not be restored.
-                _fileProcessor.CleanUpFolder(targetFolder);
+                // A failed cleanup or copy does not stop the other packages, but Restore then
+                // returns false.
+                if (!_fileProcessor.CleanUpFolder(targetFolder))
+                {
+                    restored = false;
+                }
                 if (_fileProcessor.CopyFiles(backupFolder, targetFolder, true,true))
                 {
                     _loggingChannel.Log(() => package.Name + " restored", Severity.Warning);
@@ -283,10 +289,11 @@ namespace Garlario.IoT.Client.Updater
                 else
                 {
                     _loggingChannel.Log(() => "Update cannot undo", Severity.Error);
+                    restored = false;
                 }
 
             }
-            return true;
+            return restored;
         }
 
         private bool ConfigurationsIsReadyForUpdate()

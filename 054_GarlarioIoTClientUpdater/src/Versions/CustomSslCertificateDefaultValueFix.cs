@@ -42,8 +42,7 @@ namespace Garlario.IoT.Client.Updater.Versions
             if (!_connectionSettingsRepository.TrySaveChanges(SaveAttempts))
             {
                 _loggingChannel.Log(() => "Save of new value in ConnectionSettingsRepository failed!");
-                // The exception, not the return value, is what makes the updater undo the started
-                // fixes.
+                // Throwing, like returning false, makes the updater undo the started fixes.
                 throw new InvalidOperationException("Save of new value in ConnectionSettingsRepository failed!");
             }
 
