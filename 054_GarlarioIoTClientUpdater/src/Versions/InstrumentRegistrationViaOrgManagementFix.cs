@@ -49,9 +49,12 @@ namespace Garlario.IoT.Client.Updater.Versions
                 // Only logs the configured Auth0 domain; the Auth0 options are not changed.
                 CheckAuth0OptionsRepository();
 
-                // The backup is removed even when saving returned false, so Undo after a false
-                // result finds nothing to restore.
-                RemoveBackupRepositoryFiles();
+                // The backup is removed only when saving succeeded, so Undo after a false
+                // result can restore it.
+                if (updateRepositoryPropertiesSucceed)
+                {
+                    RemoveBackupRepositoryFiles();
+                }
 
                 return updateRepositoryPropertiesSucceed;
             }
