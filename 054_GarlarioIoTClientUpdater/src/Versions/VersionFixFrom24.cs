@@ -52,11 +52,10 @@ namespace Garlario.IoT.Client.Updater.Versions
         {
             Directory.Move(_newVersionPath, _currentVersionPath);
 
-            if (Directory.Exists(_newVersionRoot))
+            if (Directory.Exists(_newVersionRoot) && Directory.GetFileSystemEntries(_newVersionRoot).Length == 0)
             {
-                // Deletes the whole Models folder recursively, including anything else that was
-                // stored there.
-                Directory.Delete(_newVersionRoot, true);
+                // Deletes the Models folder only when nothing else is stored there.
+                Directory.Delete(_newVersionRoot, false);
             }
         }
 
