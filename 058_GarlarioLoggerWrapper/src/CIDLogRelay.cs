@@ -218,7 +218,9 @@ namespace Garlario.LoggerWrapper
             // If the requested depth is deeper than the stack, GetMethod returns null and the name
             // lookups below throw. The null check never catches this, because new never yields
             // null.
-            StackFrame lCallingMethod = new StackFrame((int)_stackFrameOffset);
+            // Skip GetDebugMessage, GetDebugMessageWithException and the public relay method, so
+            // the default offset 2 lands on the code that called Log.
+            StackFrame lCallingMethod = new StackFrame((int)_stackFrameOffset + 3);
             string[] lResult = new string[2];
 
             // Initialize with default values
