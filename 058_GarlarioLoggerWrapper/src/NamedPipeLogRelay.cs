@@ -18,9 +18,8 @@ namespace Garlario.LoggerWrapper
         private readonly object _padLockLog = new object();
         private const String MESSAGE_TYPE = "GeneralMessage";
         /// <summary>
-        /// How many frames to skip when looking up the caller. The value 2 skips
-        /// GetCallingMethodNameAndClass and GetDebugMessage, which lands on the public LogDebug
-        /// method itself.
+        /// Depth of the reported caller, counted so that 2 is the code that called Log (the lookup
+        /// adds 2 for this relay's LogDebug and Log's LogDebug).
         /// </summary>
         private uint _stackFrameOffset = 2;
 
@@ -116,8 +115,8 @@ namespace Garlario.LoggerWrapper
 
         private uint SetStackFrame(uint newValuetoUse)
         {
-            // Values below 2 would report this class's own helpers as the caller, so 0 and 1 are
-            // raised to 2.
+            // Values below 2 would report this relay or Log as the caller, so 0 and 1 are raised
+            // to 2.
             _stackFrameOffset = newValuetoUse < 2 ? 2 : newValuetoUse;
             return _stackFrameOffset;
         }
@@ -127,7 +126,7 @@ namespace Garlario.LoggerWrapper
             // If the offset is deeper than the current stack, GetMethod returns null and the next
             // lines throw. The null check on frame never fails, because a constructor does not
             // return null.
-            StackFrame frame = new StackFrame((int)_stackFrameOffset);
+            StackFrame frame = new StackFrame((int)_stackFrameOffset + 2);
             String[] strings = new[] { "-", "-" };
             if (null != frame)
             {
@@ -161,10 +160,11 @@ namespace Garlario.LoggerWrapper
         private String GetDebugMessageWithException(String message, Exception ex)
         {
             string stackTrace = (null != ex.StackTrace) ? ex.StackTrace.ToString() : "No stacktrace available";
-            // The exception text is folded into the message before GetDebugMessage runs. This
+            // The caller is looked up directly here rather than through GetDebugMessage. This
             // keeps the stack depth the same as the plain debug path, so the same offset finds the
             // same caller.
-            return GetDebugMessage(message + Environment.NewLine + ex.GetType() + ": " + ex.Message + "." + Environment.NewLine + stackTrace);
+            String[] strings = GetCallingMethodNameAndClass();
+            return String.Format("{0} (Class: {1}, Method: {2})", GetMessageWithUser(message + Environment.NewLine + ex.GetType() + ": " + ex.Message + "." + Environment.NewLine + stackTrace), strings[0], strings[1]);
         }
 
         #endregion
