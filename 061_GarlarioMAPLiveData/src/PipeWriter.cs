@@ -259,6 +259,7 @@ namespace Garlario.MAP.LiveData
                     using (var writer = new StreamWriter(pipeServer))
                     {
                         await writer.WriteAsync(message).ConfigureAwait(false);
+                        await writer.FlushAsync().ConfigureAwait(false);
                         // Message was successfully flushed, can be removed
                         _writeQueue.TryDequeue(out _);
                     }
