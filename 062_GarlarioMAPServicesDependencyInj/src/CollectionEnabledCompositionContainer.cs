@@ -103,11 +103,11 @@ namespace Garlario.MAP.Services.DependencyInjection.MEF
 
                 var firstInnerExport = innerExports.FirstOrDefault();
                 // The list's element type is taken from the interface of the first value whose
-                // full name equals the element contract; Single throws if no interface matches.
+                // full name equals the element contract, else rebuilt from the contract name.
                 if (firstInnerExport != null && firstInnerExport.Value != null)
                 {
                     var exportType = firstInnerExport.Value.GetType().GetInterfaces()
-                        .Single(t => t.FullName == innerContract);
+                        .SingleOrDefault(t => t.FullName == innerContract) ?? GetTypeFromContract(innerContract);
                     return CreateListExport(definition, exportType, innerExports);
                 }
                 else
