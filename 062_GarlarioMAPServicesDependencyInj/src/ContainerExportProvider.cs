@@ -42,10 +42,9 @@ namespace Garlario.MAP.Services.DependencyInjection.MEF
                 }
                 else
                 {
-                    return new List<Export>
-                    {
-                        new Export(definition.ContractName, () => Container.ResolveAll(contractType))
-                    };
+                    return ((System.Collections.IEnumerable)Container.ResolveAll(contractType)).Cast<object>()
+                        .Select(instance => new Export(definition.ContractName, () => instance))
+                        .ToList();
                 }
             }
             return Enumerable.Empty<Export>();
