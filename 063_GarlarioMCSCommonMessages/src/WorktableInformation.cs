@@ -237,7 +237,7 @@ namespace Garlario.MCS.CommonMessages
             /// </param>
             public Position(XmlNode xmlNode)
             {
-                this._value = xmlNode.Value == null ? UNDEFINED_VALUE_STRING : xmlNode.InnerText;
+                this._value = xmlNode.InnerText == null ? UNDEFINED_VALUE_STRING : xmlNode.InnerText;
 
                 // Grid and Site attributes are required and must be integers; otherwise
                 // Int32.Parse or the null attribute throws.
@@ -430,7 +430,7 @@ namespace Garlario.MCS.CommonMessages
             /// </param>
             public Type(XmlNode xmlNode)
             {
-                this._value = xmlNode.Value == null ? UNDEFINED_VALUE_STRING : xmlNode.Value;
+                this._value = xmlNode.InnerText == null ? UNDEFINED_VALUE_STRING : xmlNode.InnerText;
 
 
                 // Every attribute read here is required. A missing one throws on the null
