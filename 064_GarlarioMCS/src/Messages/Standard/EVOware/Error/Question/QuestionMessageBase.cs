@@ -49,6 +49,9 @@ namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
         private static Dictionary<Type, Button[]> _messageButtonConfigHash = new Dictionary<Type, Button[]>();
 
 	    private Button[] _buttons;
+		// Set once this instance's buttons got the filter configuration, so later reads of
+		// Buttons do not reset a counter AutomaticlyRespond has already lowered.
+		private bool _buttonsFiltered;
 		/// <summary>
 		/// A derived class can hide a button at runtime by giving it a label that starts with this
 		/// prefix; Buttons then leaves it out.
@@ -356,21 +359,25 @@ namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 					}
 					// The cache is written even when validation or the count check failed, so a
 					// bad filter file is not retried until the process restarts.
-					_messageButtonConfigHash[GetType()] = _buttons;
+					// A copy is cached, so what this instance's AutomaticlyRespond counts down
+					// does not lower the value later instances copy.
+					_messageButtonConfigHash[GetType()] = Array.ConvertAll(_buttons, b => new Button(b.Label, b.ResponseOption)
+						{ Visible = b.Visible, Type = b.Type, AutomatedResponses = b.AutomatedResponses });
 					#endregion
 				}
-				else
+				else if (!_buttonsFiltered)
 				{
                     // overwrite default button config with configured values
 					Button[] buttons = _messageButtonConfigHash[GetType()];
-					// Only Visible and Type are copied over; AutomatedResponses from the filter
-					// file applies only to the first instance of each type.
+					// Visible, Type and AutomatedResponses are copied over from the cached configuration.
 					for(int i=0 ; i < _buttons.Length && i < buttons.Length ; i++)
 					{
 						_buttons[i].Visible = buttons[i].Visible;
 						_buttons[i].Type = buttons[i].Type;
+						_buttons[i].AutomatedResponses = buttons[i].AutomatedResponses;
                     }
 				}
+				_buttonsFiltered = true;
 				
 				ArrayList visibleButtons = new ArrayList();
 				foreach(Button currButton in _buttons)
