@@ -1511,9 +1511,8 @@ namespace Garlario.NamedPipe
             
             string[] answerArray = answer.Split(PARAMETER_SEPARATOR.ToCharArray());
             
-            // Field 6 is parsed with the current thread culture, unlike GetSubLCInfo, which uses
-            // the invariant culture. Field 5 is read as an integer, and any nonzero value means
-            // true.
+            // Field 6 is parsed with the invariant culture, as in GetSubLCInfo. Field 5 is read
+            // as an integer, and any nonzero value means true.
             if ((answerArray.Length >= 10) && (answerArray[0] == COMMAND_SUCCEEDED))
             {
                 diTiTypeName = answerArray[1];
@@ -1521,7 +1520,7 @@ namespace Garlario.NamedPipe
                 diTiTypeIndex = System.Convert.ToInt32(answerArray[3]);
                 capacity = System.Convert.ToUInt32(answerArray[4]);
                 withFilter = System.Convert.ToBoolean(System.Convert.ToInt32(answerArray[5]));
-                offset = System.Convert.ToDouble(answerArray[6]);
+                offset = System.Convert.ToDouble(answerArray[6], System.Globalization.CultureInfo.InvariantCulture);
                 wellCountX = System.Convert.ToUInt32(answerArray[7]);
                 wellCountY = System.Convert.ToUInt32(answerArray[8]);
                 vendorName = answerArray[9];
@@ -1804,8 +1803,8 @@ namespace Garlario.NamedPipe
             string reply = null;
             
             // The timeout timer is armed before waiting for the lock, so time spent queued behind
-            // another caller counts toward the 60 s limit. If an exception leaves this method,
-            // StopNamedPipeTimeoutTimer is never reached and the timer can still fire later.
+            // another caller counts toward the 60 s limit. The timer is also stopped before the
+            // final exception is thrown.
             StartNamedPipeTimeoutTimer();
             
             lock (_padlockNamedPipe)
@@ -1872,6 +1871,7 @@ namespace Garlario.NamedPipe
                         if (retries > max_retries)
                         {
                             Console.WriteLine("ContactNamedPipe(): throwing ex, msg=" + msg);
+                            StopNamedPipeTimeoutTimer();
                             
                             throw new NamedPipeException(msg);
                         }
@@ -1986,6 +1986,7 @@ namespace Garlario.NamedPipe
                         if (retries > max_retries)
                         {
                             Console.WriteLine("ContactNamedPipe(): throwing ex, msg=" + msg);
+                            StopNamedPipeTimeoutTimer();
 							
                             throw new NamedPipeException(msg);
                         }
@@ -2154,8 +2155,8 @@ namespace Garlario.NamedPipe
         
         /// <summary>
         /// Arms the shared one-shot timer from a short-lived background thread. That thread takes
-        /// _lockObjectTimeout itself, so this caller never blocks on it. The thread may arm the
-        /// timer after StopNamedPipeTimeoutTimer has already run, because nothing orders the two.
+        /// _lockObjectTimeout itself, and this caller waits for it to finish, so the timer is
+        /// always armed before StopNamedPipeTimeoutTimer can run.
         /// </summary>
         private static void StartNamedPipeTimeoutTimer()
         {
@@ -2166,6 +2167,7 @@ namespace Garlario.NamedPipe
             _TimeoutTimerThread.Name = "Timeout";
             _TimeoutTimerThread.TrySetApartmentState(ApartmentState.STA);
             _TimeoutTimerThread.Start();
+            _TimeoutTimerThread.Join();
         }
         
         
