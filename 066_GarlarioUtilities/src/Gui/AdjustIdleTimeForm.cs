@@ -158,7 +158,7 @@ namespace Garlario.Utilities.Gui
 			//
 			// AdjustIdleTimeForm
 			//
-			AcceptButton = this.uiButtonCancel;
+			AcceptButton = this.uiButtonOk;
 			AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			ClientSize = new System.Drawing.Size(434, 168);
 			this.Controls.Add(this.uiGroupBoxTracker);
