@@ -120,6 +120,7 @@ namespace Garlario.Utilities.Gui.Buttons.Misc
 					// same key event.
 					base.OnClick(e);
 					e.Handled=true;
+					this.ChangeState(this.Enabled ? MultiImageButton.States.Normal : MultiImageButton.States.Inactive);
 				}
 				// QR 6136 - ignore tabulator key
 				else if (e.KeyCode != Keys.Tab)
@@ -128,6 +129,7 @@ namespace Garlario.Utilities.Gui.Buttons.Misc
 				}
 			}
 			}
+			base.OnKeyUp (e);
 		}
 		protected override void OnClick(EventArgs e) {
 			lock(this){
@@ -136,14 +138,13 @@ namespace Garlario.Utilities.Gui.Buttons.Misc
 		}
 
 		protected override void OnMouseEnter(EventArgs e) {
-			// Mouse enter and leave reuse the focus paths, so hovering and focusing share the
-			// Selected image.
-			base.OnEnter (e);
+			// Hovering and focusing share the Selected image.
+			base.OnMouseEnter (e);
 			this.ChangeState(MultiImageButton.States.Selected);
 		}
 
 		protected override void OnMouseLeave(EventArgs e) {
-			base.OnLeave (e);
+			base.OnMouseLeave (e);
 			this.ChangeState(this.Enabled ? MultiImageButton.States.Normal : MultiImageButton.States.Inactive);
 		}
 
