@@ -391,7 +391,10 @@ namespace Garlario.Utilities.Gui.Controls
 			if (disposing && window != null)
 			{
 				this.iconVisible = false;
-				UpdateIcon();
+				if (trayIcon != null)
+				{
+					UpdateIcon();
+				}
 
 				this.trayIcon = null;
 				
