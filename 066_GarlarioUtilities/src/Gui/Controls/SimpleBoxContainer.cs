@@ -225,6 +225,7 @@ namespace Garlario.Utilities.Gui.Controls
 					this.Width  = 50;
 				}
 	  
+				_lineStyle = value;
 				this.Invalidate(true);
 			}
 		}
