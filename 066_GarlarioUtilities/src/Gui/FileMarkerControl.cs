@@ -193,7 +193,7 @@ namespace Garlario.Utilities.Gui
                     LabelTop.Text = lineToErrortextHash.Count + " error, first in line " + first + ".";
                 }
                 // Set only when errors exist; otherwise it stays 0.
-                _first = (int)first;
+                _first = (int)first - 1;
             }
         }
     }
