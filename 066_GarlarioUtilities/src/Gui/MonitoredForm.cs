@@ -71,8 +71,8 @@ namespace Garlario.Utilities.Gui
             {
                 if (value)
                 {
-                    // Hooks only the controls present now. Controls added later do not reset the
-                    // idle time.
+                    // Hooks the controls present now; OnLoad hooks the controls present at load.
+                    // Controls added after load do not reset the idle time.
                     RegisterMouseMoveAndKeyPressEvent(this); 
                     _idleTimer.Enabled = true;
                 }
@@ -137,6 +137,17 @@ namespace Garlario.Utilities.Gui
             }
 
             base.Dispose(disposing);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            if (_idleMonitoringEnabled)
+            {
+                UnRegisterMouseMoveAndKeyPressEvent(this);
+                RegisterMouseMoveAndKeyPressEvent(this);
+            }
+
+            base.OnLoad(e);
         }
 
         /// <summary>
