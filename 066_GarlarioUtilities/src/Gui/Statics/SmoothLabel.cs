@@ -186,11 +186,12 @@ namespace Garlario.Utilities.Gui.Statics
 		/// </summary>
 		public SizeF TextSize {
 			get {
-				Graphics g = Graphics.FromHwnd(Handle);
+				using (Graphics g = Graphics.FromHwnd(Handle)) {
 				
-				SizeF ret = g.MeasureString(Text, Font, Width);
+					SizeF ret = g.MeasureString(Text, Font, Width);
 				
-				return ret;
+					return ret;
+				}
 			}
 		}
 
