@@ -16,6 +16,7 @@ namespace Garlario.Utilities.Gui
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
+			this.DoubleClick += new System.EventHandler(this.TreeView_DoubleClick);
 		}
 
 		/// <summary>
@@ -87,7 +88,8 @@ namespace Garlario.Utilities.Gui
 		/// </summary>
 		private void TreeView_DoubleClick(object sender, System.EventArgs e)
 		{
-			Clipboard.SetDataObject(this._data);
+			if (!string.IsNullOrEmpty(this._data))
+				Clipboard.SetDataObject(this._data);
 		}
 
 		protected override void Dispose( bool disposing ) 
