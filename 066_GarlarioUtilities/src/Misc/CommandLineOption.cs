@@ -119,7 +119,7 @@ namespace Garlario.Utilities.Misc
 						}
 					}	
 				}
-				else
+				else if (match)
 				{
 					last = s.Substring(1, s.Length - 1);
 					if (last != null && last.Length > 0)
