@@ -49,9 +49,9 @@ namespace Garlario.Utilities.Misc
 						Match keyvalue = Regex.Match(line, keyvaluePattern, RegexOptions.None);
 						if(keyvalue.Success)
 						{
-							// Splitting on every "=" keeps only the text up to the second one, so
-							// "a=b=c" stores "b".
-							string[] keyvalueString = line.TrimStart().Split("=".ToCharArray());
+							// Splitting on the first "=" only keeps the rest of the line as the
+							// value, so "a=b=c" stores "b=c".
+							string[] keyvalueString = line.TrimStart().Split("=".ToCharArray(), 2);
 							string key = keyvalueString[0];
 							string value = "";
 							if(keyvalueString.GetLength(0) > 1)
