@@ -40,12 +40,13 @@ namespace Garlario.Utilities.Misc
 			{
 				// The output directory is concatenated without a separator, so the filename is
 				// appended directly to it. The file is overwritten, and write errors are
-				// swallowed, so callers get no signal of failure.
+				// passed on to the caller.
 				sw = new StreamWriter(_outputDirectory + relativeCsvFilename, false, Encoding.UTF8);
 				sw.Write(content);
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			finally
 			{
