@@ -660,7 +660,7 @@ namespace Garlario.Utilities.Misc
             // them read and format the data again.
             foreach (Control control in parentControl.Controls)
             {
-                // Children of a control that has no bindings are not visited.
+                // Children are visited whether or not the control itself has bindings.
                 if (control.DataBindings != null && control.DataBindings.Count != 0)
                 {
                     // Create a Temporary Collection of the Controls individual formatted 
@@ -676,10 +676,10 @@ namespace Garlario.Utilities.Misc
                     // Add the temporary bindings back on to the control.
                     foreach (Binding change in currentBinding)
                         control.DataBindings.Add(change);
-
-                    // Support for formatted data bindings - recursively reset each control data binding
-                    ResetDataBinding(control);
                 }
+
+                // Support for formatted data bindings - recursively reset each control data binding
+                ResetDataBinding(control);
             }
         }
 
@@ -809,9 +809,9 @@ namespace Garlario.Utilities.Misc
             // search starts just after the previous match ends.
             int characterCount = 0;
             // The startIndex <= endIndex test ends the loop once the next start lies past the
-            // range. An empty subString is not advanced by this, so its loop only ends when
+            // range. An empty subString advances by one character, so its loop ends when
             // startIndex moves past endIndex.
-            for (int index = 0; index > -1 && startIndex <= endIndex; startIndex = index + subString.Length)
+            for (int index = 0; index > -1 && startIndex <= endIndex; startIndex = index + Math.Max(subString.Length, 1))
             {
                 // Inclusive length: startIndex 2 and endIndex 5 give 4 characters.
                 characterCount = endIndex - startIndex + 1;
@@ -1142,7 +1142,7 @@ namespace Garlario.Utilities.Misc
         /// <returns> The specified string without invalid file name characters.</returns>
         public static string ToFilename(string value, bool checkForEmpty)
         {
-            // Every invalid path character, plus '/', '\\' and ':', becomes '_'. The length is
+            // Every invalid file name character, '/', '\\' and ':' among them, becomes '_'. The length is
             // kept, e.g. "a/b:c" gives "a_b_c".
             string result;
             // With checkForEmpty false, a null value throws a NullReferenceException at the first
@@ -1150,7 +1150,7 @@ namespace Garlario.Utilities.Misc
             if(checkForEmpty)
                 AssertNotNullOrEmpty("value", value);
             result = value;
-            foreach (char ch in System.IO.Path.GetInvalidPathChars())
+            foreach (char ch in System.IO.Path.GetInvalidFileNameChars())
                 result = result.Replace(ch, '_');
             result = result.Replace('/', '_');
             result = result.Replace('\\', '_');
