@@ -15,7 +15,7 @@ namespace Garlario.Utilities.SOE
 			";%DilutionSchemaLIMSName%;";
 
 		/// <summary>
-		/// The key is ID and position joined with no separator, so "A1"+"2" and "A"+"12" collide.
+		/// The key is ID and position joined behind the ID's length, so "A1"+"2" and "A"+"12" differ.
 		/// </summary>
 		private bool _assertUniqueness;
 
@@ -124,12 +124,17 @@ namespace Garlario.Utilities.SOE
 			}
 		}
 
+		private static string Key(string labwareOrSampleID, string position)
+		{
+			return (labwareOrSampleID ?? "").Length + ":" + labwareOrSampleID + position;
+		}
+
 		protected void AssertUniqueness(string labwareOrSampleID, string position, JobListItem allowed)
 		{
 			// Replacing an item with one of the same key is allowed by passing the replaced item
 			// as the permitted owner.
-			if (_assertUniqueness && _labwareOrSampleIDsAndPositions.Contains(labwareOrSampleID + position) &&
-				_labwareOrSampleIDsAndPositions[labwareOrSampleID + position] != allowed)
+			if (_assertUniqueness && _labwareOrSampleIDsAndPositions.Contains(Key(labwareOrSampleID, position)) &&
+				_labwareOrSampleIDsAndPositions[Key(labwareOrSampleID, position)] != allowed)
 			{
 				throw new InvalidOperationException(string.Format("Duplicate combination of plate ID/sample ID and sample position: {0}", position));
 			}
@@ -145,7 +150,7 @@ namespace Garlario.Utilities.SOE
 
 			// The key of the replaced item is not removed, so its old ID and position stay
 			// blocked.
-			_labwareOrSampleIDsAndPositions[newJobListItem.LabwareOrSampleID + newJobListItem.Position] = newJobListItem;
+			_labwareOrSampleIDsAndPositions[Key(newJobListItem.LabwareOrSampleID, newJobListItem.Position)] = newJobListItem;
 		}
         		
 		protected override void OnInsert(int index, Object value)
@@ -155,7 +160,7 @@ namespace Garlario.Utilities.SOE
 			this.AssertUniqueness(newJobListItem.LabwareOrSampleID, newJobListItem.Position, null);
 			base.OnInsert(index, value);
 
-			_labwareOrSampleIDsAndPositions[newJobListItem.LabwareOrSampleID + newJobListItem.Position] = newJobListItem;
+			_labwareOrSampleIDsAndPositions[Key(newJobListItem.LabwareOrSampleID, newJobListItem.Position)] = newJobListItem;
 		}
 		        
 		protected override void OnClear()
@@ -167,7 +172,7 @@ namespace Garlario.Utilities.SOE
 		protected override void OnRemove(int index, Object value)
 		{
 			base.OnRemove(index, value);
-			_labwareOrSampleIDsAndPositions.Remove(((JobListItem)value).LabwareOrSampleID + ((JobListItem)value).Position);
+			_labwareOrSampleIDsAndPositions.Remove(Key(((JobListItem)value).LabwareOrSampleID, ((JobListItem)value).Position));
 		}
 
 		public class JobListItemEnumerator : System.Collections.IEnumerator
