@@ -74,10 +74,10 @@ namespace Garlario.Utilities.SOE
             blnRetVal = PLAFileChecksum(strFileName, ref uintChecksum, intstart);
             if (blnRetVal)
             {
-                // "X2" pads to at least two hex digits, and a 32-bit value gives at most eight,
-                // e.g. 0x1A2B3C → "1A2B3C". That stays under the 10 skipped bytes, so the stamp
-                // never reaches the checksummed range.
-                charChecksum = String.Format("{0:X2}", uintChecksum).ToCharArray();
+                // "X2" gives two to eight hex digits; the rest of the skipped bytes is filled with
+                // '0', e.g. 0x1A2B3C → "1A2B3C0000", so no digit of an older stamp is left and the
+                // stamp never reaches the checksummed range.
+                charChecksum = String.Format("{0:X2}", uintChecksum).PadRight(intstart, '0').ToCharArray();
                 FileInfo objFileInfo = new FileInfo(strFileName);
                 // Read-only files keep their content; the caller still gets the checksum text and
                 // true.
