@@ -100,11 +100,13 @@ namespace Garlario.Utilities.SOE
 					if (lineWithoutWhitespaces.ToUpper() == "[FORMATEXTENSION]")
 					{
 						foundSettingsInFormatExtensionSection = true;
+						foundPathSection = false;
 						ReadNextLine(streamReader, out line, out lineWithoutWhitespaces);
 					}
 					else if (lineWithoutWhitespaces.ToUpper() == "[PATHS]")
 					{
 						foundPathSection = true;
+						foundSettingsInFormatExtensionSection = false;
 						ReadNextLine(streamReader, out line, out lineWithoutWhitespaces);
 					}
 
