@@ -43,6 +43,11 @@ namespace Garlario.Utilities.SOE
             {
                 uint maxTipVol = 0;
 
+                if ( SOEDiTis == null )
+                {
+                    return maxTipVol;
+                }
+
                 foreach ( var item in SOEDiTis.Values )
                 {
                     if ( item.maxVol > maxTipVol )
@@ -66,6 +71,11 @@ namespace Garlario.Utilities.SOE
             {
                 var name = string.Empty;
                 var maxTipVol = 0u;
+
+                if ( SOEDiTis == null )
+                {
+                    return name;
+                }
 
                 foreach ( var ditiType in SOEDiTis.Keys )
                 {
