@@ -91,9 +91,10 @@ namespace Garlario.Utilities.Xml
 
             byte[] buffer = ms.ToArray();
 
-            // workaround for the UTF8Encoder() bug - it appends ASCII-1 char to the beginning
-            // of a result string:
-            string returnString = new UTF8Encoding().GetString(buffer, 1, buffer.GetLength(0) - 1);
+            // skip the byte order mark that the UTF-8 writer puts at the beginning
+            // of the stream:
+            int preambleLength = Encoding.UTF8.GetPreamble().Length;
+            string returnString = new UTF8Encoding().GetString(buffer, preambleLength, buffer.GetLength(0) - preambleLength);
 
             return returnString;
         }
