@@ -136,7 +136,7 @@ namespace Garlario.Utils.CheckSums
 			System.IO.FileStream stFile=null;
 			try
 			{
-				stFile = new System.IO.FileStream(szFilename,FileMode.Open);
+				stFile = new System.IO.FileStream(szFilename,FileMode.Open,FileAccess.Read);
 				return FileChecksum(stFile,ref dwCrc32,lStart);
 			}
 			catch
@@ -217,14 +217,13 @@ namespace Garlario.Utils.CheckSums
 			string szChecksum = this.ToString();
 			bool bReturn = false;
 			StreamReader srFile=null;
-			StreamWriter stFile=null;
 
 			try 
 			{
 				// A valid header is exactly eight uppercase hex digits followed by CR LF at the
 				// start of the file.
 				Regex reHasChecksum = new Regex(@"^[0-9A-F]{8}\r\n", RegexOptions.Compiled|RegexOptions.Singleline);
-				srFile = new StreamReader( m_fileName );
+				srFile = new StreamReader( m_fileName, Encoding.Default );
 				string sFile = srFile.ReadToEnd();
 				srFile.Close();
 				string sWFile;
@@ -244,15 +243,12 @@ namespace Garlario.Utils.CheckSums
 					sWFile = szChecksum + "\r\n" + sFile; 
 				}
 
-				stFile = new StreamWriter( m_fileName, false );
-				stFile.Write(sWFile);
-				stFile.Close();
+				File.WriteAllBytes( m_fileName, Encoding.Default.GetBytes(sWFile) );
 				bReturn = true;
 			}
 			finally
 			{
 				if (null != srFile) srFile.Close();
-				if (null != stFile) stFile.Close();
 			}//try
 
 			return bReturn;
