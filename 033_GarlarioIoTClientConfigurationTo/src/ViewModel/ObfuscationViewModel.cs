@@ -121,7 +121,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
                 obs.Value.ResetSettingsValues();
             }
 
-            _loggingChannel.Log(() => "Successfully serialized obfuscation values.",
+            _loggingChannel?.Log(() => "Successfully serialized obfuscation values.",
                 Severity.Information);
         }
 
@@ -145,7 +145,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
             HasChanges = hasChanges;
             _mainViewModel.OkButtonIsEnabled = HasChanges;
 
-            _loggingChannel.Log(() => $"Check for Obfuscation change : {hasChanges}.", Severity.Information);
+            _loggingChannel?.Log(() => $"Check for Obfuscation change : {hasChanges}.", Severity.Information);
         }
 
         private void GetObfuscationDataFromViewModel()
@@ -176,13 +176,13 @@ namespace Garlario.IoT.Client.ConfigurationTool.ViewModel
             _obfuscationModel.SelectedSerializedObfuscation =
                 _obfuscationModel.Serialize();
 
-            _loggingChannel.Log(() => "Successfully created obfuscation configuration selection model.",
+            _loggingChannel?.Log(() => "Successfully created obfuscation configuration selection model.",
                 Severity.Information);
         }
 
         private void ObfuscationSelectionViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            _loggingChannel.Log(() => "Obfuscation selected property changed.", Severity.Information);
+            _loggingChannel?.Log(() => "Obfuscation selected property changed.", Severity.Information);
             // When the last selected entry is deselected, the detail selection is cleared as well.
             if (!_obfuscationModel.ViewModels.Any(s => s.Value.IsObfuscationSelected==true))
             {
