@@ -196,7 +196,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
             // do not protect each other.
             foreach (var internalMessage in allMessagesFromDataStore.Except(olderVersionsOfCurrentMessage))
             {
-                foreach (var dependency in internalMessage.Payload.Manifest.Dependencies)
+                foreach (var dependency in internalMessage.Payload.Manifest.Dependencies ?? Enumerable.Empty<Dependency>())
                 {
                     if (dependency.UpgradeCode.Equals(message.Payload.Manifest.UpgradeCode))
                     {

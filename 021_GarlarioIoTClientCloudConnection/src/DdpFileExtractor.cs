@@ -162,7 +162,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
             var messagesToReturn = new List<InternalMessage>();
 
             foreach (var messageWithDependencyOfCurrentMessage in allMessages
-                .Where(x => x.Payload.Manifest.Dependencies.Any(x => x.UpgradeCode == currentMessageId)).ToList())
+                .Where(x => x.Payload.Manifest.Dependencies != null && x.Payload.Manifest.Dependencies.Any(x => x.UpgradeCode == currentMessageId)).ToList())
                 messagesToReturn.AddRange(SearchParent(messageWithDependencyOfCurrentMessage, allMessages));
 
             messagesToReturn.Add(currentMessage);

@@ -68,7 +68,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
 
             foreach (var successMessage in validMessages)
             {
-                foreach (var dependency in successMessage.RelatedMessage.Payload.Manifest.Dependencies)
+                foreach (var dependency in successMessage.RelatedMessage.Payload.Manifest.Dependencies ?? Enumerable.Empty<Dependency>())
                 {
                     // UpgradeCode is compared exactly and case-sensitively.
                     if (failedMessages.Any(x => x.RelatedMessage.Payload.Manifest.UpgradeCode.Equals(dependency.UpgradeCode, System.StringComparison.InvariantCulture)))

@@ -46,7 +46,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment.Factorys
             // this only collapses duplicates where the package type's equality treats separate
             // instances as equal.
             var children =
-                CreateChildrenByDependencies(internalMessage.Payload.Manifest.Dependencies, allMessages, status)
+                CreateChildrenByDependencies(internalMessage.Payload.Manifest.Dependencies ?? new List<Dependency>(), allMessages, status)
                     .Distinct()
                     .ToList();
 

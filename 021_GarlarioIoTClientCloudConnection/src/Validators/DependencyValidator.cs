@@ -51,7 +51,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment.Validators
             foreach (InternalMessage message in messages)
             {
                 ValidationResult valid = new ValidationResult { Valid = true };
-                foreach (Dependency dependency in message.Payload.Manifest.Dependencies)
+                foreach (Dependency dependency in message.Payload.Manifest.Dependencies ?? Enumerable.Empty<Dependency>())
                 {
                     // An installed dependency wins even if the batch also carries it, so no
                     // arrival check is made for it.
