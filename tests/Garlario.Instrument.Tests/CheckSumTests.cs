@@ -29,6 +29,24 @@ namespace Garlario.Instrument.Tests
         }
 
         [Fact]
+        public void FactsChecksumPatchedFileWithTwoChecksumLinesVerifies()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(file, new[] { "[Section]", ":000000000001", "Key=Value", ":000000000002" });
+                var checksum = new CheckSumFacts(file);
+
+                Assert.True(checksum.PatchFile());
+                Assert.True(checksum.CheckSumOk());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void GeminiChecksumFirstPatchVerifiesAndRepatchKeepsOneHeader()
         {
             string file = Path.GetTempFileName();

@@ -33,6 +33,15 @@ namespace Garlario.Instrument.Tests
         }
 
         [Fact]
+        public void SoeJobListKeepsIdAndPositionApart()
+        {
+            var jobList = new JobList();
+            jobList.Add(new JobListItem("PLATE1", "HIV", "Dil1", "2", JobListPlateOrientation.WellA1AtTopLeft));
+            jobList.Add(new JobListItem("PLATE", "HIV", "Dil1", "12", JobListPlateOrientation.WellA1AtTopLeft));
+            Assert.Equal(2, jobList.Count);
+        }
+
+        [Fact]
         public void PlaChecksumStampsTheFileHeadAndFollowsTheContent()
         {
             string file = Path.Combine(TestEnvironment.NewTempDirectory(), "plate.pla");

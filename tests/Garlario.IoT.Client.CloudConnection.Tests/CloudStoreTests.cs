@@ -57,6 +57,40 @@ namespace Garlario.IoT.Client.CloudConnection.Tests
         }
 
         [Fact]
+        public void ConnectionSettings_AnEmptyStoredEntryGivesTheDefaults()
+        {
+            using (var host = new CloudHost())
+            {
+                var baseDirectory = Path.Combine(host.Root, "DataStore");
+                var folder = Directory.CreateDirectory(Path.Combine(baseDirectory, "IoT-Client", "IoT.Client.CloudConnection.Contracts", "IConnectionSettings")).FullName;
+                File.WriteAllText(Path.Combine(folder, "IConnectionSettings"), "");
+
+                var settings = host.CreateContainer(baseDirectory, Common).Resolve<IConnectionSettingsRepository>();
+                Assert.Equal("15", settings.Data.ConnectionTimeoutInSeconds);
+            }
+        }
+
+        [Fact]
+        public void ZipFileUtility_ExtractsAnArchiveWithAFolderEntry()
+        {
+            using (var host = new CloudHost())
+            {
+                var zipFileUtility = host.CreateContainer(Path.Combine(host.Root, "DataStore"), Common).Resolve<IZipFileUtility>();
+                var archivePath = Path.Combine(host.Root, "RuleSets.zip");
+                using (var archive = new ZipArchive(File.Create(archivePath), ZipArchiveMode.Create))
+                {
+                    archive.CreateEntry("RuleSets/");
+                    using (var writer = new StreamWriter(archive.CreateEntry("RuleSets/rules.xml").Open()))
+                        writer.Write("<rules />");
+                }
+
+                var destination = Path.Combine(host.Root, "Extracted");
+                Assert.True(zipFileUtility.ExtractSafely(archivePath, destination, 100, 100));
+                Assert.Equal("<rules />", File.ReadAllText(Path.Combine(destination, "RuleSets", "rules.xml")));
+            }
+        }
+
+        [Fact]
         public void ZippedRepository_ArchivesAt500AndReadsTheArchiveBack()
         {
             using (var host = new CloudHost())

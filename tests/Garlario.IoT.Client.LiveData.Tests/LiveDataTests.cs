@@ -94,6 +94,8 @@ namespace Garlario.IoT.Client.LiveData.Tests
 
                 var start = DateTime.Now.AddMinutes(-30);
                 status.PublishSystemState(SystemState.Running);
+                // an instrument state message is information only: the run's progress stays as it is
+                status.SendSystemMessage("Instrument busy", MAP.Contracts.Application.LiveData.MessageType.InstrumentState);
                 status.PublishRun(new RunInfo("Assay 7", start, start.AddHours(1), RunState.Running));
                 status.PublishCurrentUser("operator1");
                 messages.SendWarning("Tips low" + Environment.NewLine + "refill", new[] { "anna", "ben" });
@@ -115,6 +117,7 @@ namespace Garlario.IoT.Client.LiveData.Tests
                 Assert.Contains(payloads, p => p.MessageType == "InstrumentName" && p.Content == "Bench 3b");
             }
         }
+
 
         [Fact]
         public void WcfCallbacksReachTheHubThroughThePipe()

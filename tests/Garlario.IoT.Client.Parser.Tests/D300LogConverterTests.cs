@@ -48,5 +48,22 @@ namespace Garlario.IoT.Client.Parser.Tests
                 Assert.Null(converter.GetD300Protocols(new[] { host.LogDirectory }, log.Timestamp.Value.AddMinutes(1)));
             }
         }
+
+        [Fact]
+        public void SameNamedProtocolsInTwoFoldersAreBothConverted()
+        {
+            using (var host = new ParserHost())
+            {
+                var backup = Directory.CreateDirectory(Path.Combine(host.LogDirectory, "Backup")).FullName;
+                File.WriteAllText(Path.Combine(host.LogDirectory, "Assay 2024-3-1 1000.xml"), PROTOCOL);
+                File.WriteAllText(Path.Combine(backup, "Assay 2024-3-1 1000.xml"), PROTOCOL);
+                var converter = InstanceFactory.Instance().Get<ID300LogConverter>();
+
+                var protocols = converter.GetD300Protocols(new[] { host.LogDirectory }, DateTime.MinValue);
+
+                Assert.Equal(2, protocols.Count);
+                Assert.Equal(2, converter.ConvertD300ProtocolsToMapLogs(protocols, DateTime.MinValue).Count);
+            }
+        }
     }
 }

@@ -188,6 +188,26 @@ namespace Garlario.IoT.Client.Update.Tests
         }
 
         [Fact]
+        public void Versionfix_argument_does_not_report_success_when_a_fix_fails()
+        {
+            using (UpdateTestHost.SetPathsAside())
+            using (var workingDirectory = new UpdaterWorkingDirectory())
+            {
+                PrepareVersionFixes(Configurations);
+                // a folder where QcDataPathFix copies its backup file makes that fix return false
+                // (Mono copies into a folder by the file's name, so that name is a folder too)
+                Directory.CreateDirectory(Path.Combine(QcDataFolder, "Backup_QcDataRepository", "QcDataRepository"));
+                Directory.CreateDirectory(Path.Combine(UpdateTestHost.Garlario, "IoT Client_Backup"));
+
+                var (exitCode, output) = UpdateTestHost.RunUpdater(workingDirectory.Folder, "versionfix");
+
+                Assert.True(exitCode == 0, output);
+                Assert.Equal("qc paths", File.ReadAllText(Path.Combine(QcDataFolder, "QcDataRepository")));
+                Assert.False(File.Exists(Path.Combine(UpdateTestHost.Garlario, "IoT Client_Backup", "VersionFixed.txt")), output);
+            }
+        }
+
+        [Fact]
         public void Updateupdaterappfolder_argument_replaces_the_updater_and_marks_it_completed()
         {
             using (UpdateTestHost.SetPathsAside())

@@ -202,6 +202,24 @@ namespace Garlario.TELDARA.Tests
         }
 
         [Fact]
+        public void ANewClientSeesTheRunningRun()
+        {
+            _fixture.Evoware.Send("beginrun Second");
+            Assert.NotNull(_fixture.Subscriber.WaitFor<Run>(r => r.ActualSystemState == SystemState.RUNNING));
+            var factory = new ChannelFactory<ISystemAdapter>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://localhost:8739/Garlario.TELDARA/SystemAdapter"));
+            try
+            {
+                Assert.StartsWith("Run ", factory.CreateChannel().GetRun().Name);
+            }
+            finally
+            {
+                factory.Abort();
+                _fixture.Evoware.Send("endrun");
+            }
+        }
+
+        [Fact]
         public void SendNotificationMacroReachesTheCurrentOperator()
         {
             Assert.Equal(DriverFixture.Operator, _fixture.Adapter.GetCurrentUserName());

@@ -122,6 +122,15 @@ namespace Garlario.TELDARA.Tests
         }
 
         [Fact]
+        public void CarrierMoveReplyEncodesTheParameterOnce()
+        {
+            string moved = "<FACTS_CarrierHasBeenMoved><Source><Grid>1</Grid></Source><Destination><Grid>2</Grid></Destination><Macro>Mix</Macro><Parameter>a§21§3</Parameter></FACTS_CarrierHasBeenMoved>";
+            string accepted = Ask("FACTS_CarrierHasBeenMoved", moved, "FACTS_CarrierHasBeenMovedResult");
+            Assert.Contains("<Result>1</Result>", accepted);
+            Assert.Contains("<Parameter>a§21§3</Parameter>", accepted);
+        }
+
+        [Fact]
         public void MacroParameterDialogOpensAndJoinsTheFields()
         {
             ArrayList fields = new ArrayList();
