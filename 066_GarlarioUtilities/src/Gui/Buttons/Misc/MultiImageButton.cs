@@ -106,7 +106,7 @@ namespace Garlario.Utilities.Gui.Buttons.Misc
 
 		protected override void OnKeyDown(KeyEventArgs e) {
 			base.OnKeyDown (e);
-			if(IsTrigger(e.KeyCode)) {	// QR 6527
+			if(IsTrigger(e.KeyCode)) {
 				this.ChangeState(MultiImageButton.States.Pressed);
 			}
 		}
@@ -115,14 +115,14 @@ namespace Garlario.Utilities.Gui.Buttons.Misc
 			lock(this){
 				Console.WriteLine("OnKeyUp at " + DateTime.Now.ToString());
 			if (this.Enabled) {
-				if((IsTrigger(e.KeyCode)) && (!e.Handled)) {	// QR 6527
+				if((IsTrigger(e.KeyCode)) && (!e.Handled)) {
 					// Raises Click directly from key release; Handled stops a second click for the
 					// same key event.
 					base.OnClick(e);
 					e.Handled=true;
 					this.ChangeState(this.Enabled ? MultiImageButton.States.Normal : MultiImageButton.States.Inactive);
 				}
-				// QR 6136 - ignore tabulator key
+				// ignore tabulator key
 				else if (e.KeyCode != Keys.Tab)
 				{
 					this.ChangeState(this.Enabled ? MultiImageButton.States.Normal : MultiImageButton.States.Inactive);
