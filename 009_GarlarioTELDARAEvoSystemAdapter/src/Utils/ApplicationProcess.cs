@@ -33,23 +33,23 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Utils
 
 			try {
 				Garlario.LoggerWrapper.Log.LogInfo("KillPredecessor(): trying to kill antecessor " + _startInfo.FileName);
-				Process quirl = null;
+				Process process = null;
 				Process[] processes = Process.GetProcesses();
 				for (int i = 0; i < processes.Length; i++) {
-					quirl = processes[i];
+					process = processes[i];
 					// Each process is checked in its own try so that one failing entry does not
 					// stop the scan.
 					try {
 						// The comparison ignores case, and only the first match is killed because
 						// of the break.
-						if (quirl.ProcessName.ToLower().Equals(modName.ToLower())) {
+						if (process.ProcessName.ToLower().Equals(modName.ToLower())) {
 							LoggerWrapper.Log.LogInfo("Killing antecessor process.");
-							quirl.Kill();
+							process.Kill();
 							break;
 						}
 					}
 					catch (Exception e) {
-						LoggerWrapper.Log.LogWarn("KillPredecessor(): got Exception for " + quirl.ProcessName, e);
+						LoggerWrapper.Log.LogWarn("KillPredecessor(): got Exception for " + process.ProcessName, e);
 					}
 				} // for processes
 			}
@@ -122,11 +122,11 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Utils
 			try {
 				Process[] processes = Process.GetProcesses();
 				for (int i = 0; i < processes.Length; i++) {
-					Process quirl = processes[i];
-					processName = quirl.ProcessName;
-					if (quirl.ProcessName.ToLower().Equals(modName.ToLower())) {
+					Process process = processes[i];
+					processName = process.ProcessName;
+					if (process.ProcessName.ToLower().Equals(modName.ToLower())) {
 						if (acquireProcess) {
-							_process = quirl;
+							_process = process;
 						}
 
 						isRunning = true;

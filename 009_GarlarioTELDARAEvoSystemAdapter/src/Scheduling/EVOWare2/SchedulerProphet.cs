@@ -322,24 +322,24 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2
     private bool IsSchedulerInRunningState(int schedulerStatus, bool isInSimulation)
     {
       SC_PlannerStatus schedulerState = (SC_PlannerStatus)schedulerStatus;
-      bool isInPause = ((schedulerState & SC_PlannerStatus.SCC_PlannerStatus_Running) > 0);
+      bool isRunning = ((schedulerState & SC_PlannerStatus.SCC_PlannerStatus_Running) > 0);
       
       //when in simulation mode the scheduler sporadically reports an invalid state...
       if (isInSimulation)
       {
-        isInPause = false;
+        isRunning = false;
       }
-      return isInPause;
+      return isRunning;
     }
 
     private bool IsSchedulerInStoppedState(int schedulerErrorValue)
     {
-      SC_PlannerError schedulerState = (SC_PlannerError)schedulerErrorValue;
+      SC_PlannerError plannerError = (SC_PlannerError)schedulerErrorValue;
       // Any one of the three error bits makes this true.
-      bool isInPause = ((schedulerState & SC_PlannerError.SCC_PlanErr_None) > 0) ||
-          ((schedulerState & SC_PlannerError.SCC_PlanErr_Halted) > 0) ||
-          ((schedulerState & SC_PlannerError.SCC_PlanErr_Canceled) > 0);
-      return isInPause;
+      bool isStopped = ((plannerError & SC_PlannerError.SCC_PlanErr_None) > 0) ||
+          ((plannerError & SC_PlannerError.SCC_PlanErr_Halted) > 0) ||
+          ((plannerError & SC_PlannerError.SCC_PlanErr_Canceled) > 0);
+      return isStopped;
     }
   }
 }
