@@ -27,7 +27,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         public bool ExtractSafely(
             string fullPathOfArchiveToExtract,
             string fullPathOfDestinationDirectory,
-            double maxCompensationRatio,
+            double maxCompressionRatio,
             double maxArchiveEntries)
         {
             if (string.IsNullOrWhiteSpace(fullPathOfArchiveToExtract))
@@ -42,15 +42,15 @@ namespace Garlario.IoT.Client.CloudConnection.Common
                 return false;
             }
 
-            if (maxCompensationRatio <= 0)
+            if (maxCompressionRatio <= 0)
             {
                 _loggingChannel.Log(() => "Given compression ratio is invalid.", Severity.Error);
                 return false;
             }
 
-            if (maxCompensationRatio < _settingsFileData.CompressionRatioThreshold)
+            if (maxCompressionRatio < _settingsFileData.CompressionRatioThreshold)
             {
-                maxCompensationRatio = _settingsFileData.CompressionRatioThreshold;
+                maxCompressionRatio = _settingsFileData.CompressionRatioThreshold;
             }
 
             if (maxArchiveEntries < _settingsFileData.MaxEntries)
@@ -63,7 +63,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
                 using (var fileStream = new FileStream(fullPathOfArchiveToExtract, FileMode.Open))
                 using (var archiveToExtract = new ZipArchive(fileStream, ZipArchiveMode.Read))
                 {
-                    if (!ExecutePreUnzipValidations(archiveToExtract, fullPathOfDestinationDirectory, maxCompensationRatio, maxArchiveEntries))
+                    if (!ExecutePreUnzipValidations(archiveToExtract, fullPathOfDestinationDirectory, maxCompressionRatio, maxArchiveEntries))
                     {
                         return false;
                     }
@@ -89,7 +89,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         private bool ExecutePreUnzipValidations(
             ZipArchive archiveToValidate,
             string fullPathOfDestinationToValidate,
-            double compensationRatioToValidate,
+            double compressionRatioToValidate,
             double maxArchiveEntries)
         {
             var driveInfo = _driveInfoFactory.CreateDriveInfo(System.IO.Path.GetPathRoot(System.IO.Path.GetFullPath(fullPathOfDestinationToValidate)));
@@ -105,7 +105,7 @@ namespace Garlario.IoT.Client.CloudConnection.Common
                 return false;
             }
 
-            if (!CompressionRatioIsValid(archiveToValidate, compensationRatioToValidate, out var sizeOfArchive))
+            if (!CompressionRatioIsValid(archiveToValidate, compressionRatioToValidate, out var sizeOfArchive))
             {
                 return false;
             }

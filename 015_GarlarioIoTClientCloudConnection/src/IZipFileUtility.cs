@@ -8,7 +8,7 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
         bool ExtractSafely(
             string fullPathOfArchiveToExtract,
             string fullPathOfDestinationDirectory,
-            double maxCompensationRatio,
+            double maxCompressionRatio,
             double maxArchiveEntries);
     }
 }

@@ -61,11 +61,11 @@ namespace Garlario.IoT.Client.CloudConnection.Contracts
             }
 
             JObject jo = JObject.Load(reader);
-            var messageType = jo["UniqueClassName"]?.Value<string>();
+            var uniqueClassName = jo["UniqueClassName"]?.Value<string>();
 
             // A missing UniqueClassName passes null, and the dictionary throws on a null key; an
             // unregistered name throws KeyNotFoundException.
-            InternalMessagePayloadBase payload = GetInternalMessagePayload(messageType);
+            InternalMessagePayloadBase payload = GetInternalMessagePayload(uniqueClassName);
             serializer?.Populate(jo.CreateReader(), payload);
             return payload;
         }

@@ -171,14 +171,14 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers
 
 		private List<InternalMessage> CreateListOfProcessableMessages(List<InternalMessage> messages)
 		{
-			var resetMessages = messages.Where(x => x.MessageType == MessageType.RemoteDeployment.ToString()).ToList();
+			var remoteDeploymentMessages = messages.Where(x => x.MessageType == MessageType.RemoteDeployment.ToString()).ToList();
 			// Every message other than RemoteDeployment is processable at once; only RemoteDeployment
 			// messages can be held back as part of a set.
-			var allProcessableMessages = new List<InternalMessage>(messages.ToList().Except(resetMessages).ToList());
+			var allProcessableMessages = new List<InternalMessage>(messages.ToList().Except(remoteDeploymentMessages).ToList());
 
 			var multipleMessages = new List<InternalMessage>();
 
-			foreach (var message in resetMessages)
+			foreach (var message in remoteDeploymentMessages)
 			{
 				// A RemoteDeployment message declaring one part or fewer stands alone and is delivered
 				// without waiting.

@@ -17,7 +17,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
         /// Passed to ExtractSafely together with the entry cap, so one archive cannot unpack into
         /// an unbounded number of entries or amount of data.
         /// </summary>
-        private const int ALLOWED_COMPENSATION_RATIO = 10;
+        private const int ALLOWED_COMPRESSION_RATIO = 10;
         private const int MAX_ALLOWED_ARCHIVE_ENTRIES = 1000;
 
         private readonly IDownloadPath _downloadPath;
@@ -59,7 +59,7 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment
                 var unzippingSuccess = _zipFileUtility.ExtractSafely(
                     Path.Combine(_downloadPath.FolderPath, resourceId + ".ddp"),
                     targetDirectory,
-                    ALLOWED_COMPENSATION_RATIO,
+                    ALLOWED_COMPRESSION_RATIO,
                     MAX_ALLOWED_ARCHIVE_ENTRIES);
 
                 if (!unzippingSuccess)

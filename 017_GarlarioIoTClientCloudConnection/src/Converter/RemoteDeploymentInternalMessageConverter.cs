@@ -68,16 +68,14 @@ namespace Garlario.IoT.Client.CloudConnection.MessageHandlers.Converter
         {
             var handler = new JwtSecurityTokenHandler();
             var jwtSecurityToken = handler.ReadJwtToken(accessToken);
-            // Despite the variable name, exp is in Unix seconds, which is why AddSeconds is used
-            // below.
-            var tokenExpiryMillisecondsTime = jwtSecurityToken.Payload.Exp;
+            var tokenExpirySeconds = jwtSecurityToken.Payload.Exp;
             // The Unix epoch; FromUnixTimeMilliseconds(0) is simply 1970-01-01 UTC.
             var start = DateTimeOffset.FromUnixTimeMilliseconds(0);
-            if (tokenExpiryMillisecondsTime.HasValue)
+            if (tokenExpirySeconds.HasValue)
             {
                 // For example, exp 1700000000 gives the epoch plus 1700000000 seconds, in UTC as
                 // InternalMessage.IsTokenExpired compares it with DateTime.UtcNow.
-                var convertedTokenDate = start.AddSeconds((double)tokenExpiryMillisecondsTime.Value);
+                var convertedTokenDate = start.AddSeconds((double)tokenExpirySeconds.Value);
                 return convertedTokenDate.UtcDateTime;
             }
             // With no exp claim, the epoch is returned, so the token reads as long expired.

@@ -104,11 +104,11 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteDeployment.Validators
 
             if (manifestDependencies != null)
             {
-                foreach (Dependency file in manifestDependencies)
+                foreach (Dependency dependency in manifestDependencies)
                 {
-                    hash.Append(HashString(file.Name));
-                    hash.Append(HashString(file.UpgradeCode));
-                    hash.Append(HashString(file.Version));
+                    hash.Append(HashString(dependency.Name));
+                    hash.Append(HashString(dependency.UpgradeCode));
+                    hash.Append(HashString(dependency.Version));
                 }
             }
 

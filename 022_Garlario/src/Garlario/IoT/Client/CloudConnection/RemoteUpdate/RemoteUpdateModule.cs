@@ -75,11 +75,11 @@ namespace Garlario.IoT.Client.CloudConnection.RemoteUpdate
         {
             // Matches on the enum's string name, so the MessageType text must equal it exactly,
             // case included; a null sequence throws here.
-            var propertyUpdates = messages.Where(x => x.MessageType == MessageType.RemoteUpdate.ToString()).ToList();
+            var remoteUpdates = messages.Where(x => x.MessageType == MessageType.RemoteUpdate.ToString()).ToList();
 
-            if (propertyUpdates.Any())
+            if (remoteUpdates.Any())
             {
-                return propertyUpdates;
+                return remoteUpdates;
             }
 
             _loggingChannel.Log(() => "No relevant messages for RemoteUpdate Module", Severity.Debug);
