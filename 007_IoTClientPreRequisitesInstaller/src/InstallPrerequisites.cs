@@ -114,16 +114,16 @@ namespace IoT.Client.PreRequisitesInstaller
 
             using (var localMachine = Registry.LocalMachine.OpenSubKey("Software"))
             {
-                using (var aspNetRegistryKey =
+                using (var desktopRuntimeRegistryKey =
                        localMachine?.OpenSubKey(
                            @"WOW6432Node\dotnet\Setup\InstalledVersions\x64\sharedfx\Microsoft.WindowsDesktop.App"))
                 {
-                    if (aspNetRegistryKey != null)
+                    if (desktopRuntimeRegistryKey != null)
                     {
                         // Here versions are value names, not subkeys; e.g. "6.0.26" parses to
                         // 6.0.26 and passes, since a missing revision compares as lower only when
                         // the other parts are equal.
-                        var availableVersions = aspNetRegistryKey.GetValueNames();
+                        var availableVersions = desktopRuntimeRegistryKey.GetValueNames();
                         var desktopRuntimeVersion = new Version(WindowsDesktopRuntimeVersion);
 
 
