@@ -403,8 +403,8 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
             // DOWN.
             EvoConstants.EvoSysState retState = new EvoConstants.EvoSysState();
 
-            ApplicationProcess newPorc = new ApplicationProcess();
-            if (newPorc.ProcessRunning("evoware", true))
+            ApplicationProcess runningProcess = new ApplicationProcess();
+            if (runningProcess.ProcessRunning("evoware", true))
             {
                 // The process object is adopted when none is held, or when the one held has died.
                 // It is not replaced while it is still alive.
@@ -412,7 +412,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
                 {
                     lock (_padlockEvowareProcess)
                     {
-                        _evowareProcess = newPorc;
+                        _evowareProcess = runningProcess;
                         // StartInfo points at evoware.exe in the home directory from
                         // EvowareBroker, so the stored object describes how to start it again.
                         ProcessStartInfo psi = new ProcessStartInfo("evoware");
@@ -427,7 +427,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
                     {
                         lock (_padlockEvowareProcess)
                         {
-                            _evowareProcess = newPorc;
+                            _evowareProcess = runningProcess;
                             ProcessStartInfo psi = new ProcessStartInfo("evoware");
                             psi.FileName = "evoware.exe";
                             psi.WorkingDirectory = GetExecutablePath();
@@ -464,8 +464,8 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
             // decides the answer, and each call probes again.
             if (!_EVOwareModeObtained)
             {   
-                ApplicationProcess newPorc = new ApplicationProcess();
-                if (newPorc.ProcessRunning("evoware", true))
+                ApplicationProcess runningProcess = new ApplicationProcess();
+                if (runningProcess.ProcessRunning("evoware", true))
                 {
                     if (EVOwareNamedPipeWrapper.GetEvowareModeAtStartup(out isStdMode))
                     {

@@ -208,9 +208,9 @@ namespace Garlario.TELDARA.EVOwareAdapter
                         {
                             // Length including both delimiters: start 4 and next 6 give 3, which
                             // is "~A~".
-                            int tmpPosOfVar = next - start + 1;
+                            int varCallLength = next - start + 1;
                             //variable found: get string
-                            string varcall = _messageText.Substring(start, tmpPosOfVar);
+                            string varcall = _messageText.Substring(start, varCallLength);
                             Log.LogDebug(String.Format("Variable found:{0}", varcall));
                             string varname = varcall.Replace("~", string.Empty);
                             string varvalue = string.Empty;
