@@ -19,7 +19,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
         private readonly INotificationMessageRepository _notificationMessageRepository;
         private readonly ICloudModule _remoteUpdateModule;
         private readonly ICloudMessageDataStore _cloudMessageDataStore;
-        private readonly ILoggingChannel _loginChannel;
+        private readonly ILoggingChannel _loggingChannel;
         
         public NotificationMessagingService(INotificationMessageRepository notificationMessageRepository, ILoggingChannelFactory channelFactory, IEnumerable<ICloudModule> allCloudModules, ICloudMessageDataStore cloudMessageDataStore)
         {
@@ -27,7 +27,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
             _cloudMessageDataStore = cloudMessageDataStore;
             // First throws here if no module has exactly that name, so construction fails.
             _remoteUpdateModule = allCloudModules.First(x => x.NameOfModule.Equals("RemoteUpdateModule", StringComparison.InvariantCulture));
-            _loginChannel = channelFactory.CreateChannel(typeof(NotificationMessagingService));
+            _loggingChannel = channelFactory.CreateChannel(typeof(NotificationMessagingService));
 
             GetAndSaveMessagesFromCloud();
         }
@@ -53,7 +53,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
             foreach (var remoteUpdate in remoteUpdates)
             {
                 _cloudMessageDataStore.DeleteMessageFromDataStore(remoteUpdate, typeof(ICloudModule));
-                _loginChannel.Log(() => $"Remote update {remoteUpdate.Payload.ResourceId} ({remoteUpdate.Payload.Type}) saved as notification message", Severity.Informational);
+                _loggingChannel.Log(() => $"Remote update {remoteUpdate.Payload.ResourceId} ({remoteUpdate.Payload.Type}) saved as notification message", Severity.Informational);
             }
         }
 

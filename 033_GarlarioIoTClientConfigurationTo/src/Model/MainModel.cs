@@ -252,7 +252,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Model
         {
             try
             {
-                var isSuccess = _cleanUpService.RestParserSettingsToDefault();
+                var isSuccess = _cleanUpService.ResetParserSettingsToDefault();
                 _loggingChannel.Log(() => "Successfully rest the parser settings to default values");
                 return isSuccess;
             }

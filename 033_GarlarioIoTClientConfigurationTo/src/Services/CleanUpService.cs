@@ -37,7 +37,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Services
         /// Resetting the parser Settings to default.
         /// </summary>
         /// <returns>result if successful or not</returns> 
-        public bool RestParserSettingsToDefault()
+        public bool ResetParserSettingsToDefault()
         {
             try
             {

@@ -5,7 +5,7 @@ namespace Garlario.IoT.Client.ConfigurationTool.Services
     /// </summary>
     public interface ICleanUpService : IService
     {
-        bool RestParserSettingsToDefault();
+        bool ResetParserSettingsToDefault();
         bool RemoveConfigurationFileRepository();
         bool RemoveCloudMessageOutBoxRepositories();
     }
