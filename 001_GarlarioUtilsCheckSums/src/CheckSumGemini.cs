@@ -58,7 +58,7 @@ namespace Garlario.Utils.CheckSums
 
 			for (i=0;i<256;i++) 
 			{
-				dwCrc = (uint)i;
+				dwCrc = i;
 				for (j=8;j>0;j--) 
 				{
 					if ((dwCrc & 1)==1)   

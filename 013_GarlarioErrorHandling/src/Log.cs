@@ -29,10 +29,10 @@ namespace Garlario.ErrorHandling
                AssemblyName sGarlarioLoggerAssembly = null;
                 for(int i = 0 ; i < rgsAssemblies.Length ; i++)
                 {
-                    AssemblyName sCandidate = (AssemblyName)rgsAssemblies.GetValue(i);
+                    AssemblyName sCandidate = rgsAssemblies[i];
                     // The name is upper-cased first, so the prefix match ignores case. For
                     // example, "Garlario.Logger, Version=..." matches.
-                    if(sCandidate.FullName.ToString().ToUpper().StartsWith("GARLARIO.LOGGER"))
+                    if(sCandidate.FullName.ToUpper().StartsWith("GARLARIO.LOGGER"))
                     {sGarlarioLoggerAssembly = sCandidate; break;}
                 }
                 if(sGarlarioLoggerAssembly == null)
@@ -43,8 +43,8 @@ namespace Garlario.ErrorHandling
 
                 // Assembly.Load throws when the assembly cannot be found or loaded. The catch
                 // block turns that into logging being off.
-                Assembly LoggerAssember = Assembly.Load(sGarlarioLoggerAssembly);
-                if (LoggerAssember != null)
+                Assembly loggerAssembly = Assembly.Load(sGarlarioLoggerAssembly);
+                if (loggerAssembly != null)
                     _useGarlarioLog = true;
             }
             catch

@@ -144,24 +144,24 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         /// </summary>
         private void ReplaceNullWithDefaultInProxySettings()
         {
-            if (((IProxySettings) Data).ProxyHostName == null)
+            if (Data.ProxyHostName == null)
             {
-                ((IProxySettings) Data).ProxyHostName = string.Empty;
+                Data.ProxyHostName = string.Empty;
             }
 
-            if (((IProxySettings) Data).ProxyPort == null)
+            if (Data.ProxyPort == null)
             {
-                ((IProxySettings) Data).ProxyPort = "0";
+                Data.ProxyPort = "0";
             }
 
-            if (((IProxySettings) Data).ProxyUsername == null)
+            if (Data.ProxyUsername == null)
             {
-                ((IProxySettings) Data).ProxyUsername = string.Empty;
+                Data.ProxyUsername = string.Empty;
             }
 
-            if (((IProxySettings) Data).ProxyPassword == null)
+            if (Data.ProxyPassword == null)
             {
-                ((IProxySettings) Data).ProxyPassword = string.Empty;
+                Data.ProxyPassword = string.Empty;
             }
         }
 

@@ -321,7 +321,7 @@ namespace Garlario.TELDARA.Shared.Parameters
         foreach (XmlNode siteNode in sitesNodes)
         {
           // A Site element without an index attribute throws here.
-          XmlAttribute attr = siteNode.Attributes[XMLATTR_INDEX] as XmlAttribute;
+          XmlAttribute attr = siteNode.Attributes[XMLATTR_INDEX];
           uint indexForDict = Convert.ToUInt32(attr.Value);
           int xOffSet = 0, yOffSet = 0, zOffSet = 0;
 

@@ -328,7 +328,7 @@ namespace Garlario.TELDARA.Shared.Parameters
             // accepts the "True"/"False" text that bool.ToString writes.
             if (rootNode.Attributes[XMLATTR_ISMAINTENANCE] != null)
             {
-                XmlAttribute boolattr = (XmlAttribute) rootNode.Attributes[XMLATTR_ISMAINTENANCE];
+                XmlAttribute boolattr = rootNode.Attributes[XMLATTR_ISMAINTENANCE];
 
                 instance.IsMaintenance = Convert.ToBoolean(boolattr.Value);
             }
