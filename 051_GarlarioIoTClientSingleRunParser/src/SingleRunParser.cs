@@ -96,14 +96,14 @@ namespace Garlario.IoT.Client.SingleRunParser
 				{
 					string date = match.Groups["date"].Value;
 					string time = match.Groups["time"].Value;
-					string text = match.Groups["ms"]?.Value;
-					if (!string.IsNullOrWhiteSpace(text))
+					string milliseconds = match.Groups["ms"]?.Value;
+					if (!string.IsNullOrWhiteSpace(milliseconds))
 					{
-						text = "." + text;
+						milliseconds = "." + milliseconds;
 					}
 					// DateTime.Parse uses the current culture, so the slash-separated date is read
 					// in that culture's order.
-					string timestampText = date.Replace('-', '/') + " " + time.Replace('.', ':') + text;
+					string timestampText = date.Replace('-', '/') + " " + time.Replace('.', ':') + milliseconds;
 					LogFile item = new LogFile
 					{
 						Timestamp = DateTime.Parse(timestampText),
@@ -134,26 +134,26 @@ namespace Garlario.IoT.Client.SingleRunParser
 				serialNumber = SparkSerialNumberFinder(logFilesPath);
 				if (serialNumber == null)
 				{
-					ShowWarningMessageBox("Please provide a path with log files or restart your instrument and execute an initialization.", "Scan Failed");
+					ShowWarningMessageBox(NO_LOGS_FOUND_MESSAGE, SCAN_FAILED_CAPTION);
 				}
 				return serialNumber != null;
 			}
 			if (_selectedPlatform.Equals("D300e"))
 			{
 				serialNumber = D300SerialNumberFinder(logFilesPath);
-				bool flag = string.IsNullOrWhiteSpace(serialNumber);
-				if (flag)
+				bool noSerialNumber = string.IsNullOrWhiteSpace(serialNumber);
+				if (noSerialNumber)
 				{
-					ShowWarningMessageBox("Please provide a path with log files or restart your instrument and execute an initialization.", "Scan Failed");
+					ShowWarningMessageBox(NO_LOGS_FOUND_MESSAGE, SCAN_FAILED_CAPTION);
 				}
 				// D300 reports a locked file as the text "FileInUse". It clears the number but
-				// still returns true, because flag was computed before the reset.
-				if (!flag && serialNumber.Equals("FileInUse"))
+				// still returns true, because noSerialNumber was computed before the reset.
+				if (!noSerialNumber && serialNumber.Equals("FileInUse"))
 				{
-					ShowWarningMessageBox("Files of given path are currently used by another process, please close the files and retry.", "Scan Failed");
+					ShowWarningMessageBox(LOGS_ARE_IN_USE_MESSAGE, SCAN_FAILED_CAPTION);
 					serialNumber = string.Empty;
 				}
-				return !flag;
+				return !noSerialNumber;
 			}
 			List<string> logFiles = LogfilePathFinder.GetLogFilePaths(logFilesPath, new string[3] { ".xml", ".ulf", ".zlf" }).ToList();
 			List<string> platformLogFiles = LogfilePathFinder.GetLogFilePaths(GetLogFilePathForPlatform(), new string[3] { ".xml", ".ulf", ".zlf" }).ToList();
@@ -161,7 +161,7 @@ namespace Garlario.IoT.Client.SingleRunParser
 			// alone is enough.
 			if (!logFiles.Any() && !platformLogFiles.Any())
 			{
-				ShowWarningMessageBox("Please provide a path with log files or restart your instrument and execute an initialization.", "Scan Failed");
+				ShowWarningMessageBox(NO_LOGS_FOUND_MESSAGE, SCAN_FAILED_CAPTION);
 				return false;
 			}
 			logFiles.AddRange(platformLogFiles);
@@ -190,11 +190,11 @@ namespace Garlario.IoT.Client.SingleRunParser
 			// Nothing was found and nothing was accepted from the user.
 			if (string.IsNullOrWhiteSpace(serialNumber))
 			{
-				ShowWarningMessageBox("The serial number found was invalid, please restart your instrument and execute an initialization.", "Invalid serial number");
+				ShowWarningMessageBox(INVALID_SN_FOUND, "Invalid serial number");
 			}
 			else
 			{
-				ShowWarningMessageBox("Please provide a path with log files or restart your instrument and execute an initialization.", "Scan Failed");
+				ShowWarningMessageBox(NO_LOGS_FOUND_MESSAGE, SCAN_FAILED_CAPTION);
 			}
 			return false;
 		}
@@ -543,7 +543,7 @@ namespace Garlario.IoT.Client.SingleRunParser
 			}
 			if (_selectedPlatform == "EVO")
 			{
-				return id != "106";
+				return id != EVO_SIMULATION_SERIAL_NUMBER;
 			}
 			// Outside EVO the argument is an instrument name, not a number.
 			return id == "MYRIUS" || id == "FLUENT";
@@ -551,7 +551,7 @@ namespace Garlario.IoT.Client.SingleRunParser
 
 		private static bool EvoParser(string logfilePath, out string serialNumber, CancellationToken cToken)
 		{
-			bool flag;
+			bool fileOpened;
 			bool result = false;
 			FileStream fileStream = null;
 			serialNumber = string.Empty;
@@ -560,19 +560,18 @@ namespace Garlario.IoT.Client.SingleRunParser
 				// FileShare.ReadWrite lets the file be opened while another process is still
 				// writing it.
 				fileStream = new FileStream(logfilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-				flag = true;
+				fileOpened = true;
 			}
 			catch
 			{
-				flag = false;
+				fileOpened = false;
 			}
-			if (!flag)
+			if (!fileOpened)
 			{
 				return false;
 			}
-			using (StreamReader streamReader = new StreamReader(fileStream, Encoding.UTF8))
+			using (StreamReader reader = new StreamReader(fileStream, Encoding.UTF8))
 			{
-				using StreamReader reader = streamReader;
 				IEnumerable<string> enumerable = (from r in reader.ReadToEnd().Split('\n')
 												  select r).ToList().AsEnumerable().Reverse();
 				foreach (string item in (from r in enumerable
