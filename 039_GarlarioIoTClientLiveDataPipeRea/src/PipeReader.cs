@@ -343,16 +343,16 @@ namespace Garlario.IoT.Client.LiveData.PipeReader
 				_loggingChannel.Log(() => $"{line} could not be parsed as a system message.", Severity.Error);
 				return;
 			}
-			var severityString = line.Substring(typeOffset, severityOffset - typeOffset);
-			var message = line.Substring(severityOffset + "MessageSeverity:".Length);
-			if (Enum.TryParse(severityString, true, out MessageType messageType) && Enum.TryParse(message, true, out MessageSeverity sev))
+			var typeString = line.Substring(typeOffset, severityOffset - typeOffset);
+			var severityString = line.Substring(severityOffset + "MessageSeverity:".Length);
+			if (Enum.TryParse(typeString, true, out MessageType messageType) && Enum.TryParse(severityString, true, out MessageSeverity severity))
 			{
 				var messageText = line.Substring(0, splitOffset);
-				_systemFeed.SendSystemMessage(messageText, messageType, sev);
+				_systemFeed.SendSystemMessage(messageText, messageType, severity);
 			}
 			else
 			{
-				_loggingChannel.Log(() => $"{severityString} is not a recognized message type.", Severity.Error);
+				_loggingChannel.Log(() => $"{typeString} is not a recognized message type.", Severity.Error);
 			}
 
 		}

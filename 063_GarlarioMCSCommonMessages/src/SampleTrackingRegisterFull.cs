@@ -142,11 +142,11 @@ namespace Garlario.MCS.CommonMessages
             XmlElement registerFullRequest = dataElement.OwnerDocument.CreateElement("request");
             registerFullRequest.AppendChild(this.GetHeaderWithJob(dataElement, "registerfull", Interface.Instance.MyDevice.Name));
             XmlElement labware = dataElement.OwnerDocument.CreateElement("labware");
-            XmlElement labwareId = dataElement.OwnerDocument.CreateElement("labwareid");
+            XmlElement labwareIdElement = dataElement.OwnerDocument.CreateElement("labwareid");
             XmlElement labwarename = dataElement.OwnerDocument.CreateElement("labwarename");
             labwarename.InnerText = this._labwareName;
-            XmlElement labwareid = dataElement.OwnerDocument.CreateElement("barcode");
-            labwareid.InnerText = this._labwareId;
+            XmlElement barcodeElement = dataElement.OwnerDocument.CreateElement("barcode");
+            barcodeElement.InnerText = this._labwareId;
             XmlElement containercount = dataElement.OwnerDocument.CreateElement("containercount");
             // The count is the number of samples supplied, not rows times columns. A partly filled
             // plate reports only its filled wells.
@@ -159,9 +159,9 @@ namespace Garlario.MCS.CommonMessages
             sizey.InnerText = this._rows.ToString();
             // The "labwareid" element wraps both the name and the "barcode" element holding the
             // labware id.
-            labwareId.AppendChild(labwarename);
-            labwareId.AppendChild(labwareid);
-            labware.AppendChild(labwareId);
+            labwareIdElement.AppendChild(labwarename);
+            labwareIdElement.AppendChild(barcodeElement);
+            labware.AppendChild(labwareIdElement);
             labware.AppendChild(containercount);
             labware.AppendChild(labwaretype);
             labware.AppendChild(sizex);
