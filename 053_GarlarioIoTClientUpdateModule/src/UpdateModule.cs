@@ -169,7 +169,7 @@ namespace Garlario.IoT.Client.UpdateModule
             {
                 try
                 {
-                    var processStartInfo = new Process
+                    var taskkillProcess = new Process
                     {
                         StartInfo = new ProcessStartInfo
                         {
@@ -180,7 +180,7 @@ namespace Garlario.IoT.Client.UpdateModule
                             Arguments = "/C taskkill /F /IM \"" + process.ProcessName + ".exe\""
                         }
                     };
-                    processStartInfo.Start();
+                    taskkillProcess.Start();
                 }
                 catch (Exception ex)
                 {

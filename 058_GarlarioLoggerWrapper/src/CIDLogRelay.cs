@@ -43,9 +43,9 @@ namespace Garlario.LoggerWrapper
             // null. Later Log calls then throw NullReferenceException.
             try
             {
-                IDriverManager lSandwich = DriverManagerHelper.GetInstance().DriverManager;
+                IDriverManager lDriverManager = DriverManagerHelper.GetInstance().DriverManager;
                 // Look for Logger
-                ArrayList lDriverTypeList = lSandwich.GetClassTypes(typeof(ILoggingDriver));
+                ArrayList lDriverTypeList = lDriverManager.GetClassTypes(typeof(ILoggingDriver));
                 // Exactly one logging driver is required; zero or several abort setup through the
                 // catch below.
                 if (lDriverTypeList.Count != 1)
@@ -53,7 +53,7 @@ namespace Garlario.LoggerWrapper
                     throw new ApplicationException(string.Concat(new object[] { lDriverTypeList.Count, " ", typeof(ILoggingDriver), " drivers available" }));
                 }
                 // Retrieve Logger
-                _loggingDriver = lSandwich.GetSingleton(lDriverTypeList[0] as Type) as ILoggingDriver;
+                _loggingDriver = lDriverManager.GetSingleton(lDriverTypeList[0] as Type) as ILoggingDriver;
             }
             catch
             {

@@ -125,9 +125,9 @@ namespace Garlario.IoT.Client.Parser.GenericParser
                 _parserSettingsRepository.Data.LastParsedTimestamp ?? DateTime.MinValue,
                 _parserSettingsRepository.Data.LastParsedMessageID);
 
-            var filteredByEmptyLogLine = FilterAlreadyParsedLines(logLines, timeStampOfCurrentParsingLogfile, lastParseData.MessageID);
+            var unparsedLogLines = FilterAlreadyParsedLines(logLines, timeStampOfCurrentParsingLogfile, lastParseData.MessageID);
 
-            foreach (var logLine in filteredByEmptyLogLine)
+            foreach (var logLine in unparsedLogLines)
             {
                 var possibleData = ParseSingleLine(logLine, timeStampOfCurrentParsingLogfile);
                 if (possibleData != null)
@@ -270,10 +270,10 @@ namespace Garlario.IoT.Client.Parser.GenericParser
         private List<XElement> FilterAlreadyParsedLines(IReadOnlyList<XElement> logLines, DateTime timeStampOfCurrentParsingLogfile,
             int lastParsedMessageId)
         {
-            return logLines.Where(logLine => AddParsedLine(timeStampOfCurrentParsingLogfile, lastParsedMessageId, logLine)).ToList();
+            return logLines.Where(logLine => IsNotYetParsed(timeStampOfCurrentParsingLogfile, lastParsedMessageId, logLine)).ToList();
         }
 
-        private bool AddParsedLine(DateTime timeStampOfCurrentParsingLogfile, int lastParsedMessageId, XElement logLine)
+        private bool IsNotYetParsed(DateTime timeStampOfCurrentParsingLogfile, int lastParsedMessageId, XElement logLine)
         {
             try
             {

@@ -409,9 +409,9 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
             {
                 // This is the same dictionary, not a copy, so changing it during the loop would
                 // throw.
-                var aggregatedSubEntriesCopy = aggregatedVariable.SubEntries;
+                var aggregatedSubEntries = aggregatedVariable.SubEntries;
                 var millisecondOffset = 0;
-                foreach (var subEntry in aggregatedSubEntriesCopy)
+                foreach (var subEntry in aggregatedSubEntries)
                 {
                     SendHistoricalDataToIoTHub(aggregatedVariable.Property, subEntry.Key,
                             subEntry.Value.ToString(CultureInfo.InvariantCulture), timeStamp.AddMilliseconds(millisecondOffset));
@@ -589,11 +589,11 @@ namespace Garlario.IoT.Client.Parser.GenericParser.ParserConfigurationWrapper
             newTimeStampToSend *= -TIME_STAMP_AMOUNT_MULTIPLIER;
             foreach (var aggregatedVariable in aggregatedPropertiesToUpload)
             {
-                var aggregatedSubEntriesCopy = aggregatedVariable.SubEntries;
-                foreach (var subEntry in aggregatedSubEntriesCopy)
+                var aggregatedSubEntries = aggregatedVariable.SubEntries;
+                foreach (var subEntry in aggregatedSubEntries)
                 {
                     SendHistoricalDataToIoTHub(aggregatedVariable.Property, subEntry.Key, subEntry.Value.ToString(CultureInfo.InvariantCulture), timeStamp.AddMilliseconds(newTimeStampToSend));
-                    newTimeStampToSend += 2;
+                    newTimeStampToSend += TIME_STAMP_AMOUNT_MULTIPLIER;
                 }
 
                 SetCurrentParsingStatus = true;

@@ -131,8 +131,8 @@ namespace Garlario.IoT.Client.IC.RemoteDeployment
             while (!_cancellationTokenSource.IsCancellationRequested &&
                    await call.ResponseStream.MoveNext(_cancellationTokenSource.Token))
             {
-                var package = call.ResponseStream.Current;
-                RemoteDeploymentFeatureToggled?.Invoke(this, new ToggleRemoteDeploymentFeatureEventArgs(package.Enable));
+                var toggleMessage = call.ResponseStream.Current;
+                RemoteDeploymentFeatureToggled?.Invoke(this, new ToggleRemoteDeploymentFeatureEventArgs(toggleMessage.Enable));
             }
         }
 
