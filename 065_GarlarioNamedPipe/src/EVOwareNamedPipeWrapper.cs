@@ -971,7 +971,7 @@ namespace Garlario.NamedPipe
             numOutValues = 0;
             string CommandStr = "IsStartupReady";
             
-            string[] reply_array = ContactNamedPipe(CommandStr).Split(";".ToCharArray());
+            string[] reply_array = ContactNamedPipe(CommandStr).Split(PARAMETER_SEPARATOR.ToCharArray());
             
             if ((reply_array.Length >= 2) && (reply_array[0] == COMMAND_SUCCEEDED))
             {
@@ -1721,7 +1721,7 @@ namespace Garlario.NamedPipe
             // The booleans are written as "True"/"False". The "0" and empty field stand where the
             // other overload puts labwareAlias.
             string CommandStr = "SetBarcode" + ";" + processID + ";" + overWriteBarcodes + ";" + promptUserOnError + ";" + barcode + ";" + grid + ";" + site + ";" + positionOnSite + ";" + "0" + ";;" + labwareLabel + ";" + labwareType;
-            string[] reply_array = ContactNamedPipe(CommandStr).Split(";".ToCharArray());
+            string[] reply_array = ContactNamedPipe(CommandStr).Split(PARAMETER_SEPARATOR.ToCharArray());
             if ((reply_array.Length > 0) && (reply_array[0] == COMMAND_SUCCEEDED))
             {
                 return true;
@@ -1732,7 +1732,7 @@ namespace Garlario.NamedPipe
         public static bool SetBarcode(bool overWriteBarcodes, bool promptUserOnError, string barcode, int grid, int site, int positionOnSite, string labwareAlias, string labwareLabel, string labwareType, int processID)
         {
             string CommandStr = "SetBarcode" + ";" + processID + ";" + overWriteBarcodes + ";" + promptUserOnError + ";" + barcode + ";" + grid + ";" + site + ";" + positionOnSite + ";" + "0" + ";" + labwareAlias + ";" + labwareLabel + ";" + labwareType;
-            string[] reply_array = ContactNamedPipe(CommandStr).Split(";".ToCharArray());
+            string[] reply_array = ContactNamedPipe(CommandStr).Split(PARAMETER_SEPARATOR.ToCharArray());
             if ((reply_array.Length > 0) && (reply_array[0] == COMMAND_SUCCEEDED))
             {
                 return true;
@@ -1767,8 +1767,8 @@ namespace Garlario.NamedPipe
                 
                 Command = "GetChannelInfo" + PARAMETER_SEPARATOR + p_arm + PARAMETER_SEPARATOR + p_channel;
                 string Answer = ContactNamedPipe(Command);
-                string[] SplitAnswerArr = Answer.Split(";".ToCharArray());
-                if ((SplitAnswerArr.Length >= 14) && (SplitAnswerArr[0] == "0"))
+                string[] SplitAnswerArr = Answer.Split(PARAMETER_SEPARATOR.ToCharArray());
+                if ((SplitAnswerArr.Length >= 14) && (SplitAnswerArr[0] == COMMAND_SUCCEEDED))
                 {
                     tipType = System.Convert.ToInt32(SplitAnswerArr[1]);
                     diluterCapacity = System.Convert.ToDouble(SplitAnswerArr[3], System.Globalization.CultureInfo.InvariantCulture);
@@ -1932,7 +1932,7 @@ namespace Garlario.NamedPipe
                         if (_namedPipeClientConnection == null)
                         {
                             _namedPipeClientConnection = new Garlario.PipeComm.NamedPipes.ClientPipeConnection(PIPE_NAME);
-                            ((ClientPipeConnection)_namedPipeClientConnection).Connect();
+                            _namedPipeClientConnection.Connect();
                         }
                         
                         // write-bytes requires terminator...
@@ -2059,7 +2059,7 @@ namespace Garlario.NamedPipe
                     if (_namedPipeClientConnection == null)
                     {
                         _namedPipeClientConnection = new Garlario.PipeComm.NamedPipes.ClientPipeConnection(PIPE_NAME);
-                        ((ClientPipeConnection)_namedPipeClientConnection).Connect();
+                        _namedPipeClientConnection.Connect();
                     }
                     
                     // test for reasonable OK pipe state codes...
