@@ -103,7 +103,7 @@ namespace Garlario.LoggerWrapper
                             // 40960 KB is a 40 MB cap. Int32.MaxValue is passed as the retention
                             // days, which the OverwriteAsNeeded action does not use.
                             log.MaximumKilobytes = 40960;
-                            log.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, (int)Int32.MaxValue);
+                            log.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, Int32.MaxValue);
                         }
                         log.WriteEntry(message);
                     }

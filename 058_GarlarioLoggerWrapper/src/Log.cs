@@ -82,8 +82,8 @@ namespace Garlario.LoggerWrapper
 
             for (int i = 0; i < referencedAssemblies.Length; i++)
             {
-                assemblyName = (AssemblyName)referencedAssemblies.GetValue(i);
-                if (assemblyName.FullName.ToString().ToUpper().StartsWith(assName.ToUpper()))
+                assemblyName = referencedAssemblies[i];
+                if (assemblyName.FullName.ToUpper().StartsWith(assName.ToUpper()))
                 {
                     Assembly assembly = Assembly.Load(assemblyName);
                     return assembly;

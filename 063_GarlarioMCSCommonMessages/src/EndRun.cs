@@ -113,7 +113,7 @@ namespace Garlario.MCS.CommonMessages
                 this._system = xmlNode.SelectSingleNode("System").InnerText;
                 // Requires exactly 17 digits including milliseconds. A null provider means the
                 // current culture, and any other layout throws FormatException.
-                this._time = DateTime.ParseExact(xmlNode.SelectSingleNode("Time").InnerText, "yyyyMMddHHmmssfff", null);
+                this._time = DateTime.ParseExact(xmlNode.SelectSingleNode("Time").InnerText, Timestamp.FORMAT, null);
             }
         } // HeaderTag
     } // EndRun
