@@ -196,13 +196,13 @@ namespace Garlario.IoT.Client.UpdateModule
             var configurationFile = Path.Combine(this.ConfigurationFolder, "ParserParametersDefinition.xml");
             var success = false;
             // "N" format gives 32 hex digits with no dashes, for example "-backup-3f2a…".
-            var filename = $"-backup-{Guid.NewGuid():N}";
+            var backupSuffix = $"-backup-{Guid.NewGuid():N}";
 
             try
             {
                 if (File.Exists(configurationFile))
                 {
-                    File.Move(configurationFile, configurationFile + filename);
+                    File.Move(configurationFile, configurationFile + backupSuffix);
                 }
 
                 File.Move(Path.Combine(PendingFolder, "ParserParametersDefinition.xml"), configurationFile);
@@ -217,11 +217,11 @@ namespace Garlario.IoT.Client.UpdateModule
             {
                 // This move back expects the backup copy to exist; if no definition file existed
                 // before, there is nothing under this name.
-                File.Move(configurationFile + filename, configurationFile);
+                File.Move(configurationFile + backupSuffix, configurationFile);
             }
             else
             {
-                File.Delete(configurationFile + filename);
+                File.Delete(configurationFile + backupSuffix);
             }
 
             return success;

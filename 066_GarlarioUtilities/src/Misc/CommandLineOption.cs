@@ -69,14 +69,14 @@ namespace Garlario.Utilities.Misc
 						string argument = "";
 						// Only the text between the first and second "=" is kept, so "/a=b=c"
 						// stores "b" under "a".
-						string[] ptr = tempStr.Split("=".ToCharArray());
-						if (ptr.GetLength(0) > 1)
+						string[] nameAndArgument = tempStr.Split("=".ToCharArray());
+						if (nameAndArgument.GetLength(0) > 1)
 						{
-							argument = ptr[1];
+							argument = nameAndArgument[1];
 						}
 						// Hashtable.Add throws on a repeated option name; keys are compared
 						// case-sensitively.
-						_options.Add(ptr[0], argument);
+						_options.Add(nameAndArgument[0], argument);
 					}
 				}
 			}

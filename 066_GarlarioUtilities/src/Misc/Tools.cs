@@ -197,29 +197,29 @@ namespace Garlario.Utilities.Misc
             // The grid's column-style collection is not reordered in place. Instead a new table
             // style is built with the columns in the new order and replaces the old one, so every
             // look setting below is copied over first.
-            DataGridTableStyle dataGridTableStyle1 = new DataGridTableStyle();
+            DataGridTableStyle newTableStyle = new DataGridTableStyle();
 
-            dataGridTableStyle1.MappingName = dataGridTableStyle.MappingName;
-            dataGridTableStyle1.AllowSorting = dataGridTableStyle.AllowSorting;
-            dataGridTableStyle1.AlternatingBackColor = dataGridTableStyle.AlternatingBackColor;
-            dataGridTableStyle1.BackColor = dataGridTableStyle.BackColor;
-            dataGridTableStyle1.ColumnHeadersVisible = dataGridTableStyle.ColumnHeadersVisible;
-            dataGridTableStyle1.DataGrid = dataGridTableStyle.DataGrid;
-            dataGridTableStyle1.ForeColor = dataGridTableStyle.ForeColor;
-            dataGridTableStyle1.GridLineColor = dataGridTableStyle.GridLineColor;
-            dataGridTableStyle1.GridLineStyle = dataGridTableStyle.GridLineStyle;
-            dataGridTableStyle1.HeaderBackColor = dataGridTableStyle.HeaderBackColor;
-            dataGridTableStyle1.HeaderFont = dataGridTableStyle.HeaderFont;
-            dataGridTableStyle1.HeaderForeColor = dataGridTableStyle.HeaderForeColor;
-            dataGridTableStyle1.LinkColor = dataGridTableStyle.LinkColor;
-            dataGridTableStyle1.PreferredColumnWidth = dataGridTableStyle.PreferredColumnWidth;
-            dataGridTableStyle1.PreferredRowHeight = dataGridTableStyle.PreferredRowHeight;
-            dataGridTableStyle1.ReadOnly = dataGridTableStyle.ReadOnly;
-            dataGridTableStyle1.RowHeadersVisible = dataGridTableStyle.RowHeadersVisible;
-            dataGridTableStyle1.RowHeaderWidth = dataGridTableStyle.RowHeaderWidth;
-            dataGridTableStyle1.SelectionBackColor = dataGridTableStyle.SelectionBackColor;
-            dataGridTableStyle1.SelectionForeColor = dataGridTableStyle.SelectionForeColor;
-            dataGridTableStyle1.Site = dataGridTableStyle.Site;
+            newTableStyle.MappingName = dataGridTableStyle.MappingName;
+            newTableStyle.AllowSorting = dataGridTableStyle.AllowSorting;
+            newTableStyle.AlternatingBackColor = dataGridTableStyle.AlternatingBackColor;
+            newTableStyle.BackColor = dataGridTableStyle.BackColor;
+            newTableStyle.ColumnHeadersVisible = dataGridTableStyle.ColumnHeadersVisible;
+            newTableStyle.DataGrid = dataGridTableStyle.DataGrid;
+            newTableStyle.ForeColor = dataGridTableStyle.ForeColor;
+            newTableStyle.GridLineColor = dataGridTableStyle.GridLineColor;
+            newTableStyle.GridLineStyle = dataGridTableStyle.GridLineStyle;
+            newTableStyle.HeaderBackColor = dataGridTableStyle.HeaderBackColor;
+            newTableStyle.HeaderFont = dataGridTableStyle.HeaderFont;
+            newTableStyle.HeaderForeColor = dataGridTableStyle.HeaderForeColor;
+            newTableStyle.LinkColor = dataGridTableStyle.LinkColor;
+            newTableStyle.PreferredColumnWidth = dataGridTableStyle.PreferredColumnWidth;
+            newTableStyle.PreferredRowHeight = dataGridTableStyle.PreferredRowHeight;
+            newTableStyle.ReadOnly = dataGridTableStyle.ReadOnly;
+            newTableStyle.RowHeadersVisible = dataGridTableStyle.RowHeadersVisible;
+            newTableStyle.RowHeaderWidth = dataGridTableStyle.RowHeaderWidth;
+            newTableStyle.SelectionBackColor = dataGridTableStyle.SelectionBackColor;
+            newTableStyle.SelectionForeColor = dataGridTableStyle.SelectionForeColor;
+            newTableStyle.Site = dataGridTableStyle.Site;
 
             // Adds go in this order. Moving right, the moved column is placed after the one at
             // toCol: from 0 to 2, [a,b,c,d] becomes [b,c,a,d]. Moving left, it is placed before
@@ -227,22 +227,22 @@ namespace Garlario.Utilities.Misc
             for (int i = 0; i < dataGridTableStyle.GridColumnStyles.Count; i++)
             {
                 if (i != fromCol && fromCol < toCol)
-                    dataGridTableStyle1.GridColumnStyles.Add(dataGridTableStyle.GridColumnStyles[i]);
+                    newTableStyle.GridColumnStyles.Add(dataGridTableStyle.GridColumnStyles[i]);
 
                 if (i == toCol)
-                    dataGridTableStyle1.GridColumnStyles.Add(dataGridTableStyle.GridColumnStyles[fromCol]);
+                    newTableStyle.GridColumnStyles.Add(dataGridTableStyle.GridColumnStyles[fromCol]);
 
                 if (i != fromCol && fromCol > toCol)
-                    dataGridTableStyle1.GridColumnStyles.Add(dataGridTableStyle.GridColumnStyles[i]);
+                    newTableStyle.GridColumnStyles.Add(dataGridTableStyle.GridColumnStyles[i]);
             }
 
             // The old style is removed before the new one is added because both map the same
             // MappingName.
             dataGrid.TableStyles.Remove(dataGridTableStyle);
-            dataGrid.TableStyles.Add(dataGridTableStyle1);
+            dataGrid.TableStyles.Add(newTableStyle);
             // The ref parameter is updated so the caller's reference now points to the style the
             // grid actually uses.
-            dataGridTableStyle = dataGridTableStyle1;
+            dataGridTableStyle = newTableStyle;
         }
         /// <summary>
         /// Meant for a mouse handler. Clicks on a cell select the whole row, while clicks on

@@ -92,15 +92,15 @@ namespace Garlario.Utilities.Xml
             string xpath, string defaultValue)
         {
             // An element that exists but has no text yields an empty string, not defaultValue.
-            XmlNode ndz = SelectSingleNode(xpath);
+            XmlNode node = SelectSingleNode(xpath);
             string result = String.Empty;
-            if (ndz == null)
+            if (node == null)
             {
                 result = defaultValue;
             }
             else
             {
-                result = ndz.InnerText;
+                result = node.InnerText;
             }
 
             return result;
@@ -200,13 +200,13 @@ namespace Garlario.Utilities.Xml
                     // an error.
                     foreach (XmlSchemaObject inc in myschema.Includes)
                     {
-                        XmlSchemaInclude dd = (XmlSchemaInclude)inc;
+                        XmlSchemaInclude schemaInclude = (XmlSchemaInclude)inc;
                         // An include location is taken as relative to the main schema's folder,
                         // e.g. "schemas\main.xsd" with "types.xsd" gives "schemas\types.xsd".
-                        dd.SchemaLocation = Path.GetDirectoryName(_xsd) + Path.DirectorySeparatorChar + dd.SchemaLocation;
-                        Log.LogDebug("Loading current schema include location " + dd.SchemaLocation);
-                        FileStream ss2 = new FileStream(dd.SchemaLocation, FileMode.Open, FileAccess.Read);
-                        XmlSchema myinclude = XmlSchema.Read(ss2, null);
+                        schemaInclude.SchemaLocation = Path.GetDirectoryName(_xsd) + Path.DirectorySeparatorChar + schemaInclude.SchemaLocation;
+                        Log.LogDebug("Loading current schema include location " + schemaInclude.SchemaLocation);
+                        FileStream includeStream = new FileStream(schemaInclude.SchemaLocation, FileMode.Open, FileAccess.Read);
+                        XmlSchema myinclude = XmlSchema.Read(includeStream, null);
                         xss.Add(myinclude);
                     }
 
