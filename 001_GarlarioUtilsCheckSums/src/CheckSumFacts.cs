@@ -92,19 +92,19 @@ namespace Garlario.Utils.CheckSums
 
 		private uint FileChecksum(FileStream stFile, out uint originalChecksum)
 		{
-			StreamReader sw = null;
+			StreamReader srFile = null;
 			uint calculatedChecksum = 0;
 			originalChecksum = uint.MaxValue;
 
 			try
 			{
 				stFile.Seek(0,SeekOrigin.Begin);
-				sw = new StreamReader(stFile,true);
+				srFile = new StreamReader(stFile,true);
 				originalChecksum = 0;
 				string ln;
-				while (sw.Peek() > -1)
+				while (srFile.Peek() > -1)
 				{
-					ln = sw.ReadLine();
+					ln = srFile.ReadLine();
 					// Checksum lines are skipped when summing; if there are several, the last one
 					// wins.
 					if (ln.StartsWith(":"))
@@ -120,7 +120,7 @@ namespace Garlario.Utils.CheckSums
 			}
 			finally // make sure to close StreamReader (even if there is an ecception)
 			{
-				if (null!=sw) sw.Close();
+				if (null!=srFile) srFile.Close();
 			}
 
 			return calculatedChecksum;
@@ -161,20 +161,20 @@ namespace Garlario.Utils.CheckSums
 		public bool PatchFile()
 		{
 			bool ok = false;
-			StreamReader sw = null;
-			StreamWriter ws = null;
+			StreamReader srFile = null;
+			StreamWriter swFile = null;
 			StringWriter sb = new StringWriter();
 
 			uint calculatedChecksum = 0;
 			uint originalChecksum=uint.MaxValue;
 			try
 			{
-				sw = new StreamReader(m_fileName,Encoding.Default,true);
+				srFile = new StreamReader(m_fileName,Encoding.Default,true);
 				originalChecksum = uint.MaxValue;
 				string ln;
-				while (sw.Peek() > -1)
+				while (srFile.Peek() > -1)
 				{
-					ln = sw.ReadLine();
+					ln = srFile.ReadLine();
 					// Every ':' line is dropped and not summed, matching verification.
 					if (ln.StartsWith(":"))
 					{
@@ -188,20 +188,20 @@ namespace Garlario.Utils.CheckSums
 				}
 				// Read before closing so the rewrite keeps any encoding detected from a byte order
 				// mark.
-				Encoding enc = sw.CurrentEncoding;
-				sw.Close();
-				sw = null;
+				Encoding enc = srFile.CurrentEncoding;
+				srFile.Close();
+				srFile = null;
 
-				ws = new StreamWriter(m_fileName,false,enc); 
-				ws.Write(sb.ToString());
+				swFile = new StreamWriter(m_fileName,false,enc); 
+				swFile.Write(sb.ToString());
 				// The new checksum always goes on the last line, after all the kept content.
-				ws.WriteLine(":{0:d12}",calculatedChecksum);
+				swFile.WriteLine(":{0:d12}",calculatedChecksum);
 				ok = true;
 			}
 			finally
 			{
-				if (null!=sw) sw.Close();
-				if (null!=ws) ws.Close();
+				if (null!=srFile) srFile.Close();
+				if (null!=swFile) swFile.Close();
 			}
 			return ok;
 		}

@@ -64,7 +64,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
         /// Returns null when the key or value is missing, or on disposed, IO or access errors;
         /// other errors are logged and also give null.
         /// </summary>
-        private object GetRegistryKey(RegistryKey root, string key, string path)
+        private object GetRegistryValue(RegistryKey root, string key, string valueName)
         {
             object result = null;
             try
@@ -72,7 +72,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
                 RegistryKey rk = root.OpenSubKey(key);
                 if (rk != null)
                 {
-                    result = rk.GetValue(path);
+                    result = rk.GetValue(valueName);
                     rk.Close();
                 }
             }
@@ -193,7 +193,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
         {
             string iniPath = string.Empty;
 
-            string path = GetRegistryKey(Registry.CurrentUser, @"SOFTWARE\Wow6432Node\GARLARIO\EVOware", "EVOwareData") as string;
+            string path = GetRegistryValue(Registry.CurrentUser, @"SOFTWARE\Wow6432Node\GARLARIO\EVOware", "EVOwareData") as string;
             if (path != null)
             {
                 iniPath = path;
@@ -201,7 +201,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
                     return iniPath;
             }
 
-            path = GetRegistryKey(Registry.LocalMachine, @"SOFTWARE\Wow6432Node\GARLARIO\EVOware", "EVOwareData") as string;
+            path = GetRegistryValue(Registry.LocalMachine, @"SOFTWARE\Wow6432Node\GARLARIO\EVOware", "EVOwareData") as string;
             if (path != null)
             {
                 iniPath = path;
@@ -209,7 +209,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
                     return iniPath;
             }
 
-            path = GetRegistryKey(Registry.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "AppData") as string;
+            path = GetRegistryValue(Registry.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "AppData") as string;
             if (path != null)
             {
                 iniPath = path + @"\GARLARIO\VisionX";
@@ -217,7 +217,7 @@ namespace Garlario.IoT.Client.ConfigurationManagement
                     return iniPath;
             }
 
-            path = GetRegistryKey(Registry.LocalMachine, @"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "Common AppData") as string;
+            path = GetRegistryValue(Registry.LocalMachine, @"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "Common AppData") as string;
             if (path != null)
             {
                 iniPath = path + @"\GARLARIO\VisionX";

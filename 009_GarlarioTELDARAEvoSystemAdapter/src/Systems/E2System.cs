@@ -256,7 +256,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
         public ReturnParameter Logoff()
         {
             ReturnParameter returnPar = null;
-            string test = string.Empty;
+            string resultStr = string.Empty;
             string comment = string.Empty;
             string exceptionString = string.Empty;
 
@@ -285,8 +285,8 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
                     evoResult = EvoConstants.TestResultType.ERROR;
                 }
             }
-            // test, comment and exceptionString stay empty; only evoResult carries information.
-            returnPar = new ReturnParameter(evoResult, test, comment, exceptionString);
+            // resultStr, comment and exceptionString stay empty; only evoResult carries information.
+            returnPar = new ReturnParameter(evoResult, resultStr, comment, exceptionString);
             return returnPar;
         }
 
@@ -296,7 +296,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
         public ReturnParameter Shutdown()
         {
             ReturnParameter returnPar = null;
-            string test = string.Empty;
+            string resultStr = string.Empty;
             string comment = string.Empty;
             string exceptionString = string.Empty;
 
@@ -357,7 +357,7 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Systems
             }
 
 
-            returnPar = new ReturnParameter(evoResult, test, comment, exceptionString);
+            returnPar = new ReturnParameter(evoResult, resultStr, comment, exceptionString);
             return returnPar;
         }
 

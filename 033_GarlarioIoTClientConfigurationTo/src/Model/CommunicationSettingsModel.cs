@@ -186,10 +186,10 @@ internal class CommunicationSettingsModel : ModelBase, ICommunicationSettingsMod
     {
         var proxyPassword = UseProxyAuthentication ? ProxyPassword : string.Empty;
         var proxyUsername = UseProxyAuthentication ? ProxyUsername : string.Empty;
-        var fString = UseProxyServer ? ProxyAddress : string.Empty;
-        var sPort = UseProxyServer ? ProxyPort : string.Empty;
+        var proxyAddress = UseProxyServer ? ProxyAddress : string.Empty;
+        var proxyPort = UseProxyServer ? ProxyPort : string.Empty;
         _loggingChannel.Log(() => "Successfully serialized proxy settings.");
-        return new StringBuilder().Append(fString).Append(sPort).Append(proxyUsername).Append(proxyPassword)
+        return new StringBuilder().Append(proxyAddress).Append(proxyPort).Append(proxyUsername).Append(proxyPassword)
             .ToString();
     }
 
@@ -217,10 +217,10 @@ internal class CommunicationSettingsModel : ModelBase, ICommunicationSettingsMod
         }
 
         // Compute the hash of the fileStream.  
-        using var hex = SHA256.Create();
+        using var sha256 = SHA256.Create();
         using var fileStream = File.OpenRead(filePath);
         // The raw hash bytes are decoded as text; this is only used for an equality comparison.
-        return Encoding.Default.GetString(hex.ComputeHash(fileStream));
+        return Encoding.Default.GetString(sha256.ComputeHash(fileStream));
     }
 
     private void ValidateSslCertificate()
