@@ -106,16 +106,25 @@ namespace Garlario.IoT.Client.ConfigurationManagement
 
         public string GetMessageByTypeAndField(string type, string field)
         {
-            var message = Messages.OrderByDescending(d => long.TryParse(d.Id, out long n) ? n : long.MinValue).ThenByDescending(d => d.Id).FirstOrDefault(d => d.Type == type && d.Payload.ContainsKey(field));
+            var message = MessagesLatestFirst().FirstOrDefault(d => d.Type == type && d.Payload.ContainsKey(field));
 
             return message?.Payload.FirstOrDefault(f => f.Key == field).Value;
         }
 
         public string GetLastMessageIdForType(MessageType type)
         {
-            var message = Messages.OrderByDescending(d => long.TryParse(d.Id, out long n) ? n : long.MinValue).ThenByDescending(d => d.Id).FirstOrDefault(d => d.Type == type.ToString());
+            var message = MessagesLatestFirst().FirstOrDefault(d => d.Type == type.ToString());
 
             return message?.Id;
+        }
+
+        /// <summary>
+        /// Numeric ids are compared as numbers, so "10" comes before "9"; other ids follow in
+        /// descending string order.
+        /// </summary>
+        private IEnumerable<INotificationMessage> MessagesLatestFirst()
+        {
+            return Messages.OrderByDescending(d => long.TryParse(d.Id, out long n) ? n : long.MinValue).ThenByDescending(d => d.Id);
         }
 
         public void Delete(string id)
