@@ -35,13 +35,13 @@ namespace Garlario.Utilities.Gui
 			// host program's attributes rather than this library's.
 			_assembly = Assembly.GetCallingAssembly();
 
-			uilblTitle.Text = ReadAttribute(typeof(AssemblyTitleAttribute)) == null ? String.Empty : ((AssemblyTitleAttribute)ReadAttribute(typeof(AssemblyTitleAttribute))).Title;
-			uilblDescription.Text = ReadAttribute(typeof(AssemblyDescriptionAttribute)) == null ? String.Empty : ((AssemblyDescriptionAttribute)ReadAttribute(typeof(AssemblyDescriptionAttribute))).Description;
+			uilblTitle.Text = (ReadAttribute(typeof(AssemblyTitleAttribute)) as AssemblyTitleAttribute)?.Title ?? String.Empty;
+			uilblDescription.Text = (ReadAttribute(typeof(AssemblyDescriptionAttribute)) as AssemblyDescriptionAttribute)?.Description ?? String.Empty;
 			string[] sections = _assembly.FullName.Split(",".ToCharArray());
 			string[] sl1Version = sections[1].Split("=".ToCharArray());
 			uilblVersion.Text = "Version: " + sl1Version[1];
 
-			uilblCopyRight.Text = ReadAttribute(typeof(AssemblyCopyrightAttribute)) == null ? String.Empty : ((AssemblyCopyrightAttribute)ReadAttribute(typeof(AssemblyCopyrightAttribute))).Copyright;
+			uilblCopyRight.Text = (ReadAttribute(typeof(AssemblyCopyrightAttribute)) as AssemblyCopyrightAttribute)?.Copyright ?? String.Empty;
 
 			// Replaces the designer caption with the running program's product name.
 			Text = Application.ProductName + " version info";
