@@ -227,18 +227,18 @@ namespace Garlario.IoT.Client.CloudConnection.Common
         {
             lock (_dataStoreLockObject)
             {
-            var doesMessageExist = CheckIfMessageExistInDataStore(message, type, out var currentlyAvailableData);
+                var doesMessageExist = CheckIfMessageExistInDataStore(message, type, out var currentlyAvailableData);
 
-            if (!doesMessageExist)
-            {
-                return false;
-            }
+                if (!doesMessageExist)
+                {
+                    return false;
+                }
 
-            currentlyAvailableData.RemoveAll(x => x.Payload.ResourceId.Equals(message.Payload.ResourceId));
+                currentlyAvailableData.RemoveAll(x => x.Payload.ResourceId.Equals(message.Payload.ResourceId));
 
-            ClearDataStoreFile(type);
-            SaveMessageToDataStore(currentlyAvailableData, type);
-            return true;
+                ClearDataStoreFile(type);
+                SaveMessageToDataStore(currentlyAvailableData, type);
+                return true;
             }
         }
 
