@@ -118,7 +118,6 @@ namespace Garlario.IoT.Client.LiveData.Tests
             }
         }
 
-
         [Fact]
         public void WcfCallbacksReachTheHubThroughThePipe()
         {

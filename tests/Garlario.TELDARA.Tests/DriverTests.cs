@@ -127,6 +127,12 @@ namespace Garlario.TELDARA.Tests
             }
         }
 
+        /// <summary>A further client of the system adapter, in a session of its own.</summary>
+        public ISystemAdapter NewClient()
+        {
+            return _adapterFactory.CreateChannel();
+        }
+
         public bool Quit()
         {
             Send("quit");
@@ -206,15 +212,12 @@ namespace Garlario.TELDARA.Tests
         {
             _fixture.Evoware.Send("beginrun Second");
             Assert.NotNull(_fixture.Subscriber.WaitFor<Run>(r => r.ActualSystemState == SystemState.RUNNING));
-            var factory = new ChannelFactory<ISystemAdapter>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://localhost:8739/Garlario.TELDARA/SystemAdapter"));
             try
             {
-                Assert.StartsWith("Run ", factory.CreateChannel().GetRun().Name);
+                Assert.StartsWith("Run ", _fixture.Evoware.NewClient().GetRun().Name);
             }
             finally
             {
-                factory.Abort();
                 _fixture.Evoware.Send("endrun");
             }
         }
