@@ -15,8 +15,9 @@ namespace IoT.Client.PreRequisitesInstaller
         private const string AspNetCoreExeName = "aspnetcore-runtime-6.0.25-win-x64.exe";
         private const string WindowsDesktopRuntimeExeName = "windowsdesktop-runtime-6.0.25-win-x64.exe";
         /// <summary>
-        /// Compared with System.Version, so "6.0.25.23523" means build 25, revision 23523; any
-        /// entry with a higher component at the first difference counts as satisfying it.
+        /// Compared with System.Version, so "6.0.25.23523" means build 25, revision 23523; an
+        /// entry of the same major version with a higher component at the first difference counts
+        /// as satisfying it. Runtimes of another major version install side by side and don't.
         /// </summary>
         private readonly string AspNetCoreRuntimeVersion = "6.0.25.23523";
         private readonly string WindowsDesktopRuntimeVersion = "6.0.25.33020";
@@ -77,7 +78,7 @@ namespace IoT.Client.PreRequisitesInstaller
 
                                     // The first entry at or above the required version ends the
                                     // search; entries that fail to parse are logged and skipped.
-                                    if (version.CompareTo(new Version(AspNetCoreRuntimeVersion)) >= 0)
+                                    if (version.Major == new Version(AspNetCoreRuntimeVersion).Major && version.CompareTo(new Version(AspNetCoreRuntimeVersion)) >= 0)
                                     {
                                         Log(string.Format("ASP.NET Core Runtime version: {0} found in registry.",
                                             version));
@@ -120,11 +121,12 @@ namespace IoT.Client.PreRequisitesInstaller
                 {
                     if (desktopRuntimeRegistryKey != null)
                     {
-                        // Here versions are value names, not subkeys; e.g. "6.0.26" parses to
-                        // 6.0.26 and passes, since a missing revision compares as lower only when
-                        // the other parts are equal.
+                        // Here versions are value names, not subkeys, in the three-part form, e.g.
+                        // "6.0.25"; so they are compared with the first three parts of the
+                        // requirement.
                         var availableVersions = desktopRuntimeRegistryKey.GetValueNames();
-                        var desktopRuntimeVersion = new Version(WindowsDesktopRuntimeVersion);
+                        var requiredVersion = new Version(WindowsDesktopRuntimeVersion);
+                        var desktopRuntimeVersion = new Version(requiredVersion.Major, requiredVersion.Minor, requiredVersion.Build);
 
 
                         foreach (var availableVersion in availableVersions)
@@ -133,7 +135,7 @@ namespace IoT.Client.PreRequisitesInstaller
                             {
                                 var version = new Version(availableVersion);
 
-                                if (version.CompareTo(desktopRuntimeVersion) >= 0)
+                                if (version.Major == desktopRuntimeVersion.Major && version.CompareTo(desktopRuntimeVersion) >= 0)
                                 {
                                     Log(string.Format(".NET Desktop Runtime version: {0} found in registry.", version));
                                     Log("No need to install .NET Desktop Runtime version: " +

@@ -42,7 +42,8 @@ namespace IoT.Client.PreRequisitesInstaller.Tests
         public void RuntimesPresentInstallsNothing()
         {
             SetAspNetCore("6.0.25.23523");
-            SetSharedFx("Microsoft.WindowsDesktop.App", "6.0.36");
+            // the installer's own runtime, as the registry lists it: three parts
+            SetSharedFx("Microsoft.WindowsDesktop.App", "6.0.25");
 
             var log = Run(out var exitCode, out _);
 
@@ -73,6 +74,7 @@ namespace IoT.Client.PreRequisitesInstaller.Tests
             SetAspNetCore("6.0.25.23523");
             SetSharedFx("Microsoft.NETCore.App", "8.0.0");
             SetSharedFx("Microsoft.WindowsDesktop.App", "6.0.20");
+            SetSharedFx("Microsoft.WindowsDesktop.App", "8.0.0");
 
             var log = Run(out var exitCode, out var stdErr);
 
@@ -82,6 +84,17 @@ namespace IoT.Client.PreRequisitesInstaller.Tests
             Assert.DoesNotContain("Installation process of", log);
             Assert.NotEqual(0, exitCode);
             Assert.Contains("Win32Exception", stdErr);
+        }
+
+        [Fact]
+        public void OnlyANewerMajorAspNetCoreRuntimeStartsItsInstaller()
+        {
+            SetAspNetCore("8.0.11.24521");
+
+            var log = Run(out _, out _);
+
+            Assert.DoesNotContain("No need to install ASP.NET Core Runtime", log);
+            Assert.Contains("Start installation of: " + InstallerPath("aspnetcore-runtime-6.0.25-win-x64.exe") + ".", log);
         }
 
         private static void SetAspNetCore(string packageVersion)
