@@ -905,8 +905,16 @@ namespace EvoInstrument
 						// Get message from queue
 						FACTSMsg Msg = (FACTSMsg)SyncMsgQueue.Dequeue();
 
-						// Parse the message and call the right instrument function
-						Msg.PreExecute();
+						// Parse the message and call the right instrument function. A failing
+						// message is reported, and the loop goes on with the next one.
+						try
+						{
+							Msg.PreExecute();
+						}
+						catch(Exception e) when (!(e is ThreadAbortException))
+						{
+							instr.WriteToReportFile("MCSToInstrument::CheckMsgQueue Exception: " + e.Message);
+						}
 					}
 					else
 					{

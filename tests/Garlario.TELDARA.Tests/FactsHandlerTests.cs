@@ -18,6 +18,8 @@ namespace Garlario.TELDARA.Tests
 
         public override int ExecuteMacro(FACTSMsg msg, ExecutionData exeData, int duration, string processName, int processId, string macroId)
         {
+            if (exeData.Macro == "Other")
+                throw new InvalidOperationException("The module does not answer.");
             LastExecution = exeData;
             SendFeedback(msg, exeData.PID, exeData.Macro == "Mix" ? FBState.FB_OK_AND_COMPLETED : FBState.FB_Error);
             return 0;
@@ -86,6 +88,15 @@ namespace Garlario.TELDARA.Tests
         public void MalformedMessageIsAnsweredAtOnce()
         {
             Assert.Contains("<InvalidMessage>", Ask("FACTS_ModuleGetDuration", "<FACTS_ModuleGetDuration><Macro>Mix", "InvalidMessage"));
+        }
+
+        [Fact]
+        public void MessagesAfterAMacroThatThrowsAreStillAnswered()
+        {
+            // ExecuteIt hands the driver's exception on to the message queue.
+            _host.Post(CallName, "FACTS_ModuleExecuteIt", "<FACTS_ModuleExecuteIt><ExecutionString>Other()</ExecutionString><PID>7</PID><Duration>0</Duration><ProcessName></ProcessName><ProcessID>7</ProcessID><MacroID></MacroID></FACTS_ModuleExecuteIt>");
+            string ask = "<FACTS_ModuleGetProfileString><Section>Module</Section><Key>CallName</Key><Default>fallback</Default></FACTS_ModuleGetProfileString>";
+            Assert.Contains("<Result>" + CallName + "</Result>", Ask("FACTS_ModuleGetProfileString", ask, "FACTS_ModuleGetProfileStringResult"));
         }
 
         [Fact]
