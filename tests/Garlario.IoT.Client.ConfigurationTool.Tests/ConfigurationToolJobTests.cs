@@ -258,6 +258,10 @@ namespace Garlario.IoT.Client.ConfigurationTool.Tests
                 Assert.Equal((true, ObfuscationModes.Mask, "U-XX"),
                     (reloaded.ViewModels["User"].IsObfuscationSelected, reloaded.ViewModels["User"].ObfuscationMode, reloaded.ViewModels["User"].Mask));
                 Assert.False(reloaded.ViewModels["RunName"].IsObfuscationSelected);
+
+                // turning masking off again is a change that can be saved
+                reloaded.IsObfuscationEnabled = false;
+                Assert.True(stored.Resolve<MainViewModel>().OkButtonIsEnabled);
             }
         }
 

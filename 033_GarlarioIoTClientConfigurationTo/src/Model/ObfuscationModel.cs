@@ -49,11 +49,11 @@ namespace Garlario.IoT.Client.ConfigurationTool.Model
 
         public bool IsDataChange()
         {
-            var hasChanges = false;
+            // Turning masking on or off is a change by itself; the selections are compared only
+            // while masking is enabled.
+            var hasChanges = !JToken.DeepEquals(SelectedSerializedObfuscation[IS_OBFUSCATION_ENABLED], Serialize()[IS_OBFUSCATION_ENABLED]);
 
-            // Changes are reported only while masking is enabled. Disabling masking therefore
-            // never counts as a change here.
-            if (Serialize()[IS_OBFUSCATION_ENABLED]?.ToString() == true.ToString(CultureInfo.InvariantCulture))
+            if (!hasChanges && Serialize()[IS_OBFUSCATION_ENABLED]?.ToString() == true.ToString(CultureInfo.InvariantCulture))
             {
                 hasChanges = !JToken.DeepEquals(SelectedSerializedObfuscation[VIEW_MODELS], Serialize()[VIEW_MODELS]);
             }
