@@ -208,6 +208,26 @@ namespace Garlario.IoT.Client.Update.Tests
         }
 
         [Fact]
+        public void Versionfix_argument_undoes_the_obfuscation_fix_around_settings_already_in_place()
+        {
+            using (UpdateTestHost.SetPathsAside())
+            using (var workingDirectory = new UpdaterWorkingDirectory())
+            {
+                // the fix keeps the settings in place; setting their permissions fails under Mono,
+                // so the fix is undone
+                WriteFile(Path.Combine(UpdateTestHost.Garlario, "DataStore_Backup", "IoT-Client", "IoT.Client.Parser.Contracts", "IObfuscationConfiguration", "IObfuscationConfiguration"), "backup");
+                var settings = WriteFile(Path.Combine(UpdateTestHost.DataStore, "IoT.Client.Parser.Contracts", "IObfuscationConfiguration", "IObfuscationConfiguration"), "current");
+                Directory.CreateDirectory(Path.Combine(UpdateTestHost.Garlario, "IoT Client_Backup"));
+
+                var (exitCode, output) = UpdateTestHost.RunUpdater(workingDirectory.Folder, "versionfix");
+
+                Assert.True(exitCode == 0, output);
+                Assert.Equal("current", File.ReadAllText(settings));
+                Assert.DoesNotContain("Cannot undo failed fix", File.ReadAllText(UpdaterLog));
+            }
+        }
+
+        [Fact]
         public void Updateupdaterappfolder_argument_replaces_the_updater_and_marks_it_completed()
         {
             using (UpdateTestHost.SetPathsAside())

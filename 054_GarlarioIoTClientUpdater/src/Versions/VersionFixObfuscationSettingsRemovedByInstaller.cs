@@ -80,8 +80,11 @@ namespace Garlario.IoT.Client.Updater.Versions
             }
             else
             {
-                // An existing target is kept as is; it is never replaced by the backup.
+                // An existing target is kept as is; it is never replaced by the backup. Its folders
+                // exist too, so Undo leaves all three.
                 _targetFileExisted = true;
+                _targetParserContractsFolderExisted = true;
+                _targetObfuscationFolderExisted = true;
             }
 
             return true;
