@@ -213,10 +213,9 @@ namespace Garlario.IoT.Client.UpdateModule
                 _loggingChannel.LogException(() =>  "Cannot update definition file" , exception );
             }
 
-            if (success == false)
+            // If no definition file existed before, there is no backup copy to move back.
+            if (success == false && File.Exists(configurationFile + backupSuffix))
             {
-                // This move back expects the backup copy to exist; if no definition file existed
-                // before, there is nothing under this name.
                 File.Move(configurationFile + backupSuffix, configurationFile);
             }
             else
@@ -487,10 +486,9 @@ namespace Garlario.IoT.Client.UpdateModule
             catch (Exception e)
             {
                 _loggingChannel.LogException(() => "Can not move file " + sourcePath + " to " + newPath, e);
+                return false;
             }
 
-            // Returns true even when the move threw, so a failed move still counts as successful
-            // in UpdateFiles.
             return true;
         }
 
