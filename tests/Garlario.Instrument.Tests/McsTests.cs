@@ -106,7 +106,10 @@ namespace Garlario.Instrument.Tests
                 "<EvowareApiMessageFilter><Barcode>" +
                 "<Cancel Visible='true' Type='Normal'/><Enter Visible='true' Type='Default'/><Help Visible='false'/>" +
                 "<Overwrite Visible='true' Type='Normal'/><Retry Visible='true' Type='Automatic' AutomatedResponses='1'/>" +
-                "</Barcode></EvowareApiMessageFilter>");
+                "</Barcode>" +
+                "<MessageBox><Code>Lid open</Code><Buttons><Yes Visible='false'/><No Visible='true' Type='Normal'/></Buttons></MessageBox>" +
+                "<MessageBox><Code>Tips empty</Code><Buttons><Yes Visible='true' Type='Normal'/><No Visible='false'/></Buttons></MessageBox>" +
+                "</EvowareApiMessageFilter>");
             Interface.Instance.SchemaLocationProvider.SchemaLocation = schemas;
             Interface.Instance.SchemaLocationProvider.UseXMLValidating = false;
 
@@ -133,6 +136,10 @@ namespace Garlario.Instrument.Tests
                 Assert.NotNull(response);
                 Assert.Equal(ErrorResponseOption.Retry, response.ErrorOption);
                 Assert.Equal(question.MsgID, response.OriginMsgGuid);
+
+                // message boxes are filtered by their code
+                Assert.Equal(new[] { "No" }, new MsgBox(new XmlMsgMessageBox("Yes", "No", "", "Door", "Lid open")).Buttons.Select(b => b.Label));
+                Assert.Equal(new[] { "Yes" }, new MsgBox(new XmlMsgMessageBox("Yes", "No", "", "Tips", "Tips empty")).Buttons.Select(b => b.Label));
             }
             finally
             {

@@ -95,8 +95,7 @@ namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 	}
 
 		/// <summary>
-		/// The filter is looked up per message code, not per type. The Buttons cache is still keyed
-		/// by type, so the first MsgBox read decides the filter for all codes.
+		/// The filter is looked up, and cached, per message code, not per type.
 		/// </summary>
 		protected override string ButtonsXpathExpression
 		{

@@ -43,10 +43,10 @@ namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 		#region Members
 
         /// <summary>
-        /// Static cache, one entry per question type: the filter file is read once per type per
-        /// process.
+        /// Static cache, one entry per filter path (per question type, and per code for a message
+        /// box): the filter file is read once per entry per process.
         /// </summary>
-        private static Dictionary<Type, Button[]> _messageButtonConfigHash = new Dictionary<Type, Button[]>();
+        private static Dictionary<string, Button[]> _messageButtonConfigHash = new Dictionary<string, Button[]>();
 
 	    private Button[] _buttons;
 		// Set once this instance's buttons got the filter configuration, so later reads of
@@ -298,7 +298,7 @@ namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 			get
 			{
 				
-				if(!_messageButtonConfigHash.ContainsKey(GetType()))
+				if(!_messageButtonConfigHash.ContainsKey(ButtonsXpathExpression))
 				{
 					
 					#region read new filter
@@ -361,14 +361,14 @@ namespace Garlario.MCS.Messages.Standard.EVOware.Error.Question
 					// bad filter file is not retried until the process restarts.
 					// A copy is cached, so what this instance's AutomaticlyRespond counts down
 					// does not lower the value later instances copy.
-					_messageButtonConfigHash[GetType()] = Array.ConvertAll(_buttons, b => new Button(b.Label, b.ResponseOption)
+					_messageButtonConfigHash[ButtonsXpathExpression] = Array.ConvertAll(_buttons, b => new Button(b.Label, b.ResponseOption)
 						{ Visible = b.Visible, Type = b.Type, AutomatedResponses = b.AutomatedResponses });
 					#endregion
 				}
 				else if (!_buttonsFiltered)
 				{
                     // overwrite default button config with configured values
-					Button[] buttons = _messageButtonConfigHash[GetType()];
+					Button[] buttons = _messageButtonConfigHash[ButtonsXpathExpression];
 					// Visible, Type and AutomatedResponses are copied over from the cached configuration.
 					for(int i=0 ; i < _buttons.Length && i < buttons.Length ; i++)
 					{
