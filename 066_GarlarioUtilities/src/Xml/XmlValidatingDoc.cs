@@ -119,7 +119,7 @@ namespace Garlario.Utilities.Xml
             // On failure the warning is logged and an empty string is returned.
             try
             {
-                FileInfo fi = new FileInfo(new Uri(Assembly.GetAssembly(type).CodeBase).AbsolutePath);
+                FileInfo fi = new FileInfo(new Uri(Assembly.GetAssembly(type).CodeBase).LocalPath);
                 AssemblyPath = fi.DirectoryName;
             }
             catch (Exception e)
@@ -202,8 +202,9 @@ namespace Garlario.Utilities.Xml
                     {
                         XmlSchemaInclude schemaInclude = (XmlSchemaInclude)inc;
                         // An include location is taken as relative to the main schema's folder,
-                        // e.g. "schemas\main.xsd" with "types.xsd" gives "schemas\types.xsd".
-                        schemaInclude.SchemaLocation = Path.GetDirectoryName(_xsd) + Path.DirectorySeparatorChar + schemaInclude.SchemaLocation;
+                        // e.g. "schemas\main.xsd" with "types.xsd" gives "schemas\types.xsd", and
+                        // "main.xsd" gives "types.xsd".
+                        schemaInclude.SchemaLocation = Path.Combine(Path.GetDirectoryName(_xsd), schemaInclude.SchemaLocation);
                         Log.LogDebug("Loading current schema include location " + schemaInclude.SchemaLocation);
                         FileStream includeStream = new FileStream(schemaInclude.SchemaLocation, FileMode.Open, FileAccess.Read);
                         XmlSchema myinclude = XmlSchema.Read(includeStream, null);
