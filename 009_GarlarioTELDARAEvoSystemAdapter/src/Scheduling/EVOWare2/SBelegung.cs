@@ -20,14 +20,15 @@ namespace Garlario.TELDARA.EvoSystemAdapter.Scheduling.EVOWare2 {
 			_eintrag = eintrag;
 			_execute = execute;
 
-			// Eintrag must have the form name#runId[.suffix], for example "Mix#12.3", which gives
-			// ProcessName "Mix" and ProcessRunId 12. A missing '#' throws
-			// IndexOutOfRangeException, and a non-numeric or out-of-range run id throws from
-			// Convert.ToInt16.
+			// Eintrag has the form name#runId[.suffix], for example "Mix#12.3", which gives
+			// ProcessName "Mix" and ProcessRunId 12. An empty entry, or one without '#', keeps run
+			// id 0; a non-numeric or out-of-range run id throws from Convert.ToInt16.
 			String[] pidSplit = this.Eintrag.Split(new Char[] { '#' });
 			this._processName = pidSplit[0];
-			String[] pidSplit2 = pidSplit[1].Split(new Char[] { '.' });
-			this._processRunId = Convert.ToInt16(pidSplit2[0]);
+			if (pidSplit.Length > 1) {
+				String[] pidSplit2 = pidSplit[1].Split(new Char[] { '.' });
+				this._processRunId = Convert.ToInt16(pidSplit2[0]);
+			}
 		}
 
 		public int Start {
