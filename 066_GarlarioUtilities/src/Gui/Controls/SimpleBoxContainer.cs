@@ -83,6 +83,7 @@ namespace Garlario.Utilities.Gui.Controls
             set
             {
                 _percentage = value;
+                this.Invalidate(true);
             }
         }
 
@@ -306,6 +307,20 @@ namespace Garlario.Utilities.Gui.Controls
             base.OnSizeChanged (e);
         }
 
+        protected override void OnInvalidated(InvalidateEventArgs e)
+        {
+            // The setters invalidate after a change of appearance, so the buffer and the
+            // gradient brushes are built anew on the next paint.
+            if(_backBuffer != null)
+            {
+                _backBuffer.Dispose();
+                _backBuffer = null;
+            }
+            _previousRectangle = Rectangle.Empty;
+
+            base.OnInvalidated(e);
+        }
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
             System.Windows.Forms.Form form = this.FindForm();
@@ -330,7 +345,7 @@ namespace Garlario.Utilities.Gui.Controls
 					Rectangle lowerRect = this.ClientRectangle;
 
 					// The gradient brushes are tied to the rectangles they were built for, so they
-					// are rebuilt only when the client size changes.
+					// are rebuilt only when the client size changes or the control was invalidated.
 					bool resetBrush = (this.ClientRectangle.Height != _previousRectangle.Height || this.ClientRectangle.Width != _previousRectangle.Width) ? true : false;
 
                     if(_percentage > 0)
@@ -437,7 +452,8 @@ namespace Garlario.Utilities.Gui.Controls
 
 				doubleBuffer.Dispose();
 			}
-			// Outside design mode the stored image is reused until a resize discards it.
+			// Outside design mode the stored image is reused until a resize or an invalidation
+			// discards it.
 			e.Graphics.DrawImageUnscaled(_backBuffer, 0, 0);
 
             // redraw the controls if they are transparent
