@@ -60,6 +60,7 @@ namespace IoT.Client.PreRequisitesInstaller
                     if (aspNetRegistryKey != null)
                     {
                         var subKeyNames = aspNetRegistryKey.GetSubKeyNames();
+                        var aspNetCoreRuntimeVersion = new Version(AspNetCoreRuntimeVersion);
 
                         foreach (var subKeyName in subKeyNames)
                         {
@@ -78,7 +79,7 @@ namespace IoT.Client.PreRequisitesInstaller
 
                                     // The first entry at or above the required version ends the
                                     // search; entries that fail to parse are logged and skipped.
-                                    if (version.Major == new Version(AspNetCoreRuntimeVersion).Major && version.CompareTo(new Version(AspNetCoreRuntimeVersion)) >= 0)
+                                    if (version.Major == aspNetCoreRuntimeVersion.Major && version.CompareTo(aspNetCoreRuntimeVersion) >= 0)
                                     {
                                         Log(string.Format("ASP.NET Core Runtime version: {0} found in registry.",
                                             version));

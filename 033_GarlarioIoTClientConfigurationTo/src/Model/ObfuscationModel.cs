@@ -49,13 +49,14 @@ namespace Garlario.IoT.Client.ConfigurationTool.Model
 
         public bool IsDataChange()
         {
+            var serialized = Serialize();
             // Turning masking on or off is a change by itself; the selections are compared only
             // while masking is enabled.
-            var hasChanges = !JToken.DeepEquals(SelectedSerializedObfuscation[IS_OBFUSCATION_ENABLED], Serialize()[IS_OBFUSCATION_ENABLED]);
+            var hasChanges = !JToken.DeepEquals(SelectedSerializedObfuscation[IS_OBFUSCATION_ENABLED], serialized[IS_OBFUSCATION_ENABLED]);
 
-            if (!hasChanges && Serialize()[IS_OBFUSCATION_ENABLED]?.ToString() == true.ToString(CultureInfo.InvariantCulture))
+            if (!hasChanges && serialized[IS_OBFUSCATION_ENABLED]?.ToString() == true.ToString(CultureInfo.InvariantCulture))
             {
-                hasChanges = !JToken.DeepEquals(SelectedSerializedObfuscation[VIEW_MODELS], Serialize()[VIEW_MODELS]);
+                hasChanges = !JToken.DeepEquals(SelectedSerializedObfuscation[VIEW_MODELS], serialized[VIEW_MODELS]);
             }
 
             _loggingChannel.Log(() => $"Successfully checked for data change {hasChanges}.");
