@@ -185,6 +185,9 @@ namespace Garlario.TELDARA.Tests
         public DriverTests(DriverFixture fixture)
         {
             _fixture = fixture;
+            // The test before may have sent "endrun" without waiting for the run to end.
+            for (int wait = 0; wait < 30 && _fixture.Adapter.GetSystemState() == SystemState.RUNNING; wait++)
+                Thread.Sleep(500);
             lock (_fixture.Subscriber.Published)
                 _fixture.Subscriber.Published.Clear();
         }
